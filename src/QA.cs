@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Only holds a list of transforms assigned in the inspector.
+/// </summary>
+[Serializable]
+public class QA : MonoBehaviour
+{
+	public Transform[] objects;
+
+	public virtual void Main()
+	{
+	}
+}
