@@ -155,8 +155,10 @@ public class CurrentGameData : MonoBehaviour{
 		for(int i = 1; i < Characters.Length;i++){
 			isUnlocked = PlayerPrefs.GetInt(Characters[i].Name,0);
 			if(isUnlocked == 1){
+				Characters[i].Unlocked = true;
 				Debug.Log(Characters[i].Name+" is unlocked!");
 			}else{
+				Characters[i].Unlocked = false;
 				Debug.Log(Characters[i].Name+" is not unlocked!");
 			}
 		}

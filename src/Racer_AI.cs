@@ -200,6 +200,7 @@ public class Racer_AI : MonoBehaviour
 			}
 			yield return null;
 		}
+		yield return null;
 		ki.input = false;
 		usedItem = false;
 	}

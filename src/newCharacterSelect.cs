@@ -649,7 +649,7 @@ public float scrollTime = 0.5f;
 	}
 }
 
-void  ResetEverything() {
+public void  ResetEverything() {
 	// The state set here is overwritten with 0 by Start after this call, so the selection screen
 	// always begins on the character grid.
 	state = 2;

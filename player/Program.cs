@@ -1,0 +1,84 @@
+// The start: the host's part. It registers the game's scenes (Scenes.cs), loads scene 0 and runs the
+// player loop on the engine stand-in, reading an input script from the file named as the first
+// argument, or from standard input. Commands, one a line ('#' starts a comment):
+//   axis NAME VALUE    set an input axis        release NAME    set it back to 0
+//   press NAME [N]     hold an axis at 1 for N frames (default 3), then release it
+//   mouse X Y          move the mouse (screen coordinates, y down)   click X Y   click there
+//   type TEXT          type text into the focused text field
+//   wait SECONDS       run the game that long    frames N    run N frames
+//   waitfor TEXT [S]   run until the screen or the log shows TEXT (at most S seconds, default 60)
+//   screen             print what the last frame drew
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		Driver.Reset();
+		Scenes.Register();
+		Driver.LoadLevel(0);
+		string line;
+		int number = 0;
+		while ((line = input.ReadLine()) != null && !Driver.Quit)
+		{
+			number++;
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			if (!Run(line))
+			{
+				Console.WriteLine("script line " + number + " failed: " + line);
+				return 1;
+			}
+		}
+		Console.WriteLine(Driver.Quit ? "The game quit." : "End of script.");
+		return 0;
+	}
+
+	static bool Run(string line)
+	{
+		string[] words = line.Split(' ', 2);
+		string rest = words.Length > 1 ? words[1] : "";
+		string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		switch (words[0])
+		{
+			case "axis": Driver.SetAxis(parts[0], Number(parts[1])); return true;
+			case "release": Driver.SetAxis(parts[0], 0); return true;
+			case "press":
+				Driver.SetAxis(parts[0], 1);
+				Driver.RunFrames(parts.Length > 1 ? int.Parse(parts[1]) : 3);
+				Driver.SetAxis(parts[0], 0);
+				return true;
+			case "mouse": Driver.MoveMouse(Number(parts[0]), Number(parts[1])); return true;
+			case "click": Driver.Click(Number(parts[0]), Number(parts[1])); return true;
+			case "type": Driver.Type(rest); return true;
+			case "wait": Driver.RunSeconds(Number(parts[0])); return true;
+			case "frames": Driver.RunFrames(int.Parse(parts[0])); return true;
+			case "screen":
+				Console.WriteLine("--- screen at frame " + Driver.Frame + ", " + Application.loadedLevelName);
+				foreach (string draw in Driver.ScreenList()) Console.WriteLine("  " + draw);
+				return true;
+			case "waitfor":
+				string text = rest;
+				float seconds = 60;
+				int space = rest.LastIndexOf(' ');
+				if (space > 0 && float.TryParse(rest.Substring(space + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+					text = rest.Substring(0, space);
+				else seconds = 60;
+				int logStart = Driver.Log().Count;
+				for (float t = 0; t < seconds && !Driver.Quit; t += Time.FrameSeconds)
+				{
+					Driver.RunFrames(1);
+					if (Driver.ScreenList().Any(d => d.Contains(text)) || Driver.Log().Skip(logStart).Any(l => l.Contains(text))) return true;
+				}
+				return false;
+		}
+		Console.WriteLine("unknown command: " + words[0]);
+		return false;
+	}
+
+	static float Number(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+}
