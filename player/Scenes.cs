@@ -265,7 +265,8 @@ public static class Scenes
 		return Vector3.Lerp(a, b, f) + Vector3.Cross(Vector3.up, (b - a).normalized) * across;
 	}
 
-	// Every track: a flat 12-point oval, 200 x 120, driven from point 0 in the middle of a straight.
+	// Every track: a flat 12-point circle of radius 60, driven anticlockwise from point 0, so a
+	// steady left steer holds the line.
 	static void RaceTrack()
 	{
 		const int n = 12;
@@ -273,7 +274,7 @@ public static class Scenes
 		for (int i = 0; i < n; i++)
 		{
 			float a = 2 * Mathf.PI * i / n - Mathf.PI / 2;
-			p[i] = new Vector3(100 * Mathf.Cos(a), 0, 60 * Mathf.Sin(a));
+			p[i] = new Vector3(60 * Mathf.Cos(a), 0, 60 * Mathf.Sin(a));
 		}
 		GameObject manager = Obj("Track Manager", null, Vector3.zero, typeof(TrackData));
 		TrackData td = Get<TrackData>(manager);

@@ -981,7 +981,7 @@ public class Race_Master : MonoBehaviour
 			if(isEmpty(oTT) || nTT.Minute<oTT.Minute || (nTT.Minute <= oTT.Minute && nTT.Second < oTT.Second)
 				|| (nTT.Minute <= oTT.Minute && nTT.Second <= oTT.Second && nTT.milliSecond < oTT.milliSecond)){
 				
-				string tT = nTT.ToString();
+				string tT = nTT.Minute + ":" + nTT.Second + ":" + nTT.milliSecond;
 				gd.Tournaments[ts.nextCup].Tracks[ts.nextTrack].BestTrackTime = nTT;
 				PlayerPrefs.SetString(gd.Tournaments[ts.nextCup].Tracks[ts.nextTrack].Name, tT);
 			}

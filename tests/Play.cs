@@ -45,3 +45,49 @@ static class Play
 		return go == null ? null : (T)go.GetComponent(typeof(T));
 	}
 }
+
+// Menu moves as a player makes them, controller "Key_" joined first.
+static class Menus
+{
+	public static void Join()
+	{
+		Play.RunUntil(() => Application.loadedLevelName == "Main MenuV2", 12);
+		Driver.RunSeconds(1.5f);
+		Play.Press("Key_Submit");
+	}
+
+	public static void Down(int times = 1)
+	{
+		for (int i = 0; i < times; i++)
+		{
+			Driver.SetAxis("Key_Vertical", -1);
+			Driver.RunFrames(3);
+			Driver.SetAxis("Key_Vertical", 0);
+			Driver.RunFrames(3);
+		}
+	}
+
+	// From the start screen to the character select of a local race: 0 Grand Prix, 1 custom, 2 time trial.
+	public static void Local(int mode, int difficulty = 0)
+	{
+		Join();
+		Driver.RunSeconds(1);
+		Play.Press("Key_Submit");
+		Driver.RunSeconds(2.5f);
+		Play.Press("Key_Submit");
+		Driver.RunSeconds(2.5f);
+		Down(mode);
+		Play.Press("Key_Submit");
+		Driver.RunSeconds(2.5f);
+		if (mode == 2) return;
+		Down(difficulty);
+		Play.Press("Key_Submit");
+		Driver.RunSeconds(2.5f);
+	}
+
+	// Keeps the first character, hat, kart and wheel for every joined player.
+	public static void PickDefaults()
+	{
+		for (int i = 0; i < 4; i++) { Play.Press("Key_Submit"); Driver.RunSeconds(1); }
+	}
+}
