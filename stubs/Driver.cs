@@ -15,7 +15,7 @@ namespace UnityEngine
 			Random.seed = 0;
 			GUI.skin = new GUISkin();
 			GUI.frame = new List<string>(); GUI.lastFrame = new List<string>();
-			Screen.width = 1280; Screen.height = 720;
+			Screen.width = 1280; Screen.height = 720; Screen.fullScreen = false; QualitySettings.level = 3;
 		}
 
 		public static void AddScene(string name, Action build) { Application.scenes.Add(new KeyValuePair<string, Action>(name, build)); }

@@ -136,7 +136,7 @@ namespace UnityEngine
 
 	public sealed class QualitySettings
 	{
-		static int level = 3;
+		internal static int level = 3;
 		public static string[] names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index) { level = index; }

@@ -52,9 +52,11 @@ namespace UnityEngine
 		internal static void Record(string line) { frame.Add(line); }
 
 		static Rect Place(Rect r) { return new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height); }
-		static void Draw(string kind, Rect r, string what)
+		static void Draw(string kind, Rect r, string what) { Draw(kind, r, what, null); }
+		static void Draw(string kind, Rect r, string what, GUIStyle style)
 		{
-			string alpha = color.a < 0.999f ? " alpha=" + color.a.ToString("0.00") : "";
+			float a = Mathf.Clamp01(color.a * (style == null ? 1 : style.normal.textColor.a));
+			string alpha = a < 0.999f ? " alpha=" + a.ToString("0.00") : "";
 			string turn = rotation != 0 ? " rot=" + rotation.ToString("0") : "";
 			Record(kind + " " + Place(r) + " " + what + alpha + turn);
 		}
@@ -65,7 +67,7 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { DrawTexture(position, image); }
 		public static void Label(Rect position, string text) { Draw("Label", position, "\"" + text + "\""); }
-		public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Draw("Label", position, "\"" + text + "\"", style); }
 		public static void Label(Rect position, Texture image) { Draw("Label", position, Name(image)); }
 		public static void Box(Rect position, string text) { Draw("Box", position, "\"" + text + "\""); }
 		public static void Box(Rect position, Texture image) { Draw("Box", position, Name(image)); }
