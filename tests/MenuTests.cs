@@ -212,3 +212,41 @@ public class OptionsTests
 		Assert.Equal("Player", PlayerPrefs.GetString("playerName"));
 	}
 }
+
+public class ProgressTests
+{
+	[Fact]
+	public void SavedProgressLoadsAndACupWinAnd50LapisUnlockWithPopupsThatPauseUntilSubmit()
+	{
+		Play.Start(0, ("NewCharacter?", "1"), ("overallLapisCount", "60"), ("Acorn Cup[100cc]", "Gold"), ("Cap", "1"));
+		Menus.Join();
+		var gd = Play.Find<CurrentGameData>("GameData");
+		Assert.Equal("Gold", gd.Tournaments[0].LastRank[1]);
+		Assert.Equal(60, gd.overallLapisCount);
+		Assert.True(gd.Hats.Single(h => h.Name == "Cap").Unlocked);
+		var locked = gd.Characters.Where(c => !c.Unlocked).Select(c => c.Name).ToList();
+		var lockedHats = gd.Hats.Where(h => !h.Unlocked).Select(h => h.Name).ToList();
+
+		Driver.RunSeconds(1);
+		Play.Press("Key_Submit");
+		Driver.RunSeconds(2.5f);
+		Play.Press("Key_Submit");
+		Driver.RunSeconds(2.5f);
+		Play.Press("Key_Submit");
+		Driver.RunSeconds(2.5f);
+		Play.Press("Key_Submit");
+		Assert.True(Play.RunUntil(() => Play.Shows("You have unlocked a new Character!"), 5));
+		Assert.Equal(0, Time.timeScale);
+		Play.Press("Key_Submit");
+		Assert.True(Play.Shows("You have unlocked a new Hat!"));
+		Play.Press("Key_Submit");
+		Assert.Equal(1, Time.timeScale);
+		Driver.RunFrames(2);
+
+		Assert.Single(locked, n => PlayerPrefs.GetInt(n) == 1);
+		Assert.Single(gd.Characters, c => locked.Contains(c.Name) && c.Unlocked);
+		Assert.Single(lockedHats, n => PlayerPrefs.GetInt(n) == 1);
+		Assert.Equal(50, PlayerPrefs.GetInt("lastoverallLapisCount"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("NewCharacter?"));
+	}
+}

@@ -85,6 +85,17 @@ static class Menus
 		Driver.RunSeconds(2.5f);
 	}
 
+	// A time trial on the first track, run up to the race clock.
+	public static Race_Master TimeTrial()
+	{
+		Local(2);
+		PickDefaults();
+		Play.Press("Key_Vertical");
+		Play.Press("Key_Submit");
+		Play.RunUntil(() => Play.Shows("Lap 1/3"), 30);
+		return Play.Find<Race_Master>("GameData");
+	}
+
 	// Keeps the first character, hat, kart and wheel for every joined player.
 	public static void PickDefaults()
 	{

@@ -8,12 +8,7 @@ public class TimeTrialTests
 	public void FinishedTimeIsSavedAsTheNewBestAndShownNextTime()
 	{
 		Play.Start();
-		Menus.Local(2);
-		Menus.PickDefaults();
-		Play.Press("Key_Vertical");
-		Play.Press("Key_Submit");
-		Assert.True(Play.RunUntil(() => Play.Shows("Lap 1/3"), 30));
-		var rm = Play.Find<Race_Master>("GameData");
+		var rm = Menus.TimeTrial();
 		Assert.Single(rm.SPRacers);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Crate"));
 		Assert.Equal(3, ((kartItem)rm.SPRacers[0].rep.GetComponent(typeof(kartItem))).heldPowerUp);
@@ -28,5 +23,43 @@ public class TimeTrialTests
 		var gd = Play.Find<CurrentGameData>("GameData");
 		gd.LoadEverything();
 		Assert.Equal(time.ToString(), gd.Tournaments[0].Tracks[0].BestTrackTime.ToString());
+	}
+}
+
+public class PauseTests
+{
+	static void Pick(int down)
+	{
+		Driver.SetAxis("Key_Vertical", -1);
+		for (int i = 0; i < down; i++) { Driver.RunFrames(2); Driver.SetAxis("Key_Vertical", 0); Driver.RunFrames(2); Driver.SetAxis("Key_Vertical", -1); }
+		Driver.SetAxis("Key_Vertical", 0);
+		Play.Press("Key_Submit");
+	}
+
+	[Fact]
+	public void PauseFreezesTheRaceResumeRestartAndQuitToTheMenuKeepingPlayers()
+	{
+		Play.Start();
+		var rm = Menus.TimeTrial();
+		Play.Press("Key_Pause");
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(Play.Shows("Next Menu/Resume_Sel"));
+		float clock = rm.OverallTimer.Second;
+		Driver.RunSeconds(2);
+		Assert.Equal(clock, rm.OverallTimer.Second);
+		Pick(0);
+		Assert.Equal(1, Time.timeScale);
+
+		Play.Press("Key_Pause");
+		Pick(1);
+		Assert.True(Play.RunUntil(() => Play.Find<SinglePlayer_Script>("GameData").totalRaces == 1, 5));
+		Assert.True(Play.RunUntil(() => Play.Shows("Lap 1/3"), 30));
+
+		Play.Press("Key_Pause");
+		Pick(3);
+		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Main MenuV2", 5));
+		Driver.RunFrames(2);
+		Assert.Null(GameObject.Find("OldGameData"));
+		Assert.Equal("Key_", Play.Find<InputManager>("GameData").c.Single().inputName);
 	}
 }
