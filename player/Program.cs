@@ -8,6 +8,7 @@
 //   wait SECONDS       run the game that long    frames N    run N frames
 //   waitfor TEXT [S]   run until the screen or the log shows TEXT (at most S seconds, default 60)
 //   screen             print what the last frame drew
+//   load SCENE         load a scene by name (the test tools' scenes are loaded this way)
 using System;
 using System.IO;
 using System.Linq;
@@ -20,6 +21,7 @@ public static class Program
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 		Driver.Reset();
 		Scenes.Register();
+		ToolScenes.Register();
 		Driver.LoadLevel(0);
 		string line;
 		int number = 0;
@@ -55,6 +57,7 @@ public static class Program
 			case "mouse": Driver.MoveMouse(Number(parts[0]), Number(parts[1])); return true;
 			case "click": Driver.Click(Number(parts[0]), Number(parts[1])); return true;
 			case "type": Driver.Type(rest); return true;
+			case "load": Application.LoadLevel(rest); return true;
 			case "wait": Driver.RunSeconds(Number(parts[0])); return true;
 			case "frames": Driver.RunFrames(int.Parse(parts[0])); return true;
 			case "screen":

@@ -267,7 +267,7 @@ public static class Scenes
 
 	// Every track: a flat 12-point circle of radius 60, driven anticlockwise from point 0, so a
 	// steady left steer holds the line.
-	static void RaceTrack()
+	internal static void RaceTrack()
 	{
 		const int n = 12;
 		var p = new Vector3[n];
@@ -319,6 +319,12 @@ public static class Scenes
 		GameObject pit = Obj("DeathCatch", null, new Vector3(0, -30, 0), typeof(BoxCollider));
 		Get<BoxCollider>(pit).size = new Vector3(400, 10, 300);
 		Get<BoxCollider>(pit).isTrigger = true;
+
+		// A barrier along the outside of segment 1, beyond the road's edge.
+		GameObject wall = Obj("Wall", null, At(p, 1, 0.5f, 9), typeof(BoxCollider));
+		wall.tag = "Wall";
+		wall.transform.rotation = Quaternion.LookRotation(p[2] - p[1]);
+		Get<BoxCollider>(wall).size = new Vector3(1, 2, 20);
 
 		// Off the racing line beside segment 3; it carries a kart that drives in to segment 5.
 		GameObject cannon = Obj("Cannon", null, At(p, 3, 0.5f, 20), typeof(SphereCollider), typeof(Animator), typeof(gj), typeof(Event_Cannon));

@@ -62,6 +62,7 @@ namespace UnityEngine
 		internal string methodName;
 		internal object waitingOn;
 		internal bool done;
+		internal int steppedFrame;
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction

@@ -2,6 +2,7 @@
 // ("prefix=replacement", several joined by ';') points a URL prefix elsewhere, such as a server or
 // a file on this machine, so that a run never depends on the internet.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -11,7 +12,9 @@ namespace UnityEngine
 	public sealed class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		static readonly List<WWW> pending = new List<WWW>();
 		readonly Task<string> request;
+		bool done;
 		public string url;
 
 		public WWW(string url)
@@ -26,9 +29,17 @@ namespace UnityEngine
 			request = target.StartsWith("file://")
 				? Task.Run(() => File.ReadAllText(new Uri(target).LocalPath))
 				: client.GetStringAsync(target);
+			pending.Add(this);
 		}
 
-		public bool isDone { get { return request.IsCompleted; } }
+		// As in the engine, a request is seen to finish at the start of a frame, never within one.
+		internal static void BeginFrame()
+		{
+			foreach (WWW w in pending.ToArray())
+				if (w.request.IsCompleted) { w.done = true; pending.Remove(w); }
+		}
+
+		public bool isDone { get { return done; } }
 		public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
 		public string error
 		{

@@ -110,6 +110,7 @@ namespace UnityEngine
 			frame++;
 			Time.BeginFrame();
 			Input.BeginFrame();
+			WWW.BeginFrame();
 			GUI.BeginFrame();
 			foreach (MonoBehaviour mb in Behaviours(true))
 				if (!mb.started && mb.awoken && !mb.destroyed) { mb.started = true; Call(mb, "Start", null, false); }
@@ -122,7 +123,7 @@ namespace UnityEngine
 				Time.inFixedStep = false;
 			}
 			Broadcast("Update");
-			foreach (Coroutine c in coroutines.ToArray()) if (!c.done && Ready(c)) Advance(c);
+			foreach (Coroutine c in coroutines.ToArray()) if (!c.done && c.steppedFrame != frame && Ready(c)) Advance(c);
 			coroutines.RemoveAll(c => c.done);
 			foreach (Invocation inv in invokes.ToArray())
 			{
@@ -161,9 +162,16 @@ namespace UnityEngine
 		{
 			if (c.owner.destroyed || c.owner.gameObject.destroyed) { c.done = true; return; }
 			bool more;
+			c.steppedFrame = frame;
 			try { more = c.routine.MoveNext(); }
 			catch (Exception e) { Debug.LogException(e); more = false; }
-			if (!more) { c.done = true; return; }
+			if (!more)
+			{
+				c.done = true;
+				foreach (Coroutine waiting in coroutines.ToArray())
+					if (waiting.waitingOn == c && !waiting.done) Advance(waiting);
+				return;
+			}
 			object w = c.routine.Current;
 			if (w is WaitForSeconds) ((WaitForSeconds)w).until = Time.time + ((WaitForSeconds)w).seconds;
 			if (w is IEnumerator) w = StartCoroutine(c.owner, (IEnumerator)w, null);

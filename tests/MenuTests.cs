@@ -147,7 +147,9 @@ public class VersionCheckTests
 		{
 			Play.Start();
 			Menus.Join();
-			Play.RunUntil(() => !Play.Shows("[Checking]"), 10);
+			// The request runs in real time, which the simulated frames outpace.
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (Play.Shows("[Checking]") && clock.Elapsed.TotalSeconds < 10) { System.Threading.Thread.Sleep(5); Driver.RunFrames(1); }
 			return Driver.ScreenList().Last(d => d.StartsWith("Label (160,600"));
 		}
 		finally { Environment.SetEnvironmentVariable("WWW_MAP", null); }

@@ -16,6 +16,7 @@ static class Play
 		Debug.output = null;
 		Driver.Reset();
 		Scenes.Register();
+		ToolScenes.Register();
 		Driver.LoadLevel(level);
 	}
 
