@@ -99,6 +99,8 @@ public static class Scenes
 			GameObject back = Obj("Back Camera", go.transform, Vector3.zero, typeof(Camera), typeof(Kart_Camera));
 			back.camera.enabled = false;
 			Get<Kart_Camera>(back).Angle = 180;
+			// Far enough ahead to stay in front of the kart at racing speed, as the chase lags behind.
+			Get<Kart_Camera>(back).Distance = 4;
 			Obj("Front Camera", go.transform, Vector3.zero, typeof(Camera), typeof(AudioListener), typeof(Kart_Camera));
 			return go;
 		}).transform;

@@ -6,7 +6,7 @@ public class Client : UnityEngine.MonoBehaviour {
   public bool loadingLevel = true;
   public bool Racing;
   [UnityEngine.HideInInspector]
-  public PlayerRacer me;
+  public PlayerRacer me = new PlayerRacer();
   public virtual void Awake() {
     gd = ((CurrentGameData)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(CurrentGameData))));
   }
@@ -130,6 +130,7 @@ public class Client : UnityEngine.MonoBehaviour {
     }
     gameObject.AddComponent(typeof(Race_Master));
     ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).type = RaceStyle.Online;
+    this.me.rep = SpawnKart(me.Character, me.Hat, me.Kart, me.Wheel, i);
     // This view ID is sent in KartSpawn so that every peer binds the copy of this kart to the same
     // NetworkView.
     UnityEngine.NetworkViewID viewID = UnityEngine.Network.AllocateViewID();
@@ -144,11 +145,15 @@ public class Client : UnityEngine.MonoBehaviour {
       if (((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers != null && i >= 0 && i < ((System.Array)(((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers)).Length) {
         ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers[i].rep = this.me.rep;
       }
+    } else {
+      // Only the server holds the racer table; a client's place comes by PosUpdate.
+      ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers = new PlayerRacer[0];
     }
     // Cameras spawn at the first position point. Child 0 is used as the back camera and child 1 as
     // the front camera.
     UnityEngine.Transform IngameCam = (((UnityEngine.Transform)(UnityEngine.Object.Instantiate(((UnityEngine.Transform)(UnityEngine.Resources.Load("Prefabs/Cameras", typeof(UnityEngine.Transform)))), td.PositionPoints[0].rep.position, UnityEngine.Quaternion.identity))));
     IngameCam.name = "InGame Cams";
+    ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).InputName = gd.im.c[0].inputName;
     ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).camLocked = true;
     ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).frontCamera = (((UnityEngine.Camera)(((UnityEngine.Component)IngameCam.GetChild(1)).transform.camera)));
     ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).backCamera = (((UnityEngine.Camera)(((UnityEngine.Component)IngameCam.GetChild(0)).transform.camera)));
@@ -172,7 +177,7 @@ public class Client : UnityEngine.MonoBehaviour {
     while (loadingLevel) {
       yield return null;
     }
-    UnityEngine.Transform toWatch = null;
+    UnityEngine.Transform toWatch = SpawnKart(character, hat, kart, wheel, pos);
     toWatch.tag = "Spectated";
     ((UnityEngine.NetworkView)(((UnityEngine.Component)((UnityEngine.Component)toWatch).transform).GetComponent(typeof(UnityEngine.NetworkView)))).viewID = viewID;
     if (UnityEngine.Network.isServer) {
@@ -186,6 +191,15 @@ public class Client : UnityEngine.MonoBehaviour {
         ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers[pos].rep = toWatch;
       }
     }
+  }
+  
+  // A kart at grid slot i, placed as Race_Master.SetUpKarts places it.
+  private UnityEngine.Transform SpawnKart(int character, int hat, int kart, int wheel, int i) {
+    UnityEngine.Transform newKart = ((KartMaker)(((UnityEngine.Component)gd).GetComponent(typeof(KartMaker)))).SpawnKart(KartType.Online, kart, wheel, character, hat);
+    UnityEngine.Quaternion rot = td.PositionPoints[0].rep.rotation;
+    newKart.position = td.PositionPoints[0].rep.position + rot * (UnityEngine.Vector3.forward * (td.Scale * 1.5f) * -1.5f) + rot * (UnityEngine.Vector3.forward * ((i % 3) * (td.Scale * 1.5f)) + UnityEngine.Vector3.forward * 0.75f * td.Scale) + rot * (UnityEngine.Vector3.right * ((1 + i) * td.Scale));
+    newKart.rotation = rot * UnityEngine.Quaternion.Euler(0, -90, 0);
+    return newKart;
   }
   
   [UnityEngine.RPC]

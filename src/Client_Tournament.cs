@@ -300,7 +300,7 @@ public class Tournament_Server : MonoBehaviour
     public virtual void RecievedNewRacer(int character, int hat, int kart, int wheel, UnityEngine.NetworkMessageInfo info)
     {
         workingProcesses++;
-        if (serverType != ServerState.Lobby)
+        if (serverType == ServerState.Lobby)
         {
             {
                 int i = 0;

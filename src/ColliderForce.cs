@@ -13,7 +13,7 @@ public class ColliderForce : MonoBehaviour
 	public virtual void OnCollisionEnter(Collision collision)
 	{
 		Vector3 vector = default(Vector3);
-        vector = -(((UnityEngine.Component)((UnityEngine.Component)this).collider).transform.position - ((UnityEngine.Component)this).transform.position).normalized;
+        vector = -(((UnityEngine.Component)collision.collider).transform.position - ((UnityEngine.Component)this).transform.position).normalized;
 		((UnityEngine.Component)farther).rigidbody.velocity = vector * farther.rigidbody.mass * (float)100;
 	}
 

@@ -145,6 +145,8 @@ public class Host : MonoBehaviour {
             for (int i = 0; i < RacingPlayers.Length; i++) {
                 if (RacingPlayers[i].networkRep != networkView.owner) {
                     networkView.RPC("SetupYourKart", RacingPlayers[i].networkRep, i);
+                } else {
+                    StartCoroutine(cs.SetupYourKart(i));
                 }
             }
             networkView.RPC("SetyourselfUp",RPCMode.All);
@@ -222,6 +224,12 @@ public class Host : MonoBehaviour {
         toAdd.networkRep = networkView.owner;
 
         RacingPlayers = new PlayerRacer[] {toAdd};
+        cs = (Client )gameObject.transform.GetComponent(typeof(Client));
+        cs.Racing = true;
+        cs.me.Character = character;
+        cs.me.Hat = hat;
+        cs.me.Kart = kart;
+        cs.me.Wheel = wheel;
     }
     virtual public void OnPlayerDisconnected(NetworkPlayer player) {
         Debug.Log("Clean up after player " + player);
@@ -237,7 +245,7 @@ public class Host : MonoBehaviour {
             }
         }
 
-        if (State == Phase.BeginRaceLoading || State == Phase.Racing)
+        if (playerPosition >= 0 && (State == Phase.BeginRaceLoading || State == Phase.Racing))
             if ((Race_Master )gameObject.transform.GetComponent(typeof(Race_Master)) != null)
                     ((Race_Master )gameObject.transform.GetComponent(typeof(Race_Master))).RemovePlay(player);
 

@@ -146,7 +146,7 @@ public class Level_Select : MonoBehaviour{
       int rankIndex;
       for(rankIndex = 0;rankIndex < gd.Tournaments.Length; rankIndex++){
         // The last rank shown depends on the current single-player difficulty.
-        string Rank = gd.Tournaments[rankIndex].LastRank[sps.Difficulty];
+        string Rank = gd.Tournaments[currentCup].LastRank[sps.Difficulty];
         Rect Pos = new Rect(75, Screen.height / 2 + 10 + MainHeight / 1.5f, ScreenWidth, MainHeight);
         OutLineLabel(Pos,Rank,2, Color.black);
       }
@@ -165,15 +165,9 @@ public class Level_Select : MonoBehaviour{
     }
   }
   public void SendRPC(){
-    bool isClient = true;
     Debug.Log("Send me a RPC");
-    if(Network.isClient == isClient){
-      // Clients ask the server; the host applies the choice directly through its own Host
-      // component.
-      networkView.RPC("LevelChoose",RPCMode.Server,currentCup,currentTrack);
-    }else{
-      ((Host) this.transform.GetComponent(typeof(Host))).LevelChoose(currentCup,currentTrack);
-    }
+    // On the host itself this runs its own LevelChoose (Host or Race_Host) at once.
+    networkView.RPC("LevelChoose",RPCMode.Server,currentCup,currentTrack);
     ((VotingScreen) this.transform.GetComponent(typeof(VotingScreen) )).hidden = false;
     // Removing this component stops further selection once the vote screen is shown.
     Destroy(this);

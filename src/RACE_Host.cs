@@ -76,7 +76,7 @@ public class Race_Host : MonoBehaviour
 		State = Phase.Lobby;
 		
 		if (conscious) {
-			AddRacer(gd.currentCharacter, gd.currentHat, gd.currentKart, gd.currentWheel);
+			AddRacer(gd.currentChoices[0].character, gd.currentChoices[0].hat, gd.currentChoices[0].kart, gd.currentChoices[0].wheel);
 			StartCoroutine(rc.YoureRacing());
 		}
 			

@@ -9,11 +9,11 @@ public class Race_Client : MonoBehaviour
 		gd = (CurrentGameData)GameObject.Find("GameData").GetComponent(typeof(CurrentGameData));
 	}
 
-	public virtual void ConnectedToServer()
+	public virtual void OnConnectedToServer()
 	{
 		// Sends the saved choices to the host; the host answers with YoureRacing or
 		// YoureNotRacing.
-		networkView.RPC("AddRacer", RPCMode.Server, gd.currentCharacter, gd.currentHat, gd.currentKart, gd.currentWheel);
+		networkView.RPC("AddRacer", RPCMode.Server, gd.currentChoices[0].character, gd.currentChoices[0].hat, gd.currentChoices[0].kart, gd.currentChoices[0].wheel);
 	}
 
 	[RPC]
@@ -180,7 +180,9 @@ public class Race_Client : MonoBehaviour
 	[RPC]
 	public virtual void ToTheVote()
 	{
-		((Level_Select)transform.GetComponent(typeof(Level_Select))).hidden = true;
+		// A player who has voted has no Level_Select left; it destroys itself on the vote.
+		if ((Level_Select)transform.GetComponent(typeof(Level_Select)) != null)
+			((Level_Select)transform.GetComponent(typeof(Level_Select))).hidden = true;
 		((VotingScreen)transform.GetComponent(typeof(VotingScreen))).hidden = false;
 	}
 

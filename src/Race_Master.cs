@@ -891,19 +891,21 @@ public class Race_Master : MonoBehaviour
 			Destroy((kartInput)SPRacers[i].rep.GetComponent(typeof(kartInput)));
 			//Hide UI
 			((kartInfo)SPRacers[i].rep.GetComponent(typeof(kartInfo))).hidden = true;
+			// SortArray reorders SPRacers while this waits, so the cameras are taken now.
+			Transform cams = SPRacers[i].cameras;
 			yield return new WaitForSeconds(2);
 			
-			SPRacers[i].cameras.GetChild(0).camera.enabled = false;
-			SPRacers[i].cameras.GetChild(1).camera.enabled = true;
+			cams.GetChild(0).camera.enabled = false;
+			cams.GetChild(1).camera.enabled = true;
 			
 			// Pulls the rear camera to a distance of -6.5 at 10 units per fixed step, shifting it
 			// to view the kart from the front.
-			while ((((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance > -6.5f))
+			while ((((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance > -6.5f))
 			{
-				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance = ((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance - Time.fixedDeltaTime * 10;
-				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height, 1f, Time.fixedDeltaTime);
-				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight, 1f, Time.fixedDeltaTime);
-				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount, -1.9f, Time.fixedDeltaTime);  
+				((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance = ((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance - Time.fixedDeltaTime * 10;
+				((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).Height = Mathf.Lerp(((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).Height, 1f, Time.fixedDeltaTime);
+				((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight = Mathf.Lerp(((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight, 1f, Time.fixedDeltaTime);
+				((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount = Mathf.Lerp(((Kart_Camera)cams.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount, -1.9f, Time.fixedDeltaTime);  
 				yield return null;
 			}
 		}
@@ -968,8 +970,10 @@ public class Race_Master : MonoBehaviour
 	public virtual void FinishRace () {
 		bool foo = true;
 		StopCoroutine("FinishPlayer");
-		if(type!= RaceStyle.TimeTrial)
+		if(type!= RaceStyle.TimeTrial){
+			SortArray();
 			CancelInvoke("SortArray");
+		}
 		currentSelection = 0;
 
 		if(type == RaceStyle.TimeTrial){

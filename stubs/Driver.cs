@@ -13,7 +13,7 @@ namespace UnityEngine
 			Resources.assets.Clear();
 			Debug.lines.Clear();
 			Random.seed = 0;
-			GUI.skin = new GUISkin();
+			GUI.ResetState();
 			GUI.frame = new List<string>(); GUI.lastFrame = new List<string>();
 			Screen.width = 1280; Screen.height = 720; Screen.fullScreen = false; QualitySettings.level = 3;
 		}

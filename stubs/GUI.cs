@@ -39,7 +39,7 @@ namespace UnityEngine
 
 	public class GUI
 	{
-		public static GUISkin skin = new GUISkin();
+		public static GUISkin skin;
 		public static Color color = Color.white;
 		public static int depth;
 		internal static List<string> frame = new List<string>(), lastFrame = new List<string>();
@@ -47,7 +47,10 @@ namespace UnityEngine
 		static Vector2 offset;
 		static float rotation;
 
-		internal static void BeginFrame() { frame = new List<string>(); groups.Clear(); offset = Vector2.zero; rotation = 0; color = Color.white; }
+		static readonly GUISkin defaultSkin = new GUISkin();
+		internal static void BeginFrame() { frame = new List<string>(); }
+		// Each script's OnGUI starts from the default state, as in the engine.
+		internal static void ResetState() { skin = defaultSkin; groups.Clear(); offset = Vector2.zero; rotation = 0; color = Color.white; }
 		internal static void EndFrame() { lastFrame = frame; }
 		internal static void Record(string line) { frame.Add(line); }
 

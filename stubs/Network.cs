@@ -144,6 +144,7 @@ namespace UnityEngine
 			player = new NetworkPlayer(nextPlayer++);
 			remotes.Clear();
 			remotes.Add(new NetworkPlayer(0));
+			SendToAll("OnConnectedToServer");
 		}
 
 		public static void DeliverRemoteRpc(NetworkView view, NetworkPlayer sender, string name, params object[] args) { Run(view, sender, name, args); }

@@ -102,7 +102,11 @@ namespace UnityEngine
 		static void Broadcast(string message)
 		{
 			foreach (MonoBehaviour mb in Behaviours(true))
-				if (!mb.destroyed && mb.enabled && mb.started) Call(mb, message, null, false);
+				if (!mb.destroyed && mb.enabled && mb.started)
+				{
+					if (message == "OnGUI") GUI.ResetState();
+					Call(mb, message, null, false);
+				}
 		}
 
 		internal static void Step()
