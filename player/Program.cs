@@ -9,6 +9,16 @@
 //   waitfor TEXT [S]   run until the screen or the log shows TEXT (at most S seconds, default 60)
 //   screen             print what the last frame drew
 //   load SCENE         load a scene by name (the test tools' scenes are loaded this way)
+// Online play is locked in the game's menu; these commands start it as the menu entries would, on
+// the stand-in's in-process network, whose other players are simulated:
+//   menu STATE         move the main menu to a state (Multiplayer, TournamentMenu, ...)
+//   host KIND [MIN]    host a session on GameData: Host (MIN players to start), Race_Host or Tournament
+//   client             join a simulated server as a client (Client on GameData)
+//   connect            a simulated player connects; its number is printed
+//   leave N            simulated player N disconnects
+//   rpc N NAME [ARGS]  player N sends the RPC NAME to GameData (ARGS: ints, floats, words, or
+//                      view for a scene's view id)
+//   sent               print what was sent to the other players
 using System;
 using System.IO;
 using System.Linq;
@@ -58,6 +68,24 @@ public static class Program
 			case "click": Driver.Click(Number(parts[0]), Number(parts[1])); return true;
 			case "type": Driver.Type(rest); return true;
 			case "load": Application.LoadLevel(rest); return true;
+			case "menu":
+				var menu = (Main_Menu)GameObject.Find("Menu").GetComponent(typeof(Main_Menu));
+				menu.StartCoroutine(menu.ChangeState((Menu)Enum.Parse(typeof(Menu), rest)));
+				return true;
+			case "host": Host(parts); return true;
+			case "client":
+				Network.BecomeClient();
+				GameData().AddComponent(typeof(Client));
+				return true;
+			case "connect": Console.WriteLine("player " + Network.ConnectRemotePlayer() + " connected"); return true;
+			case "leave": Network.DisconnectRemotePlayer(Remote(parts[0])); return true;
+			case "rpc":
+				object[] values = parts.Skip(2).Select(a => int.TryParse(a, out int i) ? i : float.TryParse(a, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : a == "view" ? default(NetworkViewID) : (object)a).ToArray();
+				Network.DeliverRemoteRpc(GameData().networkView, Remote(parts[0]), parts[1], values);
+				return true;
+			case "sent":
+				foreach (string sent in Network.sentLog) Console.WriteLine("  sent " + sent);
+				return true;
 			case "wait": Driver.RunSeconds(Number(parts[0])); return true;
 			case "frames": Driver.RunFrames(int.Parse(parts[0])); return true;
 			case "screen":
@@ -81,6 +109,43 @@ public static class Program
 		}
 		Console.WriteLine("unknown command: " + words[0]);
 		return false;
+	}
+
+	static GameObject GameData() { return GameObject.Find("GameData"); }
+
+	static NetworkPlayer Remote(string number) { return Network.connections.First(p => p.ToString() == number); }
+
+	// A session hosted as the locked menu entries would start it, with the first player's choices.
+	static void Host(string[] parts)
+	{
+		GameObject data = GameData();
+		var gd = (CurrentGameData)data.GetComponent(typeof(CurrentGameData));
+		LoadOut me = gd.currentChoices.Length > 0 ? gd.currentChoices[0] : new LoadOut();
+		if (gd.currentChoices.Length == 0) gd.currentChoices = new[] { me };
+		if (parts[0] == "Tournament")
+		{
+			data.AddComponent(typeof(Client_Tournament));
+			data.AddComponent(typeof(Tournament_Server));
+			return;
+		}
+		Network.InitializeServer(11, 25000, false);
+		if (parts[0] == "Host")
+		{
+			data.AddComponent(typeof(Client));
+			var host = (Host)data.AddComponent(typeof(Host));
+			host.Automatic = true;
+			host.MinPlayers = parts.Length > 1 ? int.Parse(parts[1]) : 2;
+			host.AddHost(me.character, me.hat, me.kart, me.wheel);
+			host.ResetServer();
+		}
+		else
+		{
+			data.AddComponent(typeof(Race_Client));
+			var host = (Race_Host)data.AddComponent(typeof(Race_Host));
+			host.conscious = true;
+			host.DebugMode = true;
+			host.ResetServer();
+		}
 	}
 
 	static float Number(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
