@@ -29,9 +29,9 @@ public class KartMaker : MonoBehaviour
 		obj.AddComponent(typeof(Position_Finding));
 		obj.AddComponent(typeof(kartScript));
 		obj.AddComponent(typeof(kartItem));
-		obj.AddComponent(typeof(colliderTest));
 		obj.AddComponent(typeof(ColliderForce));
 		((ColliderForce)obj.GetComponent(typeof(ColliderForce))).farther = newKart;
+		obj.AddComponent(typeof(colliderTest));
 		obj.AddComponent(typeof(kartAnimation));
 		((kartAnimation)obj.GetComponent(typeof(kartAnimation))).ani = (Animator)newCharacter.GetComponent(typeof(Animator));
 		obj.AddComponent(typeof(ParticleSystem));
