@@ -66,6 +66,9 @@ public static class ToolScenes
 		Get<Camera_Test>(Make("Main Camera", Vector3.zero, typeof(Camera_Test))).TestPan = pan;
 		Get<Camera_Test>(Make("Second Camera", Vector3.zero, typeof(Camera_Test))).TestPan = pan;
 		Make("Path Camera", Vector3.zero, typeof(DynamiCamera));
+		Camera_Control rig = Get<Camera_Control>(Make("Camera Rig", Vector3.zero, typeof(Camera_Control)));
+		rig.frontCamera = Make("Rig Front", Vector3.zero, typeof(Camera)).camera;
+		rig.backCamera = Make("Rig Back", Vector3.zero, typeof(Camera)).camera;
 	}
 
 	static void MechBase()

@@ -45,11 +45,9 @@ namespace UnityEngine
 			return World.StartCoroutine(this, result as IEnumerator, methodName);
 		}
 		public void StopCoroutine(string methodName) { World.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { World.StopCoroutines(this, null); }
 		public void Invoke(string methodName, float time) { World.AddInvoke(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { World.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke(string methodName) { World.CancelInvoke(this, methodName); }
-		public void CancelInvoke() { World.CancelInvoke(this, null); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 

@@ -29,11 +29,8 @@ namespace UnityEngine
 		public override int width { get { return w; } }
 		public override int height { get { return h; } }
 		public void SetPixel(int x, int y, Color color) { pixels[y * w + x] = color; }
-		public Color GetPixel(int x, int y) { return pixels[y * w + x]; }
 		public void Apply() { }
 	}
-
-	public class RenderTexture : Texture { }
 
 	public class AudioClip : Object { }
 

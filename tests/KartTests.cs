@@ -62,7 +62,8 @@ public class KartTests
 		Driver.RunFrames(2);
 		Assert.True(input.frontCamera.enabled && !input.backCamera.enabled);
 
-		// Left steer turns left; a drift turns sharper and slides.
+		// Left steer turns left; a drift turns sharper and slides (away from the wall of segment 1).
+		Place(kart, Point(9), kart.forward);
 		float yaw = Yaw(kart);
 		Driver.SetAxis("Key_Horizontal", -1);
 		Driver.RunSeconds(0.5f);

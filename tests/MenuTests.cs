@@ -9,7 +9,7 @@ public class IntroTests
 	[Fact]
 	public void DisclaimerFadesWhileRacersDriveOffThenTheMenuLoads()
 	{
-		Play.Start();
+		Play.Start(0);
 		var racer = GameObject.Find("Intro Racer 0").transform;
 		Vector3 start = racer.position;
 		Driver.RunSeconds(0.4f);
@@ -116,7 +116,7 @@ public class MainMenuTests
 		var ranks = Scenes.Cups.Select(c => (c + "[150cc]", "Bronze")).ToArray();
 		Play.Start(1, ranks.Skip(1).ToArray());
 		Assert.False(Play.Find<CurrentGameData>("GameData").unlockedInsane);
-		Play.Start(0, ranks);
+		Play.Start(1, ranks);
 		Menus.Local(0, 3);
 		Assert.Equal(3, Play.Find<SinglePlayer_Script>("GameData").Difficulty);
 	}
@@ -169,7 +169,7 @@ public class OptionsTests
 	[Fact]
 	public void ChangesApplyOnlyOnSaveAndResetClearsProgressWithAPopup()
 	{
-		Play.Start(0, ("Acorn Cup[50cc]", "Gold"), ("Meadow Loop", "0:50:100"), ("Nova", "1"), ("overallLapisCount", "70"));
+		Play.Start(1, ("Acorn Cup[50cc]", "Gold"), ("Meadow Loop", "0:50:100"), ("Nova", "1"), ("overallLapisCount", "70"));
 		Menus.Join();
 		Driver.RunSeconds(1);
 		Play.Press("Key_Submit");
@@ -220,7 +220,7 @@ public class ProgressTests
 	[Fact]
 	public void SavedProgressLoadsAndACupWinAnd50LapisUnlockWithPopupsThatPauseUntilSubmit()
 	{
-		Play.Start(0, ("NewCharacter?", "1"), ("overallLapisCount", "60"), ("Acorn Cup[100cc]", "Gold"), ("Cap", "1"));
+		Play.Start(1, ("NewCharacter?", "1"), ("overallLapisCount", "60"), ("Acorn Cup[100cc]", "Gold"), ("Cap", "1"));
 		Menus.Join();
 		var gd = Play.Find<CurrentGameData>("GameData");
 		Assert.Equal("Gold", gd.Tournaments[0].LastRank[1]);

@@ -5,10 +5,11 @@ using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-// Starts the game as the start program does, with a save file of the test's own.
+// Starts the game as the start program does, with a save file of the test's own. Tests start at the
+// menu (scene 1) unless they test the intro, whose lobby racers reseed Random from the clock.
 static class Play
 {
-	public static void Start(int level = 0, params (string key, string value)[] saved)
+	public static void Start(int level = 1, params (string key, string value)[] saved)
 	{
 		string prefs = Path.Combine(Path.GetTempPath(), "kart-prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 		File.WriteAllLines(prefs, saved.Select(p => Uri.EscapeDataString(p.key) + "\t" + Uri.EscapeDataString(p.value)));

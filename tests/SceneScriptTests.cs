@@ -7,7 +7,7 @@ public class SceneScriptTests
 {
 	static void Open(string scene)
 	{
-		Play.Start();
+		Play.Start(0);
 		Application.LoadLevel(scene);
 		Driver.RunFrames(2);
 	}
@@ -73,6 +73,12 @@ public class SceneScriptTests
 		Assert.Null(Get<Camera_Test>("Second Camera"));
 		Assert.Contains("You may only have one Test Camera per scene.", Driver.Log());
 		Assert.NotNull(Get<DynamiCamera>("DynamiCamera"));
+		Driver.SetAxis("Look Behind", 1);
+		Driver.RunFrames(2);
+		Assert.True(GameObject.Find("Rig Back").camera.enabled && !GameObject.Find("Rig Front").camera.enabled);
+		Driver.SetAxis("Look Behind", 0);
+		Driver.RunFrames(2);
+		Assert.True(!GameObject.Find("Rig Back").camera.enabled && GameObject.Find("Rig Front").camera.enabled);
 
 		Race("Race Test", "Key_", "C1_", "C2_");
 		Kart_Camera spectator = Get<Kart_Camera>("SpectatorCam");
