@@ -19,6 +19,8 @@
 //   rpc N NAME [ARGS]  player N sends the RPC NAME to GameData (ARGS: ints, floats, words, or
 //                      view for a scene's view id)
 //   sent               print what was sent to the other players
+//   call SCRIPT.METHOD call a method of a script on GameData that no part of the game calls yet
+//                      (Race_Host.FinishRace, the finish its clients would report)
 using System;
 using System.IO;
 using System.Linq;
@@ -82,6 +84,11 @@ public static class Program
 			case "rpc":
 				object[] values = parts.Skip(2).Select(a => int.TryParse(a, out int i) ? i : float.TryParse(a, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : a == "view" ? default(NetworkViewID) : (object)a).ToArray();
 				Network.DeliverRemoteRpc(GameData().networkView, Remote(parts[0]), parts[1], values);
+				return true;
+			case "call":
+				string[] named = rest.Split('.');
+				Component script = GameData().GetComponent(named[0]);
+				script.GetType().GetMethod(named[1]).Invoke(script, null);
 				return true;
 			case "sent":
 				foreach (string sent in Network.sentLog) Console.WriteLine("  sent " + sent);

@@ -157,7 +157,7 @@ public class Race_Host : MonoBehaviour
 			((VotingScreen)transform.GetComponent(typeof(VotingScreen))).hidden = false;
 		}
 		networkView.RPC("Countdowner", RPCMode.All, 30);
-		StartCoroutine(LevelSelectingTimer());
+		StartCoroutine("LevelSelectingTimer");
 	}
 	
 	public virtual IEnumerator LevelSelectingTimer()
@@ -236,7 +236,7 @@ public class Race_Host : MonoBehaviour
 		
 		if (Votes.Length >= RacingPlayers.Length) {
 			Debug.Log("Votes: " + Votes.Length + " RacingPlayers: " + RacingPlayers.Length);
-			StopCoroutine("Timer30");
+			StopCoroutine("LevelSelectingTimer");
 			networkView.RPC("Countdowner", RPCMode.All, 5);
 			StartCoroutine(DetermineLevel());
 		}

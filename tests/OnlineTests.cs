@@ -145,11 +145,16 @@ public class OnlineRaceHostTests
 
 		Play.Press("Key_Submit");
 		Vote();
+		// The last vote comes near the end of the 30 s vote.
+		Driver.RunSeconds(27);
 		Rpc(p, "LevelChoose", 1, 2);
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName != "Lobby", 10));
 		Assert.Contains(Network.sentLog, l => l.StartsWith("RaceSetup -> player 1 (" + Application.loadedLevelName));
 		Assert.True(Play.RunUntil(() => Get<Race_Master>(data) != null && Get<Race_Master>(data).SPRacers == host.RacingPlayers, 2));
 		Assert.Equal(RaceStyle.Online, Get<Race_Master>(data).type);
+		// With every vote in, the vote timer is stopped: the track is rolled and loaded once.
+		Driver.RunSeconds(10);
+		Assert.Single(Network.sentLog, l => l.StartsWith("LoadNetworkLevel -> All (") && !l.Contains("Lobby"));
 
 		NetworkPlayer late = Network.ConnectRemotePlayer();
 		Rpc(late, "AddRacer", 3, 0, 0, 0);
