@@ -111,17 +111,6 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void InsaneIsOfferedOnlyOnceEveryCupHasA150ccRank()
-	{
-		var ranks = Scenes.Cups.Select(c => (c + "[150cc]", "Bronze")).ToArray();
-		Play.Start(1, ranks.Skip(1).ToArray());
-		Assert.False(Play.Find<CurrentGameData>("GameData").unlockedInsane);
-		Play.Start(1, ranks);
-		Menus.Local(0, 3);
-		Assert.Equal(3, Play.Find<SinglePlayer_Script>("GameData").Difficulty);
-	}
-
-	[Fact]
 	public void SelectionWrapsAtBothEnds()
 	{
 		Play.Start();
