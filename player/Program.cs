@@ -5,6 +5,7 @@
 //   press NAME [N]     hold an axis at 1 for N frames (default 3), then release it
 //   mouse X Y          move the mouse (screen coordinates, y down)   click X Y   click there
 //   type TEXT          type text into the focused text field
+//   touch [X Y ...]    fingers held on the screen (none: lifted)    tilt X   the device's sideways tilt
 //   wait SECONDS       run the game that long    frames N    run N frames
 //   waitfor TEXT [S]   run until the screen or the log shows TEXT (at most S seconds, default 60)
 //   screen             print what the last frame drew
@@ -69,6 +70,12 @@ public static class Program
 			case "mouse": Driver.MoveMouse(Number(parts[0]), Number(parts[1])); return true;
 			case "click": Driver.Click(Number(parts[0]), Number(parts[1])); return true;
 			case "type": Driver.Type(rest); return true;
+			case "touch":
+				var fingers = new Vector2[parts.Length / 2];
+				for (int i = 0; i < fingers.Length; i++) fingers[i] = new Vector2(Number(parts[2 * i]), Number(parts[2 * i + 1]));
+				Driver.SetTouches(fingers);
+				return true;
+			case "tilt": Driver.SetTilt(new Vector3(Number(parts[0]), 0, 0)); return true;
 			case "load": Application.LoadLevel(rest); return true;
 			case "menu":
 				var menu = (Main_Menu)GameObject.Find("Menu").GetComponent(typeof(Main_Menu));

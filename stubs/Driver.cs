@@ -50,7 +50,6 @@ namespace UnityEngine
 			for (int i = 0; i < positions.Length; i++)
 				Input.touches[i] = new Touch { fingerId = i, position = new Vector2(positions[i].x, Screen.height - positions[i].y) };
 		}
-		public static void SetJoysticks(params string[] names) { Input.joysticks = names; }
 
 		public static List<string> ScreenList() { return GUI.lastFrame; }
 		public static List<string> Log() { return Debug.lines; }
