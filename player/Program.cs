@@ -17,8 +17,8 @@
 //   client             join a simulated server as a client (Client on GameData)
 //   connect            a simulated player connects; its number is printed
 //   leave N            simulated player N disconnects
-//   rpc N NAME [ARGS]  player N sends the RPC NAME to GameData (ARGS: ints, floats, words, or
-//                      view for a scene's view id)
+//   rpc N NAME [ARGS]  player N sends the RPC NAME to GameData (ARGS as the RPC's parameters take
+//                      them; view for a scene's view id)
 //   sent               print what was sent to the other players
 //   call SCRIPT.METHOD call a method of a script on GameData that no part of the game calls yet
 //                      (Race_Host.FinishRace, the finish its clients would report)
@@ -89,7 +89,10 @@ public static class Program
 			case "connect": Console.WriteLine("player " + Network.ConnectRemotePlayer() + " connected"); return true;
 			case "leave": Network.DisconnectRemotePlayer(Remote(parts[0])); return true;
 			case "rpc":
-				object[] values = parts.Skip(2).Select(a => int.TryParse(a, out int i) ? i : float.TryParse(a, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : a == "view" ? default(NetworkViewID) : (object)a).ToArray();
+				// Each word is read as the type of that parameter of the receiving method.
+				var receiver = UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>().Where(c => c.gameObject == GameData())
+					.SelectMany(c => c.GetType().GetMethods()).First(m => m.Name == parts[1] && m.IsDefined(typeof(RPC), true)).GetParameters();
+				object[] values = parts.Skip(2).Select((a, i) => a == "view" ? default(NetworkViewID) : Convert.ChangeType(a, receiver[i].ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 				Network.DeliverRemoteRpc(GameData().networkView, Remote(parts[0]), parts[1], values);
 				return true;
 			case "call":
@@ -130,7 +133,7 @@ public static class Program
 	static NetworkPlayer Remote(string number) { return Network.connections.First(p => p.ToString() == number); }
 
 	// A session hosted as the locked menu entries would start it, with the first player's choices.
-	static void Host(string[] parts)
+	public static void Host(params string[] parts)
 	{
 		GameObject data = GameData();
 		var gd = (CurrentGameData)data.GetComponent(typeof(CurrentGameData));
@@ -138,8 +141,10 @@ public static class Program
 		if (gd.currentChoices.Length == 0) gd.currentChoices = new[] { me };
 		if (parts[0] == "Tournament")
 		{
-			data.AddComponent(typeof(Client_Tournament));
-			data.AddComponent(typeof(Tournament_Server));
+			// Both sides carry the game's version, which the server checks each player against.
+			string version = ((Main_Menu)GameObject.Find("Menu").GetComponent(typeof(Main_Menu))).version;
+			((Client_Tournament)data.AddComponent(typeof(Client_Tournament))).Version = version;
+			((Tournament_Server)data.AddComponent(typeof(Tournament_Server))).Version = version;
 			return;
 		}
 		Network.InitializeServer(11, 25000, false);

@@ -18,17 +18,12 @@ static class Online
 		return Data;
 	}
 
-	// Hosting as the locked menu entry would: the server, then the host's own setup.
+	// Hosting as the start program's host command does, as the locked menu entry would.
 	public static Host StartHost(int minPlayers)
 	{
 		ToMenu();
-		Network.InitializeServer(11, 25000, false);
-		Data.AddComponent(typeof(Client));
-		var host = (Host)Data.AddComponent(typeof(Host));
-		host.Automatic = true;
-		host.MinPlayers = minPlayers;
-		host.AddHost(1, 0, 0, 0);
-		host.ResetServer();
+		Program.Host("Host", minPlayers.ToString());
+		var host = Get<Host>(Data);
 		Play.RunUntil(() => Application.loadedLevelName == "Lobby", 5);
 		return host;
 	}
@@ -127,12 +122,8 @@ public class OnlineRaceHostTests
 	public void EarlierHostRunsJoinVoteSetupAndFinish()
 	{
 		GameObject data = ToMenu();
-		Network.InitializeServer(11, 25000, false);
-		data.AddComponent(typeof(Race_Client));
-		var host = (Race_Host)data.AddComponent(typeof(Race_Host));
-		host.conscious = true;
-		host.DebugMode = true;
-		host.ResetServer();
+		Program.Host("Race_Host");
+		var host = Get<Race_Host>(data);
 		Assert.True(Play.RunUntil(() => GameObject.Find("LoadedCharacter0") != null, 5));
 
 		NetworkPlayer p = Network.ConnectRemotePlayer();
@@ -182,9 +173,8 @@ public class OnlineTournamentTests
 		Assert.Equal(Menu.TournamentMenu, menu.State);
 		Assert.True(Play.Shows("Main Server 3 / 5001"));
 
-		((Client_Tournament)data.AddComponent(typeof(Client_Tournament))).Version = "1.0";
-		var server = (Tournament_Server)data.AddComponent(typeof(Tournament_Server));
-		server.Version = "1.0";
+		Program.Host("Tournament");
+		var server = Get<Tournament_Server>(data);
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Lobby", 3));
 		Assert.Equal(2, MasterServer.hosts.Count(h => h.gameName == "Main Server"));
 
@@ -298,8 +288,8 @@ public class OnlineRuleTests
 		Assert.Equal(11, Network.sentLog.Where(l => l.StartsWith("ComePlay")).Distinct().Count());
 
 		ToMenu();
-		Data.AddComponent(typeof(Client_Tournament));
-		var server = (Tournament_Server)Data.AddComponent(typeof(Tournament_Server));
+		Program.Host("Tournament");
+		var server = Get<Tournament_Server>(Data);
 		Driver.RunFrames(1);
 		players = Enumerable.Range(0, 14).Select(i => Network.ConnectRemotePlayer()).ToArray();
 		Driver.RunFrames(1);
