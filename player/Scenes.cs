@@ -34,7 +34,7 @@ public static class Scenes
 			foreach (string track in cup) Driver.AddScene(track, RaceTrack);
 	}
 
-	static GameObject Obj(string name, Transform parent, Vector3 localPosition, params System.Type[] components)
+	internal static GameObject Obj(string name, Transform parent, Vector3 localPosition, params System.Type[] components)
 	{
 		var go = new GameObject(name);
 		go.transform.parent = parent;
@@ -43,7 +43,7 @@ public static class Scenes
 		return go;
 	}
 
-	static T Get<T>(GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
+	internal static T Get<T>(GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
 	static Texture2D Tex(string path) { return (Texture2D)Resources.Load(path, typeof(Texture2D)); }
 	static AudioClip Clip(string path) { return (AudioClip)Resources.Load(path, typeof(AudioClip)); }
 	static Transform Prefab(string name, params System.Type[] components) { return Driver.Prefab(() => Obj(name, null, Vector3.zero, components)).transform; }

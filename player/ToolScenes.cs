@@ -8,49 +8,39 @@ public static class ToolScenes
 	{
 		Driver.AddScene("Effects Test", Effects);
 		Driver.AddScene("Camera Test", Cameras);
-		Driver.AddScene("Touch Test", () => Get<kartScript>(Make("Touch Kart", Vector3.zero, typeof(Rigidbody), typeof(kartScript), typeof(mobileInput))).locked = false);
+		Driver.AddScene("Touch Test", () => Scenes.Get<kartScript>(Scenes.Obj("Touch Kart", null, Vector3.zero, typeof(Rigidbody), typeof(kartScript), typeof(mobileInput))).locked = false);
 		Driver.AddScene("Mech Base Test", MechBase);
 		Driver.AddScene("UI Test", () =>
 		{
-			Get<UITesting>(Make("Team Screen", Vector3.zero, typeof(UITesting))).ScreenType = 1;
-			Get<UITesting>(Make("Top Bar", Vector3.zero, typeof(UITesting))).ScreenType = 2;
+			Scenes.Get<UITesting>(Scenes.Obj("Team Screen", null, Vector3.zero, typeof(UITesting))).ScreenType = 1;
+			Scenes.Get<UITesting>(Scenes.Obj("Top Bar", null, Vector3.zero, typeof(UITesting))).ScreenType = 2;
 		});
 		Driver.AddScene("Track Tools Test", TrackTools);
 		Driver.AddScene("Race Test", () => RaceTest(RaceStyle.CustomRace));
 		Driver.AddScene("Time Trial Test", () => RaceTest(RaceStyle.TimeTrial));
 		Driver.AddScene("New Character Test", () =>
 		{
-			NewCharacter_Test nc = Get<NewCharacter_Test>(Make("New Character", Vector3.zero, typeof(AudioSource), typeof(NewCharacter_Test)));
+			NewCharacter_Test nc = Scenes.Get<NewCharacter_Test>(Scenes.Obj("New Character", null, Vector3.zero, typeof(AudioSource), typeof(NewCharacter_Test)));
 			nc.test = (Texture)Resources.Load("UI Textures/New Character/Icon", typeof(Texture2D));
 			nc.fanfare = (AudioClip)Resources.Load("Music & Sounds/Fanfare", typeof(AudioClip));
 		});
 	}
 
-	static GameObject Make(string name, Vector3 position, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		foreach (System.Type t in components) go.AddComponent(t);
-		return go;
-	}
-
-	static T Get<T>(GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
-
 	// The effects that no scene of the game holds.
 	static void Effects()
 	{
-		GameObject board = Make("Billboard", new Vector3(10, 0, 0), typeof(MeshRenderer), typeof(Billboard));
-		Get<Billboard>(board).board = board.renderer;
-		Get<FisheyeEffect>(Make("Fisheye Camera", new Vector3(0, 2, -10), typeof(IndieEffects), typeof(FisheyeEffect))).fishEyeShader = new Shader { name = "Indie Effects/Fisheye" };
-		GameObject dust = Make("Dust", new Vector3(12, 0, 0), typeof(ParticleEmitter), typeof(ParticleAnimator), typeof(ParticleScale));
+		GameObject board = Scenes.Obj("Billboard", null, new Vector3(10, 0, 0), typeof(MeshRenderer), typeof(Billboard));
+		Scenes.Get<Billboard>(board).board = board.renderer;
+		Scenes.Get<FisheyeEffect>(Scenes.Obj("Fisheye Camera", null, new Vector3(0, 2, -10), typeof(IndieEffects), typeof(FisheyeEffect))).fishEyeShader = new Shader { name = "Indie Effects/Fisheye" };
+		GameObject dust = Scenes.Obj("Dust", null, new Vector3(12, 0, 0), typeof(ParticleEmitter), typeof(ParticleAnimator), typeof(ParticleScale));
 		dust.transform.localScale = new Vector3(2, 2, 2);
 		dust.particleEmitter.minSize = 1;
 		dust.particleEmitter.maxSize = 2;
-		Get<ParticleAnimator>(dust).force = new Vector3(0, 1, 0);
-		ParticleScale scale = Get<ParticleScale>(dust);
+		Scenes.Get<ParticleAnimator>(dust).force = new Vector3(0, 1, 0);
+		ParticleScale scale = Scenes.Get<ParticleScale>(dust);
 		scale.isSizeControll = scale.isForceControll = true;
-		Make("Sparks", new Vector3(14, 0, 0), typeof(ParticleSystem), typeof(Particle_Destroy)).particleSystem.Play();
-		Get<Clucky_Model>(Make("Clucky Rider", new Vector3(16, 0, 0), typeof(Clucky_Model))).Clucky = Make("Clucky", new Vector3(16, 0, 0)).transform;
+		Scenes.Obj("Sparks", null, new Vector3(14, 0, 0), typeof(ParticleSystem), typeof(Particle_Destroy)).particleSystem.Play();
+		Scenes.Get<Clucky_Model>(Scenes.Obj("Clucky Rider", null, new Vector3(16, 0, 0), typeof(Clucky_Model))).Clucky = Scenes.Obj("Clucky", null, new Vector3(16, 0, 0)).transform;
 	}
 
 	// A test race on a track, run by Race_Test on the GameData kept from the main menu.
@@ -63,18 +53,18 @@ public static class ToolScenes
 	static void Cameras()
 	{
 		CameraPoint pan = new CameraPoint { StartPoint = new Vector3(0, 5, -10), EndPoint = new Vector3(20, 5, -10), EndRotation = new Vector3(0, 90, 0), TravelTime = 2 };
-		Get<Camera_Test>(Make("Main Camera", Vector3.zero, typeof(Camera_Test))).TestPan = pan;
-		Get<Camera_Test>(Make("Second Camera", Vector3.zero, typeof(Camera_Test))).TestPan = pan;
-		Make("Path Camera", Vector3.zero, typeof(DynamiCamera));
-		Camera_Control rig = Get<Camera_Control>(Make("Camera Rig", Vector3.zero, typeof(Camera_Control)));
-		rig.frontCamera = Make("Rig Front", Vector3.zero, typeof(Camera)).camera;
-		rig.backCamera = Make("Rig Back", Vector3.zero, typeof(Camera)).camera;
+		Scenes.Get<Camera_Test>(Scenes.Obj("Main Camera", null, Vector3.zero, typeof(Camera_Test))).TestPan = pan;
+		Scenes.Get<Camera_Test>(Scenes.Obj("Second Camera", null, Vector3.zero, typeof(Camera_Test))).TestPan = pan;
+		Scenes.Obj("Path Camera", null, Vector3.zero, typeof(DynamiCamera));
+		Camera_Control rig = Scenes.Get<Camera_Control>(Scenes.Obj("Camera Rig", null, Vector3.zero, typeof(Camera_Control)));
+		rig.frontCamera = Scenes.Obj("Rig Front", null, Vector3.zero, typeof(Camera)).camera;
+		rig.backCamera = Scenes.Obj("Rig Back", null, Vector3.zero, typeof(Camera)).camera;
 	}
 
 	static void MechBase()
 	{
-		Make("Mech", Vector3.zero, typeof(Rigidbody), typeof(SphereCollider), typeof(MechBase_MechScript), typeof(MechBsseMechCollisions));
-		Make("Mech Base End", new Vector3(0, 0, 3), typeof(BoxCollider)).tag = "MBEND";
+		Scenes.Obj("Mech", null, Vector3.zero, typeof(Rigidbody), typeof(SphereCollider), typeof(MechBase_MechScript), typeof(MechBsseMechCollisions));
+		Scenes.Obj("Mech Base End", null, new Vector3(0, 0, 3), typeof(BoxCollider)).tag = "MBEND";
 	}
 
 	// The track tools on a track of the game: the manager draws the track line, the points their markers.
@@ -83,9 +73,9 @@ public static class ToolScenes
 		Scenes.RaceTrack();
 		GameObject manager = GameObject.Find("Track Manager");
 		manager.AddComponent(typeof(InEngineRender));
-		foreach (PositionPoint p in Get<TrackData>(manager).PositionPoints)
+		foreach (PositionPoint p in Scenes.Get<TrackData>(manager).PositionPoints)
 			p.rep.gameObject.AddComponent(p.type == Point.Lap ? typeof(LapPointHandler) : typeof(PositionPointHandler));
-		Make("Scene View", Vector3.zero, typeof(SceneView));
+		Scenes.Obj("Scene View", null, Vector3.zero, typeof(SceneView));
 	}
 
 	// The editor's Scene view, which draws each object's gizmos every frame.

@@ -2,11 +2,11 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Driving, race progress, items, AI racers, hazards (J13 to J17) in races started from the menus, and the lobby (J19).
 public class KartTests
 {
-	static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
 	static T[] All<T>() { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 	static Vector3 Local(Transform kart) { return kart.InverseTransformDirection(kart.rigidbody.velocity); }
 	// Heading in degrees, clockwise from above, and the signed turn between two headings.

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static Online;
+using static Play;
 
 // Online play: the local peer hosts (or joins); other players are the stand-in's simulated peers.
 static class Online
@@ -74,8 +75,6 @@ static class Online
 	public static void Rpc(NetworkPlayer from, string name, params object[] args) { Network.DeliverRemoteRpc(Data.networkView, from, name, args); }
 	public static bool Sent(string rpc) { return Network.sentLog.Contains(rpc); }
 	public static void NoErrors() { Assert.DoesNotContain(Driver.Log(), l => l.Contains("Exception") || l.Contains("RPC call failed")); }
-	public static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
-	public static T Get<T>(GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
 	public static Transform OtherKart() { return GameObject.FindGameObjectsWithTag("Spectated").Select(g => g.transform).Single(t => Get<kartScript>(t) != null); }
 }
 

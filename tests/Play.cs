@@ -41,6 +41,9 @@ static class Play
 		return done();
 	}
 
+	public static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
+	public static T Get<T>(GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
+
 	public static T Find<T>(string name) where T : Component
 	{
 		GameObject go = GameObject.Find(name);
