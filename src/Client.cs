@@ -131,6 +131,7 @@ public class Client : UnityEngine.MonoBehaviour {
     gameObject.AddComponent(typeof(Race_Master));
     ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).type = RaceStyle.Online;
     this.me.rep = SpawnKart(me.Character, me.Hat, me.Kart, me.Wheel, i);
+    me.timer = null;
     // This view ID is sent in KartSpawn so that every peer binds the copy of this kart to the same
     // NetworkView.
     UnityEngine.NetworkViewID viewID = UnityEngine.Network.AllocateViewID();

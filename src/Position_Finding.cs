@@ -22,10 +22,10 @@ public class Position_Finding : MonoBehaviour
 	public virtual void Update () {
 		int count = td.PositionPoints.Length;
 		int next = (currentPos + 1) % count;
-		// The next point is passed on crossing the plane through it that faces from the last
-		// passed point toward the point after the next one.
+		// The next point is passed on crossing, within its RoadWidth of it, the plane through it that
+		// faces from the last passed point toward the point after the next one.
 		Vector3 along = td.PositionPoints[(next + 1) % count].rep.position - td.PositionPoints[currentPos].rep.position;
-		if (Vector3.Dot(transform.position - td.PositionPoints[next].rep.position, along) > 0) {
+		if (Vector3.Dot(transform.position - td.PositionPoints[next].rep.position, along) > 0 && Vector3.Distance(transform.position, td.PositionPoints[next].rep.position) <= td.PositionPoints[next].RoadWidth) {
 			currentPos = next;
 			currentTotal++;
 			if (next == 0)

@@ -280,7 +280,6 @@ public class Race_Host : MonoBehaviour
 		//game over, clients wait for results RPC and then wait for user input
 		//if given game over, reload to lobby screen and rerun setup
 			Network.RemoveRPCs( networkView.owner );			
-			networkView.RPC("LoadNetworkLevel", RPCMode.AllBuffered, "Lobby", lastLevelPrefix);
 			Ready = false;
 			rerunServer();
 		}

@@ -305,20 +305,24 @@ public class Race_Client : MonoBehaviour
 			var temp = new global::UnityScript.Lang.Array();
 			int i;
 
-			i = 0;
+			i = -1;
 			if(LoadedCharacters != null)
 			{
 				for(int j = 0; j < LoadedCharacters.Length; j++)
 				{
 					if(LoadedCharacters[j].guid != player.guid)
 						temp.Push(LoadedCharacters[j]);
+					else
+						i = j;
 				}
 			}
 
 			LoadedCharacters = (NetworkPlayer[]) temp.ToBuiltin(typeof(NetworkPlayer));
-			// i stays 0, so this destroys "LoadedCharacter0" whichever player left; the roster is
-			// filtered by guid, so every entry of that player is removed.
+			// i is the leaving player's place in the roster, which names its character; the
+			// characters after it move down a place, so names keep following the roster.
 			Destroy(GameObject.Find("LoadedCharacter" + i));
+			for(int k = i + 1; i >= 0 && k <= LoadedCharacters.Length; k++)
+				GameObject.Find("LoadedCharacter" + k).name = "LoadedCharacter" + (k - 1);
 			Debug.Log("Deleted Lobby Player");
 		}
 	}

@@ -394,6 +394,7 @@ public class Race_Master : MonoBehaviour
 				if(type == RaceStyle.TimeTrial){
 					if(currentSelection == 1){
 						//Restart Race
+						Paused = false;
 						State = Testing.Loading;
 						CancelInvoke("CheckPlayer");
 						if(type!=RaceStyle.TimeTrial)

@@ -235,6 +235,8 @@ public class Race_Test : MonoBehaviour {
 				OutLineLabel2(new Rect((float)20 + Pos.width * height0 + CharBox.width * height1 * (float)2.9f, 3 + ((bob + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), "+ " + (15 - bob), (float)2, Colour);
 			}
 			GUI.EndGroup();
+			if (im.c[0].GetInput("Submit") != 0)
+				State = Testing.NextMenu;
 		}
 		if (State == Testing.NextMenu)
 		{
@@ -318,8 +320,7 @@ public class Race_Test : MonoBehaviour {
 				else
 					GUI.DrawTexture(ButtonPosition, Normal, ScaleMode.ScaleToFit);
 			}
-			// A pause-menu choice needs both Submit and Pause to read non-zero in the same frame.
-			if (im.c[0].GetRawInput("Submit") != 0 && im.c[0].GetRawInput("Pause") != 0)
+			if (im.c[0].GetRawInput("Submit") != 0)
 			{
 				if (currentSelection == 0)
 				{
@@ -330,6 +331,7 @@ public class Race_Test : MonoBehaviour {
 				{
 					if (currentSelection == 1)
 					{
+						Paused = false;
 						Time.timeScale = (float)1;
 						State = Testing.Loading;
 						CancelInvoke("CheckPlayer");

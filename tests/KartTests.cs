@@ -98,8 +98,7 @@ public class KartTests
 		var finishedAt = rm.SPRacers.ToDictionary(r => r, r => -1f);
 		int sorted = 0;
 		bool hud = false;
-		Drive(1, -0.22f);
-		Assert.True(Play.RunUntil(() =>
+		Assert.True(Play.Drive(me.rep, () =>
 		{
 			bool live = true;
 			for (int i = 0; i < rm.SPRacers.Length; i++)
@@ -134,15 +133,19 @@ public class KartTests
 		Race_Master rm = Race(2);
 		Transform kart = rm.SPRacers[0].rep;
 		var pf = Get<Position_Finding>(kart);
-		Drive(1, -0.22f);
-		Assert.True(Play.RunUntil(() => pf.currentTotal == 2, 10));
+		Assert.True(Play.Drive(kart, () => pf.currentTotal == 2, 10));
 		// Back over points 2 and 1, then forward over them again.
 		Drive(-1, -0.22f);
 		Assert.True(Play.RunUntil(() => Vector3.Dot(kart.position - Point(1), Point(2) - Point(0)) < -5, 10));
-		Drive(1, -0.22f);
-		Assert.True(Play.RunUntil(() => pf.currentTotal != 2, 15));
+		Assert.True(Play.Drive(kart, () => pf.currentTotal != 2, 15));
 		Assert.Equal(3, pf.currentTotal);
 		Assert.True(Vector3.Dot(kart.position - Point(3), Point(4) - Point(2)) > 0);
+
+		// Off the road, past the next points' lines but far from them, nothing counts.
+		Drive(0, 0);
+		Place(kart, Point(5) * 1.5f, kart.forward);
+		Driver.RunFrames(3);
+		Assert.Equal(3, pf.currentTotal);
 	}
 
 	[Fact]
@@ -227,7 +230,7 @@ public class KartTests
 		Driver.SetAxis("Key_Item", 0);
 		Driver.RunFrames(2);
 		Assert.Null(hazard.transform.parent);
-		Place(victim, hazard.transform.position - me.forward * 3, me.forward);
+		Place(victim, hazard.transform.position - me.forward, me.forward);
 		Assert.True(SpinsOut(victim, 1));
 		Assert.False(hazard.collider.enabled);
 
@@ -327,8 +330,7 @@ public class KartTests
 		Transform kart = rm.SPRacers[0].rep;
 		var ks = Get<kartScript>(kart);
 		var pf = Get<Position_Finding>(kart);
-		Drive(1, -0.22f);
-		Assert.True(Play.RunUntil(() => pf.currentPos == 3, 15));
+		Assert.True(Play.Drive(kart, () => pf.currentPos == 3, 15));
 
 		// Down into the pit: back on the last point passed, facing the next.
 		kart.position += Vector3.down * 30;

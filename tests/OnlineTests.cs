@@ -111,6 +111,18 @@ public class OnlineHostTests
 		Assert.True(Play.RunUntil(() => Sent("FinishClient -> All ()"), 61));
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Lobby", 17));
 		Assert.Equal(2, host.RacingPlayers.Length);
+
+		// The next race's finisher gets the results too.
+		Vote();
+		Rpc(p, "LevelChoose", 1, 2);
+		Assert.True(Play.RunUntil(() => Application.loadedLevelName != "Lobby", 10));
+		Rpc(p, "KartSpawn", default(NetworkViewID), 2, 1, 0, 0, 1);
+		Rpc(p, "ReadyToRace");
+		Assert.True(Play.RunUntil(() => host.State == Phase.Racing, 20));
+		mine = Get<Client>(Data).me.rep;
+		Assert.True(Play.RunUntil(() => !Get<kartScript>(mine).locked, 5));
+		Laps(3, at => mine.position = at);
+		Assert.True(Play.RunUntil(() => Play.Shows("GrandPrix Positions/Backing"), 1));
 		NoErrors();
 	}
 }
@@ -125,13 +137,19 @@ public class OnlineRaceHostTests
 		var host = Get<Race_Host>(data);
 		Assert.True(Play.RunUntil(() => GameObject.Find("LoadedCharacter0") != null, 5));
 
+		// A watcher's lobby character goes when it leaves; the others stay.
+		NetworkPlayer watcher = Network.ConnectRemotePlayer();
+		Rpc(watcher, "SpawnMe_Lobby", 3, 0);
 		NetworkPlayer p = Network.ConnectRemotePlayer();
 		Rpc(p, "AddRacer", 2, 1, 0, 0);
 		Rpc(p, "SpawnMe_Lobby", 2, 1);
 		Driver.RunFrames(1);
+		GameObject mine = GameObject.Find("LoadedCharacter0"), theirs = GameObject.Find("LoadedCharacter2");
+		Network.DisconnectRemotePlayer(watcher);
+		Driver.RunFrames(1);
+		Assert.Equal(new[] { mine, theirs, null }, new[] { 0, 1, 2 }.Select(i => GameObject.Find("LoadedCharacter" + i)));
 		Assert.Equal(new[] { 1, 2 }, host.RacingPlayers.Select(r => r.Character));
-		Assert.True(Sent("YoureRacing -> player 1 ()"));
-		Assert.NotNull(GameObject.Find("LoadedCharacter1"));
+		Assert.True(Sent("YoureRacing -> player " + p + " ()"));
 
 		Play.Press("Key_Submit");
 		Vote();
@@ -139,7 +157,7 @@ public class OnlineRaceHostTests
 		Driver.RunSeconds(27);
 		Rpc(p, "LevelChoose", 1, 2);
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName != "Lobby", 10));
-		Assert.Contains(Network.sentLog, l => l.StartsWith("RaceSetup -> player 1 (" + Application.loadedLevelName));
+		Assert.Contains(Network.sentLog, l => l.StartsWith("RaceSetup -> player " + p + " (" + Application.loadedLevelName));
 		Assert.True(Play.RunUntil(() => Get<Race_Master>(data) != null && Get<Race_Master>(data).SPRacers == host.RacingPlayers, 2));
 		Assert.Equal(RaceStyle.Online, Get<Race_Master>(data).type);
 		// With every vote in, the vote timer is stopped: the track is rolled and loaded once.
@@ -150,10 +168,12 @@ public class OnlineRaceHostTests
 		Rpc(late, "AddRacer", 3, 0, 0, 0);
 		Assert.Equal(late, host.WaitingRacers.Single().networkRep);
 
+		int sent = Network.sentLog.Count;
 		host.FinishRace();
 		host.FinishRace();
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Lobby", 3));
 		Assert.Equal(Phase.Lobby, host.State);
+		Assert.Single(Network.sentLog.Skip(sent), l => l.StartsWith("LoadNetworkLevel") && l.Contains("Lobby"));
 		NoErrors();
 	}
 }

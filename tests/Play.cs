@@ -41,6 +41,20 @@ static class Play
 		return done();
 	}
 
+	// Full throttle, steering at the next position point as a player holding the road would.
+	public static bool Drive(Transform kart, Func<bool> done, float seconds)
+	{
+		var pf = Get<Position_Finding>(kart);
+		var td = Find<TrackData>("Track Manager");
+		Driver.SetAxis("Key_Throttle", 1);
+		return RunUntil(() =>
+		{
+			Vector3 to = td.PositionPoints[(pf.currentPos + 1) % td.PositionPoints.Length].rep.position - kart.position;
+			Driver.SetAxis("Key_Horizontal", Mathf.Clamp(Vector3.Angle(kart.forward, to) * Mathf.Sign(Vector3.Cross(kart.forward, to).y) / 20, -1, 1));
+			return done();
+		}, seconds);
+	}
+
 	public static T Get<T>(Component c) where T : Component { return (T)c.GetComponent(typeof(T)); }
 	public static T Get<T>(GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
 

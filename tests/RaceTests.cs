@@ -12,9 +12,7 @@ public class TimeTrialTests
 		Assert.Single(rm.SPRacers);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Crate"));
 		Assert.Equal(3, ((kartItem)rm.SPRacers[0].rep.GetComponent(typeof(kartItem))).heldPowerUp);
-		Driver.SetAxis("Key_Throttle", 1);
-		Driver.SetAxis("Key_Horizontal", -0.22f);
-		Assert.True(Play.RunUntil(() => Play.Shows("New Best Time!!!"), 120));
+		Assert.True(Play.Drive(rm.SPRacers[0].rep, () => Play.Shows("New Best Time!!!"), 120));
 		string saved = PlayerPrefs.GetString("Meadow Loop");
 		Timer time = rm.OverallTimer;
 		Assert.Equal(time.Minute + ":" + time.Second + ":" + time.milliSecond, saved);
@@ -53,7 +51,7 @@ public class PauseTests
 		Play.Press("Key_Pause");
 		Pick(1);
 		Assert.True(Play.RunUntil(() => Play.Find<SinglePlayer_Script>("GameData").totalRaces == 1, 5));
-		Assert.True(Play.RunUntil(() => Play.Shows("Lap 1/3"), 30));
+		Assert.True(Play.RunUntil(() => rm.State == Testing.RaceGUI && Time.timeScale == 1, 30));
 
 		Play.Press("Key_Pause");
 		Pick(3);

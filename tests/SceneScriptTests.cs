@@ -124,6 +124,15 @@ public class SceneScriptTests
 		Driver.RunSeconds(1.5f);
 		Assert.Equal(3, ((kartItem)race.SPRacers[0].rep.GetComponent(typeof(kartItem))).heldPowerUp);
 		Assert.True(Play.Shows("\"" + race.OverallTimer + "\"") && race.OverallTimer.Second >= 1);
+
+		// Pause and Resume with Submit; the finish's scoreboard moves on to the next-race menu with Submit.
+		Play.Press("Key_Pause");
+		Assert.Equal(0, Time.timeScale);
+		Play.Press("Key_Submit");
+		Assert.True(Time.timeScale == 1 && !Play.Shows("Next Menu/Resume"));
+		Assert.True(Play.Drive(race.SPRacers[0].rep, () => race.State == Testing.ScoreBoard, 90));
+		Play.Press("Key_Submit");
+		Assert.True(Play.Shows("Next Menu/Restart_Sel"));
 	}
 
 	[Fact]
