@@ -3,12 +3,14 @@
 // argument, or from standard input. Commands, one a line ('#' starts a comment):
 //   axis NAME VALUE    set an input axis        release NAME    set it back to 0
 //   press NAME [N]     hold an axis at 1 for N frames (default 3), then release it
+//                      (an axis name may hold spaces: the value or N is the last word)
 //   mouse X Y          move the mouse (screen coordinates, y down)   click X Y   click there
 //   type TEXT          type text into the focused text field
 //   touch [X Y ...]    fingers held on the screen (none: lifted)    tilt X   the device's sideways tilt
 //   wait SECONDS       run the game that long    frames N    run N frames
 //   waitfor TEXT [S]   run until the screen or the log shows TEXT (at most S seconds, default 60)
-//   screen             print what the last frame drew
+//   screen             print what the last frame drew, then each enabled camera
+//   show NAME          print each object of that name: its pose and each component's state
 //   load SCENE         load a scene by name (the test tools' scenes are loaded this way)
 // Online play is locked in the game's menu; these commands start it as the menu entries would, on
 // the stand-in's in-process network, whose other players are simulated:
@@ -17,9 +19,14 @@
 //   client             join a simulated server as a client (Client on GameData)
 //   connect            a simulated player connects; its number is printed
 //   leave N            simulated player N disconnects
-//   rpc N NAME [ARGS]  player N sends the RPC NAME to GameData (ARGS as the RPC's parameters take
-//                      them; view for a scene's view id)
+//   rpc N NAME [ARGS]  player N sends the RPC NAME to GameData, or else to the object whose view
+//                      player N owns (ARGS as the RPC's parameters take them: "quoted" text,
+//                      x,y,z vectors, x,y,z Euler angles or x,y,z,w for rotations, view for a
+//                      new view id of player N's)
 //   sent               print what was sent to the other players
+//   register NAME PLAYERS LIMIT
+//                      a simulated remote host registers on the master server, of the kind the
+//                      game asks for, with that many players and that player limit
 //   call SCRIPT.METHOD call a method of a script on GameData that no part of the game calls yet
 //                      (Race_Host.FinishRace, the finish its clients would report)
 using System;
@@ -58,14 +65,19 @@ public static class Program
 		string[] words = line.Split(' ', 2);
 		string rest = words.Length > 1 ? words[1] : "";
 		string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		// An axis name may hold spaces; the value, or press's frame count, is the last word.
+		int last = rest.LastIndexOf(' ');
+		string axis = last > 0 ? rest.Substring(0, last) : rest;
 		switch (words[0])
 		{
-			case "axis": Driver.SetAxis(parts[0], Number(parts[1])); return true;
-			case "release": Driver.SetAxis(parts[0], 0); return true;
+			case "axis": Driver.SetAxis(axis, Number(parts[parts.Length - 1])); return true;
+			case "release": Driver.SetAxis(rest, 0); return true;
 			case "press":
-				Driver.SetAxis(parts[0], 1);
-				Driver.RunFrames(parts.Length > 1 ? int.Parse(parts[1]) : 3);
-				Driver.SetAxis(parts[0], 0);
+				int frames;
+				if (!int.TryParse(parts[parts.Length - 1], out frames) || parts.Length == 1) { axis = rest; frames = 3; }
+				Driver.SetAxis(axis, 1);
+				Driver.RunFrames(frames);
+				Driver.SetAxis(axis, 0);
 				return true;
 			case "mouse": Driver.MoveMouse(Number(parts[0]), Number(parts[1])); return true;
 			case "click": Driver.Click(Number(parts[0]), Number(parts[1])); return true;
@@ -83,18 +95,14 @@ public static class Program
 				return true;
 			case "host": Host(parts); return true;
 			case "client":
+				Choices();
 				Network.BecomeClient();
 				GameData().AddComponent(typeof(Client));
 				return true;
 			case "connect": Console.WriteLine("player " + Network.ConnectRemotePlayer() + " connected"); return true;
 			case "leave": Network.DisconnectRemotePlayer(Remote(parts[0])); return true;
-			case "rpc":
-				// Each word is read as the type of that parameter of the receiving method.
-				var receiver = UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>().Where(c => c.gameObject == GameData())
-					.SelectMany(c => c.GetType().GetMethods()).First(m => m.Name == parts[1] && m.IsDefined(typeof(RPC), true)).GetParameters();
-				object[] values = parts.Skip(2).Select((a, i) => a == "view" ? default(NetworkViewID) : Convert.ChangeType(a, receiver[i].ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-				Network.DeliverRemoteRpc(GameData().networkView, Remote(parts[0]), parts[1], values);
-				return true;
+			case "rpc": return Rpc(rest);
+			case "register": Driver.RegisterRemoteHost(axis.Substring(0, axis.LastIndexOf(' ')), int.Parse(parts[parts.Length - 2]), int.Parse(parts[parts.Length - 1])); return true;
 			case "call":
 				string[] named = rest.Split('.');
 				Component script = GameData().GetComponent(named[0]);
@@ -108,6 +116,13 @@ public static class Program
 			case "screen":
 				Console.WriteLine("--- screen at frame " + Driver.Frame + ", " + Application.loadedLevelName);
 				foreach (string draw in Driver.ScreenList()) Console.WriteLine("  " + draw);
+				foreach (Camera cam in UnityEngine.Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).OrderBy(c => c.depth))
+					Console.WriteLine("  Camera " + cam.name + " viewport " + string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.##},{1:0.##} {2:0.##}x{3:0.##})", cam.rect.x, cam.rect.y, cam.rect.width, cam.rect.height) + " at " + cam.transform.position + " facing " + cam.transform.forward);
+				return true;
+			case "show":
+				var shown = Driver.Show(rest);
+				if (shown.Count == 0) Console.WriteLine("no object is named " + rest);
+				foreach (string state in shown) Console.WriteLine(state);
 				return true;
 			case "waitfor":
 				string text = rest;
@@ -132,13 +147,55 @@ public static class Program
 
 	static NetworkPlayer Remote(string number) { return Network.connections.First(p => p.ToString() == number); }
 
+	// Player N's RPC goes to GameData's scripts, or else to the object whose view player N owns; each
+	// argument is read as the type of that parameter of the receiving method.
+	static bool Rpc(string rest)
+	{
+		string[] args = System.Text.RegularExpressions.Regex.Matches(rest, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
+		if (args.Length < 2 || !Network.connections.Any(p => p.ToString() == args[0])) { Console.WriteLine("no player " + (args.Length > 0 ? args[0] : "") + " is connected"); return false; }
+		NetworkPlayer from = Remote(args[0]);
+		Func<GameObject, System.Reflection.MethodInfo> receiver = go => UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
+			.Where(c => c.gameObject == go).SelectMany(c => c.GetType().GetMethods()).FirstOrDefault(m => m.Name == args[1] && m.IsDefined(typeof(RPC), true));
+		NetworkView view = new[] { GameData().networkView }.Concat(UnityEngine.Object.FindObjectsOfType(typeof(NetworkView)).Cast<NetworkView>().Where(v => v.owner == from))
+			.FirstOrDefault(v => v != null && receiver(v.gameObject) != null);
+		if (view == null) { Console.WriteLine("no script receives the RPC " + args[1] + " from player " + from); return false; }
+		var parameters = receiver(view.gameObject).GetParameters();
+		var values = new object[args.Length - 2];
+		for (int i = 0; i < values.Length; i++)
+		{
+			System.Type type = i < parameters.Length ? parameters[i].ParameterType : typeof(string);
+			float[] n = type == typeof(Vector3) || type == typeof(Quaternion) ? args[i + 2].Split(',').Select(s => float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray() : null;
+			try
+			{
+				if (type == typeof(NetworkViewID) && args[i + 2] == "view") values[i] = Network.AllocateRemoteViewID(from);
+				else if (type == typeof(Vector3) && n.Length == 3 && !n.Contains(float.NaN)) values[i] = new Vector3(n[0], n[1], n[2]);
+				else if (type == typeof(Quaternion) && n.Length == 3 && !n.Contains(float.NaN)) values[i] = Quaternion.Euler(n[0], n[1], n[2]);
+				else if (type == typeof(Quaternion) && n.Length == 4 && !n.Contains(float.NaN)) values[i] = new Quaternion(n[0], n[1], n[2], n[3]);
+				else values[i] = Convert.ChangeType(args[i + 2], type, System.Globalization.CultureInfo.InvariantCulture);
+			}
+			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+			{
+				Console.WriteLine("argument " + (i + 1) + " of " + args[1] + " is not a " + type.Name + ": " + args[i + 2]);
+				return false;
+			}
+		}
+		Network.DeliverRemoteRpc(view, from, args[1], values);
+		return true;
+	}
+
+	// The first player's choices, the first of each unless a character select has made them.
+	static LoadOut Choices()
+	{
+		var gd = (CurrentGameData)GameData().GetComponent(typeof(CurrentGameData));
+		if (gd.currentChoices.Length == 0) gd.currentChoices = new[] { new LoadOut() };
+		return gd.currentChoices[0];
+	}
+
 	// A session hosted as the locked menu entries would start it, with the first player's choices.
 	public static void Host(params string[] parts)
 	{
 		GameObject data = GameData();
-		var gd = (CurrentGameData)data.GetComponent(typeof(CurrentGameData));
-		LoadOut me = gd.currentChoices.Length > 0 ? gd.currentChoices[0] : new LoadOut();
-		if (gd.currentChoices.Length == 0) gd.currentChoices = new[] { me };
+		LoadOut me = Choices();
 		if (parts[0] == "Tournament")
 		{
 			// Both sides carry the game's version, which the server checks each player against.

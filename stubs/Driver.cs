@@ -1,7 +1,9 @@
 // Engine stand-in extra: the driver through which the start program and the tests run the game on
 // the stand-in (reset, scenes and assets, frames, input, and what the frame drew).
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -51,7 +53,67 @@ namespace UnityEngine
 				Input.touches[i] = new Touch { fingerId = i, position = new Vector2(positions[i].x, Screen.height - positions[i].y) };
 		}
 
+		public static void RegisterRemoteHost(string name, int players, int limit)
+		{
+			MasterServer.hosts.Add(new HostData { gameName = name, connectedPlayers = players, playerLimit = limit });
+		}
+
 		public static List<string> ScreenList() { return GUI.lastFrame; }
 		public static List<string> Log() { return Debug.lines; }
+
+		// Each object of that name: its pose, then each component with the state it keeps.
+		public static List<string> Show(string name)
+		{
+			var lines = new List<string>();
+			foreach (GameObject go in World.Objects())
+			{
+				if (go.name != name) continue;
+				Transform t = go.transform;
+				lines.Add(name + " at " + Text(t.position) + " rotation " + Text(t.eulerAngles) + " scale " + Text(t.localScale));
+				foreach (Component c in go.components)
+					if (!(c is Transform) && !c.destroyed) lines.Add("  " + c.GetType().Name + ": " + string.Join(", ", State(c)));
+			}
+			return lines;
+		}
+
+		static IEnumerable<string> State(Component c)
+		{
+			var flags = BindingFlags.Public | BindingFlags.Instance;
+			var state = new List<string>();
+			if (c is Behaviour) state.Add("enabled=" + ((Behaviour)c).enabled);
+			// The members that the script or engine part declares itself, not those every component has.
+			for (Type t = c.GetType(); t != typeof(Behaviour) && t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(flags | BindingFlags.DeclaredOnly)) state.Add(f.Name + "=" + Text(f.GetValue(c)));
+				foreach (PropertyInfo p in t.GetProperties(flags | BindingFlags.DeclaredOnly))
+					if (p.CanRead && p.GetIndexParameters().Length == 0 && p.Name != "material") state.Add(p.Name + "=" + Text(p.GetValue(c)));
+			}
+			if (c is Renderer)
+			{
+				Material m = ((Renderer)c).material;
+				state.Add("material colour=" + m.color + " texture=" + Text(m.mainTexture));
+				foreach (var p in m.properties) state.Add(p.Key + "=" + Text(p.Value));
+			}
+			if (c is Animator) foreach (var p in ((Animator)c).parameters) state.Add(p.Key + "=" + Text(p.Value));
+			return state;
+		}
+
+		static string Text(object v)
+		{
+			if (v == null || v is Object && (Object)v == null) return "null";
+			if (v is Object) return ((Object)v).name;
+			if (v is string) return "\"" + v + "\"";
+			var inv = System.Globalization.CultureInfo.InvariantCulture;
+			if (v is Vector2) return string.Format(inv, "({0:0.###}, {1:0.###})", ((Vector2)v).x, ((Vector2)v).y);
+			if (v is Vector3) return string.Format(inv, "({0:0.###}, {1:0.###}, {2:0.###})", ((Vector3)v).x, ((Vector3)v).y, ((Vector3)v).z);
+			if (v is IFormattable) return ((IFormattable)v).ToString(null, inv);
+			if (v is IEnumerable)
+			{
+				var items = new List<string>();
+				foreach (object item in (IEnumerable)v) items.Add(Text(item));
+				return "[" + string.Join(" ", items) + "]";
+			}
+			return v.ToString();
+		}
 	}
 }

@@ -131,6 +131,8 @@ namespace UnityEngine
 			return p;
 		}
 
+		public static NetworkViewID AllocateRemoteViewID(NetworkPlayer owner) { return new NetworkViewID { id = nextViewID++, owner = owner }; }
+
 		public static void DisconnectRemotePlayer(NetworkPlayer p)
 		{
 			if (isClient) EndSession(NetworkDisconnection.LostConnection);
@@ -213,7 +215,8 @@ namespace UnityEngine
 
 	public static class MasterServer
 	{
-		// Stand-in extra: the hosts the in-process master server knows; the driver may add remote ones.
+		// Stand-in extra: the hosts the in-process master server knows; the driver may add remote ones,
+		// which have no game type of their own and so are of whatever kind a request asks for.
 		public static List<HostData> hosts = new List<HostData>();
 		static HostData registered;
 		static HostData[] received = new HostData[0];
@@ -235,7 +238,7 @@ namespace UnityEngine
 		public static void RequestHostList(string gameTypeName)
 		{
 			if (registered != null) { registered.connectedPlayers = Network.remotes.Count + 1; registered.playerLimit = Network.maxConnections + 1; }
-			received = hosts.FindAll(h => h.gameType == gameTypeName).ToArray();
+			received = hosts.FindAll(h => (h.gameType ?? gameTypeName) == gameTypeName).ToArray();
 		}
 
 		public static HostData[] PollHostList() { return received; }

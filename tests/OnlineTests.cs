@@ -9,11 +9,11 @@ static class Online
 {
 	public static GameObject Data { get { return GameObject.Find("GameData"); } }
 
-	// The menu, keyboard joined, a racer picked; with hosts on the master server it starts at the intro.
-	public static GameObject ToMenu(params HostData[] hosts)
+	// The menu, keyboard joined, a racer picked; with a remote host on the master server it starts at the intro.
+	public static GameObject ToMenu(string remoteHost = null)
 	{
-		Play.Start(hosts.Length > 0 ? 0 : 1);
-		MasterServer.hosts.AddRange(hosts);
+		Play.Start(remoteHost != null ? 0 : 1);
+		if (remoteHost != null) Driver.RegisterRemoteHost(remoteHost, 3, 5001);
 		Menus.Join();
 		Get<CurrentGameData>(Data).currentChoices = new[] { new LoadOut { character = 1 } };
 		return Data;
@@ -183,7 +183,7 @@ public class OnlineTournamentTests
 	[Fact]
 	public void TournamentListsHostsChecksVersionsAndTakesRacers()
 	{
-		GameObject data = ToMenu(new HostData { gameType = "YogscartTournament", gameName = "Main Server", connectedPlayers = 3, playerLimit = 5001 });
+		GameObject data = ToMenu("Main Server");
 		var menu = Play.Find<Main_Menu>("Menu");
 		menu.StartCoroutine(menu.ChangeState(Menu.Multiplayer));
 		Driver.RunSeconds(2.1f);
