@@ -233,7 +233,8 @@ public static class Scenes
 
 	static void Lobby()
 	{
-		GameObject cam = Obj("Lobby Camera", null, new Vector3(-36, 5, -35), typeof(Camera), typeof(AudioListener));
+		// The camera starts above and behind the first room and eases in to it.
+		GameObject cam = Obj("Lobby Camera", null, new Vector3(-36, 15, -55), typeof(Camera), typeof(AudioListener));
 		var rooms = new Transform[3];
 		for (int i = 0; i < rooms.Length; i++)
 		{
@@ -318,8 +319,9 @@ public static class Scenes
 		Get<BoxCollider>(pad).size = new Vector3(12, 2, 3);
 		Get<BoxCollider>(pad).isTrigger = true;
 
-		GameObject pit = Obj("DeathCatch", null, new Vector3(0, -30, 0), typeof(BoxCollider));
-		Get<BoxCollider>(pit).size = new Vector3(400, 10, 300);
+		// The infield, at road level and clear of the road: a kart that leaves the road inward drives into it.
+		GameObject pit = Obj("DeathCatch", null, Vector3.zero, typeof(BoxCollider));
+		Get<BoxCollider>(pit).size = new Vector3(64, 4, 64);
 		Get<BoxCollider>(pit).isTrigger = true;
 
 		// A barrier along the outside of segment 1, beyond the road's edge.

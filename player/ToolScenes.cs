@@ -18,6 +18,13 @@ public static class ToolScenes
 		Driver.AddScene("Track Tools Test", TrackTools);
 		Driver.AddScene("Race Test", () => RaceTest(RaceStyle.CustomRace));
 		Driver.AddScene("Time Trial Test", () => RaceTest(RaceStyle.TimeTrial));
+		// The fanfare popup reads player 1's Submit and Cancel, so load it from the menu with a controller joined.
+		Driver.AddScene("New Character Fanfare", () =>
+		{
+			NewCharacter nc = Scenes.Get<NewCharacter>(Scenes.Obj("New Character", null, Vector3.zero, typeof(AudioSource), typeof(NewCharacter)));
+			nc.test = (Texture)Resources.Load("UI Textures/New Character/Icon", typeof(Texture2D));
+			nc.fanfare = (AudioClip)Resources.Load("Music & Sounds/Fanfare", typeof(AudioClip));
+		});
 		Driver.AddScene("New Character Test", () =>
 		{
 			NewCharacter_Test nc = Scenes.Get<NewCharacter_Test>(Scenes.Obj("New Character", null, Vector3.zero, typeof(AudioSource), typeof(NewCharacter_Test)));
@@ -39,7 +46,20 @@ public static class ToolScenes
 		Scenes.Get<ParticleAnimator>(dust).force = new Vector3(0, 1, 0);
 		ParticleScale scale = Scenes.Get<ParticleScale>(dust);
 		scale.isSizeControll = scale.isForceControll = true;
-		Scenes.Obj("Sparks", null, new Vector3(14, 0, 0), typeof(ParticleSystem), typeof(Particle_Destroy)).particleSystem.Play();
+		ParticleSystem sparks = Scenes.Obj("Sparks", null, new Vector3(14, 0, 0), typeof(ParticleSystem), typeof(Particle_Destroy)).particleSystem;
+		sparks.loop = false;
+		sparks.duration = 1;
+		sparks.Play();
+		// Clucky's egg: a holder with the egg ahead of it, so that the egg flies off away from it.
+		Transform egg = Driver.Prefab(() =>
+		{
+			GameObject holder = Scenes.Obj("Egg Holder", null, Vector3.zero);
+			Scenes.Obj("Egg", holder.transform, Vector3.forward, typeof(SphereCollider), typeof(MeshRenderer), typeof(Egg));
+			return holder;
+		}).transform;
+		GameObject launcher = Scenes.Obj("Clucky Launcher", null, new Vector3(18, 0, 0));
+		launcher.transform.rotation = Quaternion.Euler(0, 90, 0);
+		((Clucky_FireEgg)launcher.AddComponent(typeof(Clucky_FireEgg))).egg = egg;
 		Scenes.Get<Clucky_Model>(Scenes.Obj("Clucky Rider", null, new Vector3(16, 0, 0), typeof(Clucky_Model))).Clucky = Scenes.Obj("Clucky", null, new Vector3(16, 0, 0)).transform;
 	}
 

@@ -22,24 +22,29 @@ public class NewCharacter : MonoBehaviour
     
     /// <summary>
     /// Fanfare plays, then after half a second the icon grows to MaxPercent and shrinks back to
-    /// NormalPercent; only then is Done set.
+    /// NormalPercent; only then is Done set. The game is paused meanwhile, so the wait and the
+    /// growth run on real time.
     /// </summary>
     public virtual IEnumerator NewIcon()
     {
         audio.clip = fanfare;
         audio.Play();
-        yield return new WaitForSeconds(0.5f);
+        float last = Time.realtimeSinceStartup + 0.5f;
+        while (Time.realtimeSinceStartup < last)
+            yield return null;
 
         while (newiconPercent <= MaxPercent)
         {
             // Grows by a quarter of screen width per second, so 0 to 0.3 takes about 1.2 s.
-            newiconPercent += Time.deltaTime / 4;
+            newiconPercent += (Time.realtimeSinceStartup - last) / 4;
+            last = Time.realtimeSinceStartup;
             yield return null;
         }
         while (newiconPercent >= NormalPercent)
         {
             // Shrinks by 0.2 per second, so 0.3 to 0.25 takes about 0.25 s.
-            newiconPercent -= Time.deltaTime / 5;
+            newiconPercent -= (Time.realtimeSinceStartup - last) / 5;
+            last = Time.realtimeSinceStartup;
             yield return null;
         }
 

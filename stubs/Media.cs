@@ -94,11 +94,16 @@ namespace UnityEngine
 		public Rect pixelInset;
 	}
 
+	// As in the engine, a system that does not loop stops by itself once its duration has run.
 	public class ParticleSystem : Component
 	{
-		public bool isStopped = true;
-		public void Play() { isStopped = false; }
-		public void Stop() { isStopped = true; }
+		public float duration = 5;
+		public bool loop = true;
+		bool playing;
+		float started;
+		public bool isStopped { get { return !playing || !loop && Time.time - started >= duration; } }
+		public void Play() { playing = true; started = Time.time; }
+		public void Stop() { playing = false; }
 	}
 
 	public class ParticleEmitter : Component

@@ -91,6 +91,13 @@ namespace UnityEngine
 			object mapped;
 			if (value is Object) return map.TryGetValue(value, out mapped) ? mapped : value;
 			if (depth > 8) return value;
+			// A table (an animator's parameters) is the copy's own, holding the original's values.
+			if (value is IDictionary)
+			{
+				var table = (IDictionary)Activator.CreateInstance(value.GetType());
+				foreach (DictionaryEntry e in (IDictionary)value) table[e.Key] = Copy(e.Value, map, depth + 1);
+				return table;
+			}
 			if (value is System.Array)
 			{
 				var array = (System.Array)((System.Array)value).Clone();

@@ -332,11 +332,12 @@ public class KartTests
 		var pf = Get<Position_Finding>(kart);
 		Assert.True(Play.Drive(kart, () => pf.currentPos == 3, 15));
 
-		// Down into the pit: back on the last point passed, facing the next.
-		kart.position += Vector3.down * 30;
-		Assert.True(Play.RunUntil(() => ks.ExpectedSpeed < 0.5f, 0.1f));
+		// Off the road into the infield: back on the last point passed, facing the next.
+		Drive(1, -0.5f);
+		Assert.True(Play.RunUntil(() => ks.ExpectedSpeed < 0.5f, 5));
+		int last = pf.currentPos;
 		Driver.RunSeconds(0.8f);
-		Assert.True((kart.position - Point(3)).magnitude < 1 && Vector3.Angle(kart.forward, Point(4) - Point(3)) < 5);
+		Assert.True((kart.position - Point(last)).magnitude < 1 && Vector3.Angle(kart.forward, Point(last + 1) - Point(last)) < 5);
 
 		// Into the cannon: locked and carried to its target.
 		Transform cannon = GameObject.Find("Cannon").transform;
@@ -361,6 +362,9 @@ public class KartTests
 		float start = Time.time;
 		var lh = Play.Find<LobbyHandler>("Lobby");
 		Assert.NotNull(lh.gd);
+		float away = (lh.lobbyCamera.position - lh.Rooms[0].position).magnitude;
+		Driver.RunSeconds(0.2f);
+		Assert.InRange((lh.lobbyCamera.position - lh.Rooms[0].position).magnitude, 1, away - 1);
 		lh.currentRoom = 2;
 		Driver.RunSeconds(0.2f);
 		Assert.InRange((lh.lobbyCamera.position - lh.Rooms[2].position).magnitude, 5, 50);

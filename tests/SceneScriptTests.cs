@@ -37,12 +37,16 @@ public class SceneScriptTests
 		ParticleEmitter dust = Get<ParticleEmitter>("Dust");
 		Assert.Equal(new[] { 2f, 4f, 2f }, new[] { dust.minSize, dust.maxSize, Get<ParticleAnimator>("Dust").force.y });
 		dust.transform.localScale = new Vector3(3, 3, 3);
-		Get<ParticleSystem>("Sparks").Stop();
 		Driver.RunFrames(1);
 		Assert.Equal(3f, dust.minSize, 4);
+		// The sparks do not loop: they stop once their duration has run, and their object goes.
 		Assert.Null(GameObject.Find("Sparks"));
 		Vector3 rider = GameObject.Find("Clucky Rider").transform.position;
 		Assert.True((GameObject.Find("Clucky").transform.position - rider - new Vector3(1.5f, 0.5f, 0)).magnitude < 0.2f);
+		// Clucky's egg flies off the way the launcher faces, and is gone after its 15 s.
+		Transform egg = ((Egg)Object.FindObjectsOfType(typeof(Egg)).Single()).transform;
+		Assert.True(egg.parent == null && egg.position.x > 18 + 9);
+		Assert.True(Play.RunUntil(() => egg == null, 15));
 	}
 
 	[Fact]
@@ -59,6 +63,9 @@ public class SceneScriptTests
 		Assert.True(Quaternion.Angle(Get<Transform>("Stage Light").rotation, Quaternion.identity) > 5);
 		Animator ani = ((kartAnimation)((kartInput)Object.FindObjectsOfType(typeof(kartInput))[0]).GetComponent(typeof(kartAnimation))).ani;
 		Assert.True(ani.GetBool("Drift") && ani.GetFloat("Steer") == -1 && !ani.GetBool("Item"));
+		// Each kart's figure has its own parameters, also among figures of one character.
+		Assert.Contains(Object.FindObjectsOfType(typeof(kartAnimation)).Select(k => ((kartAnimation)k).ani).Where(a => a != ani && a.name == ani.name),
+			a => !a.GetBool("Drift") || a.GetFloat("Steer") != -1);
 		// A standing figure, as the character select and the win screen place it, blinks now and then.
 		Transform figure = (Transform)Object.Instantiate(Get<CurrentGameData>("GameData").Characters[0].CharacterModel_Standing);
 		Assert.True(Play.RunUntil(() => ((Animator)figure.GetComponent(typeof(Animator))).GetBool("Blink"), 15));
@@ -158,6 +165,19 @@ public class SceneScriptTests
 		Assert.Equal(27, Count("Line "));
 		Assert.Contains("Line " + points[0].rep.position + " " + points[1].rep.position, Driver.ScreenList());
 		Assert.Equal(new[] { 11, 1 }, new[] { Count("Sphere") - Count("Sphere " + points[0].rep.position + " r0.2"), Count("Sphere " + points[0].rep.position + " r0.2") });
+
+		// The fanfare pauses the game while its icon grows and shrinks, and until Submit.
+		Play.Start(1);
+		Driver.RunSeconds(1.2f);
+		Play.Press("Key_Submit");
+		Application.LoadLevel("New Character Fanfare");
+		Driver.RunFrames(2);
+		NewCharacter fanfare = Get<NewCharacter>("New Character");
+		Assert.True(Play.RunUntil(() => fanfare.newiconPercent > 0.3f, 2) && Time.timeScale == 0);
+		Assert.True(Play.RunUntil(() => fanfare.Done, 1) && Time.timeScale == 0);
+		Driver.RunSeconds(1);
+		Play.Press("Key_Submit");
+		Assert.True(Time.timeScale == 1 && Get<NewCharacter>("New Character") == null);
 
 		Open("New Character Test");
 		Assert.True(Get<AudioSource>("New Character").isPlaying);
