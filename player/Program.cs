@@ -21,8 +21,8 @@
 //   leave N            simulated player N disconnects
 //   rpc N NAME [ARGS]  player N sends the RPC NAME to GameData, or else to the object whose view
 //                      player N owns (ARGS as the RPC's parameters take them: "quoted" text,
-//                      x,y,z vectors, x,y,z Euler angles or x,y,z,w for rotations, view for a
-//                      new view id of player N's)
+//                      x,y,z vectors, x,y,z Euler angles for rotations, view for a new view id
+//                      of player N's)
 //   sent               print what was sent to the other players
 //   register NAME PLAYERS LIMIT
 //                      a simulated remote host registers on the master server, of the kind the
@@ -102,7 +102,9 @@ public static class Program
 			case "connect": Console.WriteLine("player " + Network.ConnectRemotePlayer() + " connected"); return true;
 			case "leave": Network.DisconnectRemotePlayer(Remote(parts[0])); return true;
 			case "rpc": return Rpc(rest);
-			case "register": Driver.RegisterRemoteHost(axis.Substring(0, axis.LastIndexOf(' ')), int.Parse(parts[parts.Length - 2]), int.Parse(parts[parts.Length - 1])); return true;
+			case "register":
+				MasterServer.hosts.Add(new HostData { gameName = string.Join(" ", parts.Take(parts.Length - 2)), connectedPlayers = int.Parse(parts[parts.Length - 2]), playerLimit = int.Parse(parts[parts.Length - 1]) });
+				return true;
 			case "call":
 				string[] named = rest.Split('.');
 				Component script = GameData().GetComponent(named[0]);
@@ -164,18 +166,20 @@ public static class Program
 		for (int i = 0; i < values.Length; i++)
 		{
 			System.Type type = i < parameters.Length ? parameters[i].ParameterType : typeof(string);
-			float[] n = type == typeof(Vector3) || type == typeof(Quaternion) ? args[i + 2].Split(',').Select(s => float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray() : null;
+			string arg = args[i + 2];
 			try
 			{
-				if (type == typeof(NetworkViewID) && args[i + 2] == "view") values[i] = Network.AllocateRemoteViewID(from);
-				else if (type == typeof(Vector3) && n.Length == 3 && !n.Contains(float.NaN)) values[i] = new Vector3(n[0], n[1], n[2]);
-				else if (type == typeof(Quaternion) && n.Length == 3 && !n.Contains(float.NaN)) values[i] = Quaternion.Euler(n[0], n[1], n[2]);
-				else if (type == typeof(Quaternion) && n.Length == 4 && !n.Contains(float.NaN)) values[i] = new Quaternion(n[0], n[1], n[2], n[3]);
-				else values[i] = Convert.ChangeType(args[i + 2], type, System.Globalization.CultureInfo.InvariantCulture);
+				// Vectors and rotations (as Euler angles, the form the sent log shows) are x,y,z.
+				float[] n = type == typeof(Vector3) || type == typeof(Quaternion) ? arg.Split(',').Select(Number).ToArray() : null;
+				if (n != null && n.Length != 3) throw new FormatException();
+				if (type == typeof(NetworkViewID) && arg == "view") values[i] = Network.AllocateRemoteViewID(from);
+				else if (type == typeof(Vector3)) values[i] = new Vector3(n[0], n[1], n[2]);
+				else if (type == typeof(Quaternion)) values[i] = Quaternion.Euler(n[0], n[1], n[2]);
+				else values[i] = Convert.ChangeType(arg, type, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
 			{
-				Console.WriteLine("argument " + (i + 1) + " of " + args[1] + " is not a " + type.Name + ": " + args[i + 2]);
+				Console.WriteLine("argument " + (i + 1) + " of " + args[1] + " is not a " + type.Name + ": " + arg);
 				return false;
 			}
 		}

@@ -1,5 +1,5 @@
 // Engine stand-in extra: the driver through which the start program and the tests run the game on
-// the stand-in (reset, scenes and assets, frames, input, and what the frame drew).
+// the stand-in (reset, scenes and assets, frames, input, what the frame drew and what objects hold).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,11 +51,6 @@ namespace UnityEngine
 			Input.touches = new Touch[positions.Length];
 			for (int i = 0; i < positions.Length; i++)
 				Input.touches[i] = new Touch { fingerId = i, position = new Vector2(positions[i].x, Screen.height - positions[i].y) };
-		}
-
-		public static void RegisterRemoteHost(string name, int players, int limit)
-		{
-			MasterServer.hosts.Add(new HostData { gameName = name, connectedPlayers = players, playerLimit = limit });
 		}
 
 		public static List<string> ScreenList() { return GUI.lastFrame; }

@@ -13,7 +13,7 @@ static class Online
 	public static GameObject ToMenu(string remoteHost = null)
 	{
 		Play.Start(remoteHost != null ? 0 : 1);
-		if (remoteHost != null) Driver.RegisterRemoteHost(remoteHost, 3, 5001);
+		if (remoteHost != null) MasterServer.hosts.Add(new HostData { gameName = remoteHost, connectedPlayers = 3, playerLimit = 5001 });
 		Menus.Join();
 		Get<CurrentGameData>(Data).currentChoices = new[] { new LoadOut { character = 1 } };
 		return Data;
