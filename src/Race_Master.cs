@@ -538,7 +538,7 @@ public class Race_Master : MonoBehaviour
 						}
 					}
 					//Position Third player differently to maximise viewing space :) 
-					if(im.c.Length == 3){
+					if(im.c.Length == 3 && SPRacers[i].HumanID == 0){
 						GameObject obj = new GameObject();
 						obj.AddComponent(typeof(Camera));
 						obj.AddComponent(typeof(AudioListener));
@@ -1021,6 +1021,9 @@ public class Race_Master : MonoBehaviour
 			((kartScript)((Client)transform.GetComponent(typeof(Client))).me.rep.GetComponent(typeof(kartScript))).locked = false;
 			((kartInfo)((Client)transform.GetComponent(typeof(Client))).me.rep.GetComponent(typeof(kartInfo))).hidden = false;
 			((kartInput)((Client)transform.GetComponent(typeof(Client))).me.rep.GetComponent(typeof(kartInput))).camLocked = false;
+			//Other players' copies move on their synced inputs
+			foreach(NetworkUpdate copy in FindObjectsOfType(typeof(NetworkUpdate)))
+				((kartScript)copy.GetComponent(typeof(kartScript))).locked = false;
 		}
 	}
 	

@@ -21,6 +21,9 @@ public class kartInput : MonoBehaviour
 
 	public virtual void Update()
 	{
+		// No input is read while the game is paused, as InputController does.
+		if (Time.timeScale == 0)
+			return;
 		ks.throttle = Input.GetAxis(InputName + "Throttle");
 		ks.steer = Input.GetAxis(InputName + "Horizontal");
 		ks.drift = Input.GetAxis(InputName + "Drift") != 0;

@@ -242,6 +242,10 @@ public class OnlineKartSyncTests
 
 		Network.DeliverRemoteRpc(theirs.networkView, server, "KartUpdate", 0.5f, -1f, true);
 		Assert.Equal(0.5f, Get<kartScript>(theirs).throttle);
+		// Once the race has started the copy moves on its owner's synced inputs.
+		Vector3 was = theirs.position;
+		Driver.RunSeconds(0.5f);
+		Assert.True(Vector3.Distance(was, theirs.position) > 1);
 		Vector3 target = theirs.position + new Vector3(4, 0, 0);
 		Network.DeliverRemoteRpc(theirs.networkView, server, "KartPosUpdate", target, theirs.rotation);
 		Driver.RunFrames(1);

@@ -188,7 +188,7 @@ public class RaceFlowTests
 			Assert.Equal(System.Array.IndexOf(Rm.SPRacers, Human(id)), Get<Position_Finding>(Human(id)).position);
 			Assert.True(Play.Shows("GrandPrix Positions/" + (Get<Position_Finding>(Human(id)).position + 1) + "]"));
 		}
-		Assert.Equal(new Rect(0.5f, 0, 0.5f, 0.5f), GameObject.Find("SpectatorCam").camera.rect);
+		Assert.Equal(new Rect(0.5f, 0, 0.5f, 0.5f), ((Component)Assert.Single(Object.FindObjectsOfType(typeof(SpectatorCam)))).camera.rect);
 		string clock = Rm.OverallTimer.ToString();
 		Driver.RunSeconds(0.5f);
 		Assert.NotEqual(clock, Rm.OverallTimer.ToString());

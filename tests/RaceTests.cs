@@ -45,6 +45,13 @@ public class PauseTests
 		float clock = rm.OverallTimer.Second;
 		Driver.RunSeconds(2);
 		Assert.Equal(clock, rm.OverallTimer.Second);
+		// The kart reads no controls while paused.
+		for (int i = 0; i < 3; i++) Play.Press("Key_Item");
+		Driver.SetAxis("Key_Look Behind", 1);
+		Driver.RunFrames(2);
+		Assert.Equal(3, ((kartItem)rm.SPRacers[0].rep.GetComponent(typeof(kartItem))).heldPowerUp);
+		Assert.True(rm.SPRacers[0].cameras.GetChild(1).camera.enabled);
+		Driver.SetAxis("Key_Look Behind", 0);
 		Pick(0);
 		Assert.Equal(1, Time.timeScale);
 
