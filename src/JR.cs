@@ -21,7 +21,7 @@ public class JR : MonoBehaviour
     {
         parent = transform.parent;
         closetDistance = Mathf.Infinity;
-        // If no other kart is found, target keeps its previous value.
+        // If no other kart is found, target keeps its previous value; with none the egg flies straight.
         UnityEngine.GameObject[] players = GameObject.FindGameObjectsWithTag("Kart");
         for (int i = 0; i < ((System.Array) players).Length; i++)
         {
@@ -42,7 +42,8 @@ public class JR : MonoBehaviour
     public virtual void FixedUpdate()
     {
         Egg temp = (Egg) ((UnityEngine.Component) transform).GetComponent(typeof(Egg));
-        temp.direction = (target.position - transform.position).normalized;
+        if (target != null)
+            temp.direction = (target.position - transform.position).normalized;
     }
     
     public virtual void Main()

@@ -190,7 +190,7 @@ public class Race_Master : MonoBehaviour
 			CountdownRect.width = Mathf.Lerp(CountdownRect.width, Screen.height/3f,Time.deltaTime);
 			CountdownRect.height = Mathf.Lerp(CountdownRect.height, Screen.height/3f,Time.deltaTime);
 			if(CountdownShow){
-				CountdownAlpha = Mathf.Lerp(CountdownAlpha, 256, Time.deltaTime*10);
+				CountdownAlpha = Mathf.Lerp(CountdownAlpha, 255, Time.deltaTime*10);
 			}else{
 				CountdownAlpha = Mathf.Lerp(CountdownAlpha, 0, Time.deltaTime*10);
 			}
@@ -335,6 +335,7 @@ public class Race_Master : MonoBehaviour
 					if((type == RaceStyle.GrandPrix || type == RaceStyle.CustomRace) && currentSelection == 2){
 						//Quit
 						State = Testing.Race;
+						CancelInvoke("CheckPlayer");
 						StartCoroutine(gd.Exit());
 					}
 					if(type == RaceStyle.TimeTrial && currentSelection == 4){
@@ -1032,14 +1033,12 @@ public class Race_Master : MonoBehaviour
 		//Set up private date holders to save performance
 		int foo1 = OverallTimer.Minute;
 		int foo2 = OverallTimer.Second;
-		int foo3 = OverallTimer.milliSecond;
+		float foo3 = OverallTimer.milliSecond;
 		// Runs until stopped by name via StopCoroutine("BeginTick"), which is why it must be
 		// started with the string overload in BeginRace.
 		while(1 < 2){
-			// Adds this frame's elapsed time in whole milliseconds; the cast drops the fraction
-			// each frame, so the clock runs slightly slow at high frame rates (e.g. 16.7ms adds
-			// 16).
-			foo3 = (int)(foo3+Time.deltaTime*1000);
+			// Adds this frame's elapsed time in milliseconds, keeping the fraction between frames.
+			foo3 = foo3+Time.deltaTime*1000;
 			// Only one carry per frame is handled, which holds as long as a frame is under one
 			// second; a longer frame leaves milliSecond above 1000 until later frames.
 			if(foo3 >= 1000){
@@ -1052,7 +1051,7 @@ public class Race_Master : MonoBehaviour
 			}
 			OverallTimer.Minute = foo1;
 			OverallTimer.Second = foo2;
-			OverallTimer.milliSecond = foo3;
+			OverallTimer.milliSecond = (int)foo3;
 			yield return null;
 		}
 	}

@@ -31,7 +31,7 @@ public class kartAI : MonoBehaviour
 		// This AI always drives at full throttle.
 		ks.throttle = 1;
 		
-		if (pf.currentPos + 1 != targestPos)
+		if ((pf.currentPos + 1) % td.PositionPoints.Length != targestPos)
 		{
 			int target;
 			if (pf.currentPos + 1 < td.PositionPoints.Length)

@@ -20,7 +20,7 @@ public class kartAnimation : MonoBehaviour
 		
 		// The Item parameter is true whenever a power-up is held. A heldPowerUp of -1 means none.
 		kartItem ki = (kartItem)transform.GetComponent (typeof(kartItem));
-		if (ki != null)
+		if (ki != null && ani != null)
 		if (ki.heldPowerUp == -1)
 			ani.SetBool ("Item", false);
 		else

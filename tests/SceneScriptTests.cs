@@ -66,6 +66,10 @@ public class SceneScriptTests
 		// Each kart's figure has its own parameters, also among figures of one character.
 		Assert.Contains(Object.FindObjectsOfType(typeof(kartAnimation)).Select(k => ((kartAnimation)k).ani).Where(a => a != ani && a.name == ani.name),
 			a => !a.GetBool("Drift") || a.GetFloat("Steer") != -1);
+		// A kart whose figure has no animator still drives on.
+		((kartAnimation)Object.FindObjectsOfType(typeof(kartAnimation))[1]).ani = null;
+		Driver.RunFrames(2);
+		Assert.DoesNotContain(Driver.Log(), l => l.Contains("Exception"));
 		// A standing figure, as the character select and the win screen place it, blinks now and then.
 		Transform figure = (Transform)Object.Instantiate(Get<CurrentGameData>("GameData").Characters[0].CharacterModel_Standing);
 		Assert.True(Play.RunUntil(() => ((Animator)figure.GetComponent(typeof(Animator))).GetBool("Blink"), 15));
