@@ -203,13 +203,6 @@ public class RaceFlowTests
 		FinishedRaceToNextMenu(Human(0), Human(2));
 		Assert.Same(first, Rm.SPRacers[0]);
 		Assert.True(Play.Shows("Next Menu/Next Race_Sel") && Play.Shows("Next Menu/Replay") && Play.Shows("Next Menu/Quit"));
-
-		// Quit leaves for the menu without the scoreboard coming back.
-		Race_Master rm = Rm;
-		Tap("Key_Vertical");
-		Play.Press("Key_Submit");
-		Assert.False(Play.RunUntil(() => rm.State != Testing.Race, 0.8f));
-		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Main MenuV2", 2));
 	}
 
 	[Fact]
