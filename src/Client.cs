@@ -49,6 +49,8 @@ public class Client : UnityEngine.MonoBehaviour {
     // under an earlier prefix are not applied to the new scene's objects.
     UnityEngine.Network.SetLevelPrefix(levelPrefix);
     UnityEngine.Application.LoadLevel(level);
+    // The level loads at the end of this frame.
+    yield return null;
     UnityEngine.Network.isMessageQueueRunning = true;
     UnityEngine.Network.SetSendingEnabled(0, true);
     UnityEngine.GameObject[] objects = ((UnityEngine.GameObject[])(UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.GameObject))));

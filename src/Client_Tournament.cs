@@ -82,6 +82,8 @@ public class Client_Tournament : MonoBehaviour
         Network.isMessageQueueRunning = false;
         Network.SetLevelPrefix(levelPrefix);
         Application.LoadLevel(level);
+        // The level loads at the end of the frame; handling resumes and the notice goes out once it has.
+        yield return null;
         Network.isMessageQueueRunning = true;
         Network.SetSendingEnabled(0, true);
         {
@@ -219,6 +221,19 @@ public class Tournament_Server : MonoBehaviour
             playerList = (UnityScript.Lang.Array) ((System.Array) WaitingPlayers);
             playerList.Remove(player);
             WaitingPlayers = (UnityEngine.NetworkPlayer[]) playerList.ToBuiltin(typeof(UnityEngine.NetworkPlayer));
+        }
+        
+        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(RacingPlayers, null))
+        {
+            playerList = (UnityScript.Lang.Array) ((System.Array) RacingPlayers);
+            for (int i = 0; i < ((System.Array) RacingPlayers).Length; i++)
+            {
+                if (RacingPlayers[i].networkRep == player)
+                {
+                    playerList.Remove(RacingPlayers[i]);
+                }
+            }
+            RacingPlayers = (NetworkRacer[]) playerList.ToBuiltin(typeof(NetworkRacer));
         }
         
         workingProcesses--;

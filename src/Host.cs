@@ -34,6 +34,7 @@ public class Host : MonoBehaviour {
         StopCoroutine("CalculateFrameRate");
         if (DebugMode)
             StartCoroutine("CalculateFrameRate");
+        CancelInvoke("FalseUpdate");
         InvokeRepeating("FalseUpdate",0,0.5f);
     }
     virtual public IEnumerator EndRace() {

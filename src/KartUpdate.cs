@@ -16,7 +16,7 @@ public class KartUpdate : MonoBehaviour {
     }
 	virtual public void FixedUpdate() {
         if (ready) {
-            transform.position = Vector3.Slerp(transform.position, pos, Time.deltaTime);
+            transform.position = Vector3.Lerp(transform.position, pos, Time.deltaTime);
             transform.rotation = Quaternion.Slerp(transform.rotation, rot, Time.deltaTime);
         }
     }

@@ -118,9 +118,10 @@ public class Race_Client : MonoBehaviour
 		// All network views loaded from a level will get a prefix into their NetworkViewID.
 		// This will prevent old updates from clients leaking into a newly created scene.
 		Network.SetLevelPrefix(levelPrefix);
-		// Receiving stays paused until LoadLevel returns, so RPCs and state updates for the new
-		// scene are processed only after its objects exist under the new prefix.
+		// Receiving stays paused until the level has loaded at the end of this frame, so RPCs and
+		// state updates for the new scene are processed only after its objects exist under the new prefix.
 		Application.LoadLevel(level);
+		yield return null;
 		// Allow receiving data again
 		Network.isMessageQueueRunning = true;
 		// Now the level has been loaded and we can start sending out data to clients
@@ -283,7 +284,7 @@ public class Race_Client : MonoBehaviour
 
 			DeletePlayer(player);
 
-			if (Network.isClient)
+			if (Network.isServer)
 			{
 				Network.RemoveRPCs(player);
 				Network.DestroyPlayerObjects(player);

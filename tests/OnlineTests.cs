@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -76,6 +77,14 @@ static class Online
 	public static bool Sent(string rpc) { return Network.sentLog.Contains(rpc); }
 	public static void NoErrors() { Assert.DoesNotContain(Driver.Log(), l => l.Contains("Exception") || l.Contains("RPC call failed")); }
 	public static Transform OtherKart() { return GameObject.FindGameObjectsWithTag("Spectated").Select(g => g.transform).Single(t => Get<kartScript>(t) != null); }
+	public static List<string> LevelsToldLoaded() { return ((LoadedLevels)Data.AddComponent(typeof(LoadedLevels))).told; }
+}
+
+// Notes the level that is loaded when GameData is told a network level has loaded.
+public class LoadedLevels : MonoBehaviour
+{
+	public List<string> told = new List<string>();
+	void OnNetworkLoadedLevel() { told.Add(Application.loadedLevelName); }
 }
 
 public class OnlineHostTests
@@ -89,6 +98,7 @@ public class OnlineHostTests
 		Assert.Empty(host.WaitingPlayers);
 
 		Vote();
+		List<string> told = LevelsToldLoaded();
 		Rpc(p, "LevelChoose", 1, 2);
 		Driver.RunFrames(1);
 		Assert.True(Play.Shows("Logos/Harbour Run") && Play.Shows("Logos/Lava Ring"));
@@ -101,6 +111,7 @@ public class OnlineHostTests
 		Rpc(p, "KartSpawn", default(NetworkViewID), 2, 1, 0, 0, 1);
 		Rpc(p, "ReadyToRace");
 		Assert.True(Play.RunUntil(() => host.State == Phase.Racing, 20));
+		Assert.Equal(new[] { Application.loadedLevelName }, told);
 		Transform mine = Get<Client>(Data).me.rep, theirs = OtherKart();
 		Assert.Equal(new[] { mine, theirs }, Get<Race_Master>(Data).SPRacers.Select(r => r.rep));
 		Assert.True(Play.RunUntil(() => !Get<kartScript>(mine).locked, 5));
@@ -111,6 +122,11 @@ public class OnlineHostTests
 		Assert.True(Play.RunUntil(() => Sent("FinishClient -> All ()"), 61));
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Lobby", 17));
 		Assert.Equal(2, host.RacingPlayers.Length);
+		// Back in the lobby a waiting player is invited every half second, as before the race.
+		NetworkPlayer q = Network.ConnectRemotePlayer();
+		Rpc(q, "ReadyPlayer");
+		Driver.RunSeconds(2);
+		Assert.Equal(4, Network.sentLog.Count(l => l == "ComePlay -> player " + q + " ()"));
 
 		// The next race's finisher gets the results too.
 		Vote();
@@ -133,6 +149,7 @@ public class OnlineRaceHostTests
 	public void EarlierHostRunsJoinVoteSetupAndFinish()
 	{
 		GameObject data = ToMenu();
+		List<string> told = LevelsToldLoaded();
 		Program.Host("Race_Host");
 		var host = Get<Race_Host>(data);
 		Assert.True(Play.RunUntil(() => GameObject.Find("LoadedCharacter0") != null, 5));
@@ -163,6 +180,7 @@ public class OnlineRaceHostTests
 		// With every vote in, the vote timer is stopped: the track is rolled and loaded once.
 		Driver.RunSeconds(10);
 		Assert.Single(Network.sentLog, l => l.StartsWith("LoadNetworkLevel -> All (") && !l.Contains("Lobby"));
+		Assert.Equal(new[] { "Lobby", Application.loadedLevelName }, told);
 
 		NetworkPlayer late = Network.ConnectRemotePlayer();
 		Rpc(late, "AddRacer", 3, 0, 0, 0);
@@ -192,9 +210,13 @@ public class OnlineTournamentTests
 		Assert.Equal(Menu.TournamentMenu, menu.State);
 		Assert.True(Play.Shows("Main Server 3 / 5001"));
 
+		List<string> told = LevelsToldLoaded();
 		Program.Host("Tournament");
 		var server = Get<Tournament_Server>(data);
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Lobby", 3));
+		// Players come once the new lobby is told it has loaded, and it is the one told.
+		Assert.True(Play.RunUntil(() => told.Count > 0, 1));
+		Assert.Equal(new[] { "Lobby" }, told);
 		Assert.Equal(2, MasterServer.hosts.Count(h => h.gameName == "Main Server"));
 
 		NetworkPlayer old = Network.ConnectRemotePlayer(), p = Network.ConnectRemotePlayer();
@@ -208,6 +230,9 @@ public class OnlineTournamentTests
 		Rpc(p, "RecievedNewRacer", 2, 1, 0, 0);
 		Assert.Empty(server.PotentialPlayers);
 		Assert.Equal(2, server.RacingPlayers.Single(r => r.networkRep == p).Character);
+		// A racer who leaves frees the place.
+		Network.DisconnectRemotePlayer(p);
+		Assert.Empty(server.RacingPlayers);
 		NoErrors();
 	}
 }
