@@ -43,6 +43,7 @@ public class CurrentGameData : MonoBehaviour{
 	private Color ColourAlpha = Color.white;
 	
 	int[] iconHeights;
+	Texture2D TextureLabel;
 	bool inputLock = false;
 	
 	/// <summary>
@@ -88,7 +89,8 @@ public class CurrentGameData : MonoBehaviour{
 		bool BO = true;
 		GUI.skin = (GUISkin)Resources.Load("GUISkins/Main Menu", typeof(GUISkin));
 		GUI.depth = -5;
-		Texture2D TextureLabel = new Texture2D(1,1);
+		if(TextureLabel == null)
+			TextureLabel = new Texture2D(1,1);
 		if(!BlackOut && ColourAlpha.a > 0)
 			ColourAlpha.a -= Time.deltaTime;
 		if(BlackOut == BO && ColourAlpha.a < 1)

@@ -7,11 +7,11 @@ public class InputManager : MonoBehaviour {
 	public bool allowedToChange;
 	public InputController[] c;
 	bool[] showIcon;
-	int[] iconHeights;
+	float[] iconHeights;
 	
 	public void Awake(){
 		showIcon = new bool[4];
-		iconHeights = new int[4];
+		iconHeights = new float[4];
 	}
 	
 	public void OnGUI(){
@@ -52,9 +52,9 @@ public class InputManager : MonoBehaviour {
 			// otherwise, at a rate of three times per second.
 			height = Screen.height / 6f;
 			if(showIcon[i])
-				iconHeights[i] =(int)Mathf.Lerp(iconHeights[i],height,Time.deltaTime * 3);
+				iconHeights[i] =Mathf.Lerp(iconHeights[i],height,Time.deltaTime * 3);
 			else
-				iconHeights[i] =(int)Mathf.Lerp(iconHeights[i],0,Time.deltaTime*3);
+				iconHeights[i] =Mathf.Lerp(iconHeights[i],0,Time.deltaTime*3);
 			PlayerIconBounds = new Rect(10 + i * height, Screen.height - iconHeights[i], height, height);
 			if(c != null && c.Length > i){
 				InputType = null;
@@ -70,7 +70,7 @@ public class InputManager : MonoBehaviour {
 		bool mouseobsolete = false;
 		// Clears the one-press locks once the buttons are released, and hides and locks the mouse
 		// cursor when no keyboard player is joined.
-		for(int i = 0; i < c.Length; i++){
+		for(int i = 0; c != null && i < c.Length; i++){
 			if(c[i].inputName == "Key_")
 				mouseobsolete = true;
 			if(Input.GetAxisRaw(c[i].inputName + "Submit") == 0 && Input.GetAxisRaw(c[i].inputName + "Cancel") == 0)
@@ -96,7 +96,7 @@ public class InputManager : MonoBehaviour {
 	public void AddController(string input){
 		inputLock = true;
 		bool outFlag = false;
-		for(int i = 0; i < c.Length; i++){
+		for(int i = 0; c != null && i < c.Length; i++){
 			if(c[i].inputName == input){
 				outFlag = true;
 				break;
@@ -106,7 +106,7 @@ public class InputManager : MonoBehaviour {
 		{
 			// The new player's slot index equals the current count, before the controller is
 			// appended.
-			StartCoroutine(ShowInput(c.Length));
+			StartCoroutine(ShowInput(c == null ? 0 : c.Length));
 			UnityScript.Lang.Array NewList = new UnityScript.Lang.Array();
 			if(c != null)
 				NewList = (UnityScript.Lang.Array)c;
@@ -129,7 +129,7 @@ public class InputManager : MonoBehaviour {
 				index = i;
 		}
 		if(index != -1)
-			StartCoroutine(ShowInput(index));
+			StartCoroutine(ShowInput(NewList.length));
 		c = (InputController[])NewList.ToBuiltin(typeof(InputController));
 		inputLock = false;
 	}
@@ -137,7 +137,7 @@ public class InputManager : MonoBehaviour {
 	public bool WithinBounds(Rect Area,bool p1required){
 		// With p1required, the mouse counts only when player one is on keyboard; GUI y runs from
 		// the top, so mouse y is flipped.
-		if((!p1required || (p1required && c[0].inputName == "Key_")) && Input.mousePosition.x >= Area.x && Input.mousePosition.x <= Area.x + Area.width
+		if((!p1required || (p1required && c.Length > 0 && c[0].inputName == "Key_")) && Input.mousePosition.x >= Area.x && Input.mousePosition.x <= Area.x + Area.width
 				   && Screen.height - Input.mousePosition.y >= Area.y && Screen.height - Input.mousePosition.y <= Area.y + Area.height)
 				return true;
 		return false;		

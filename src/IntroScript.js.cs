@@ -3,7 +3,7 @@ public class IntroScript : UnityEngine.MonoBehaviour
 {
 	public LobbyAI[] AIs;
 	public bool BlackOut = true;
-	private int BlackOutC;
+	private float BlackOutC;
 	public virtual System.Collections.IEnumerator  Start()
 	{
 		// The disclaimer stays hidden for half a second, since BlackOutC starts at 0.
@@ -27,7 +27,7 @@ public class IntroScript : UnityEngine.MonoBehaviour
 		UnityEngine.GUI.DrawTexture(cred,logo,UnityEngine.ScaleMode.ScaleToFit);
 		// Eases by a deltaTime fraction of the gap each frame. Truncation drops fade-out at least
 		// one per frame, so it reaches 0.
-		if (!BlackOut) BlackOutC = ((int)(UnityEngine.Mathf.Lerp(BlackOutC,256,UnityEngine.Time.deltaTime)));
+		if (!BlackOut) BlackOutC = UnityEngine.Mathf.Lerp(BlackOutC,256,UnityEngine.Time.deltaTime);
 		else BlackOutC = ((int)(UnityEngine.Mathf.Lerp(BlackOutC,0,UnityEngine.Time.deltaTime)));
 	}
 }

@@ -15,7 +15,7 @@ public class IntroTests
 		Driver.RunSeconds(0.4f);
 		Assert.Contains(Driver.ScreenList(), d => d.Contains("UI Textures/Disclaimer") && d.Contains("alpha=0.00"));
 		Driver.RunSeconds(4);
-		Assert.Contains(Driver.ScreenList(), d => d.Contains("UI Textures/Disclaimer") && !d.Contains("alpha=0.0"));
+		Assert.Contains(Driver.ScreenList(), d => d.Contains("UI Textures/Disclaimer") && (d.Contains("alpha=0.9") || !d.Contains("alpha=")));
 		Assert.True(racer.position.x > start.x + 5);
 		Assert.True(Play.RunUntil(() => Application.loadedLevelName == "Main MenuV2", 5));
 		Driver.RunFrames(2);
