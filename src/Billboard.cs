@@ -14,7 +14,4 @@ public class Billboard : MonoBehaviour
 		board.material.mainTexture = IndieEffects.renderTexture;
 	}
 	
-	public 	virtual 	void  Main (){
-	}
-	
 }

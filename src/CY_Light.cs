@@ -22,5 +22,4 @@ public class CY_Light : MonoBehaviour
         // Eases toward the target and never quite reaches it.
         transform.rotation = Quaternion.Lerp(transform.rotation, NewRot, Speed*Time.deltaTime);
     }
-    public virtual void Main() {}
 }

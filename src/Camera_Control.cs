@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class Camera_Control : MonoBehaviour
@@ -15,7 +14,7 @@ public class Camera_Control : MonoBehaviour
 	{
 		// Any nonzero value on the "Look Behind" axis selects the back camera unless Locked is
 		// set. Exactly one camera is enabled after each step.
-		if (UnityEngine.Input.GetAxis("Look Behind") != (float)0 && !Locked)
+		if (UnityEngine.Input.GetAxis("Look Behind") != 0 && !Locked)
 		{
 			backCamera.enabled = true;
 			frontCamera.enabled = false;
@@ -25,9 +24,5 @@ public class Camera_Control : MonoBehaviour
 			backCamera.enabled = false;
 			frontCamera.enabled = true;
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System.Collections;
 /// <summary>
@@ -11,7 +10,7 @@ using System.Collections;
 [ExecuteInEditMode]
 public class Camera_Test : MonoBehaviour
 {
-    public CameraPoint TestPan = (CameraPoint) null;
+    public CameraPoint TestPan;
     private float t;
 
     /// <summary>
@@ -39,10 +38,9 @@ public class Camera_Test : MonoBehaviour
 
     public virtual IEnumerator Start()
     {
-        var playing = true;
         // Start also runs in edit mode because of ExecuteInEditMode, so the pan loop is limited to
         // play mode.
-        if ((Application.isPlaying == playing))
+        if (Application.isPlaying)
         {
             while (true)
             {
@@ -70,9 +68,5 @@ public class Camera_Test : MonoBehaviour
         }
 
         Debug.Log((Time.realtimeSinceStartup - startTime));
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -12,12 +12,7 @@ public class ColliderForce : MonoBehaviour
 	/// </summary>
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		Vector3 vector = default(Vector3);
-        vector = -(((UnityEngine.Component)collision.collider).transform.position - ((UnityEngine.Component)this).transform.position).normalized;
-		((UnityEngine.Component)farther).rigidbody.velocity = vector * farther.rigidbody.mass * (float)100;
-	}
-
-	public virtual void Main()
-	{
+		Vector3 vector = -(collision.collider.transform.position - transform.position).normalized;
+		farther.rigidbody.velocity = vector * farther.rigidbody.mass * 100;
 	}
 }

@@ -86,22 +86,21 @@ public class CurrentGameData : MonoBehaviour{
 	/// icon is drawn with the same alpha.
 	/// </summary>
 	public void OnGUI(){
-		bool BO = true;
 		GUI.skin = (GUISkin)Resources.Load("GUISkins/Main Menu", typeof(GUISkin));
 		GUI.depth = -5;
 		if(TextureLabel == null)
 			TextureLabel = new Texture2D(1,1);
 		if(!BlackOut && ColourAlpha.a > 0)
 			ColourAlpha.a -= Time.deltaTime;
-		if(BlackOut == BO && ColourAlpha.a < 1)
+		if(BlackOut && ColourAlpha.a < 1)
 			ColourAlpha.a += Time.deltaTime;
 		TextureLabel.SetPixel(0,0,Color.black);
 		TextureLabel.Apply();
 		GUI.color = ColourAlpha;
 		GUI.DrawTexture(new Rect(-5,-5,Screen.width + 5, Screen.height + 5),TextureLabel);
 		float iSize = (Screen.height + Screen.width) / 2f / 8f;
-		Rect BL = new Rect(Screen.width - 10 - iSize, Screen.height - 10 - iSize, iSize, iSize);
-		GUI.DrawTexture(BL, (Texture)Resources.Load("UI Textures/Loading/" + (currentFrame + 1)));
+		Rect loadingIconRect = new Rect(Screen.width - 10 - iSize, Screen.height - 10 - iSize, iSize, iSize);
+		GUI.DrawTexture(loadingIconRect, (Texture)Resources.Load("UI Textures/Loading/" + (currentFrame + 1)));
 		GUI.color = Color.white;
 		
 		if(BlackOut){
@@ -194,9 +193,8 @@ public class CurrentGameData : MonoBehaviour{
 	/// Waits for the fade to clear before unlocking so the popup is shown over the visible scene.
 	/// </summary>
 	public IEnumerator CheckforNewStuff(){
-		bool BO = true;
 		if(PlayerPrefs.GetFloat("NewCharacter?",0) == 1){
-			while(BlackOut == BO)
+			while(BlackOut)
 			{
 				yield return null;
 			}
@@ -206,7 +204,7 @@ public class CurrentGameData : MonoBehaviour{
 		// One hat per 50 lapis: with last at 100, a hat unlocks once the total reaches 150 and the
 		// saved mark moves to 150.
 		if(overallLapisCount >= lastoverallLapisCount + 50){
-			while(BlackOut == BO)
+			while(BlackOut)
 			{
 				yield return null;
 			}
@@ -316,6 +314,4 @@ public class CurrentGameData : MonoBehaviour{
 		Application.LoadLevel(1);
 		yield return null;
 	}
-	
-	public void Main () {}
 }

@@ -1,15 +1,14 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System.Collections;
 [Serializable]
 public class DeathCatch : MonoBehaviour
 {
-    public ParticleSystem DeathParticles = (ParticleSystem) null;
+    public ParticleSystem DeathParticles;
 
     public virtual IEnumerator OnTriggerEnter(Collider other)
     {
-        if ((Equals(other.name, "DeathCatch")))
+        if (other.name == "DeathCatch")
         {
             // The kart is stopped at once but only moved after 0.75 s, so the particles play
             // through the fall.
@@ -52,9 +51,5 @@ public class DeathCatch : MonoBehaviour
             DeathParticles.Stop();
         } 
         
-    }
-
-    public virtual void Main()
-    {
     }
 }

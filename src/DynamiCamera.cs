@@ -27,8 +27,4 @@ public class DynamiCamera : MonoBehaviour
         } 
         
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -25,13 +25,10 @@ public class FisheyeEffect : MonoBehaviour
 		float aspect = 0.15625f;
 		// This is the width/height ratio, about 1.78 at 1920x1080, and it scales only the X
 		// strength.
-		float fixer = ((float)Screen.width) * 1f / (((float)Screen.height) * 1f);
+		float fixer = (float)Screen.width / Screen.height;
 		// With the default strengths at 16:9, X is about 0.0556 and Y is 0.03125.
 		fisheyeMaterial.SetVector("intensity", new Vector4(strengthX * fixer * aspect, strengthY * aspect, strengthX * fixer * aspect, strengthY * aspect));
 		IndieEffects.FullScreenQuad(fisheyeMaterial);
-	}
-	
-	public 	virtual 	void  Main (){
 	}
 	
 }

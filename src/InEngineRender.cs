@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 [Serializable]
 [ExecuteInEditMode]
@@ -14,7 +13,6 @@ public class InEngineRender : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        bool looped = true;
         if ((((GameObject.Find("Track Manager") != null)) && ((((TrackData) GameObject.Find("Track Manager").GetComponent(typeof(TrackData))) != null))))
         {
             this.td = (TrackData) GameObject.Find("Track Manager").GetComponent(typeof(TrackData));
@@ -36,7 +34,7 @@ public class InEngineRender : MonoBehaviour
                 Debug.DrawLine(BottRight, BottLeft, Color.blue);
                 Debug.DrawLine(BottLeft, TopLeft, Color.blue);
                 Debug.DrawLine(((TopLeft + TopRight) / 2), ((BottRight + BottLeft) / 2), Color.red);
-                if (((!RuntimeServices.EqualityOperator(this.td.PositionPoints, null) && (this.td.PositionPoints.Length >= 2))))
+                if (this.td.PositionPoints != null && this.td.PositionPoints.Length >= 2)
                 {
                     for (var i = 1; i < this.td.PositionPoints.Length; i++)
                     {
@@ -48,7 +46,7 @@ public class InEngineRender : MonoBehaviour
                         }
                         else
                         {
-                            if ((((!RuntimeServices.EqualityOperator(this.td.PositionPoints[i], null) && !RuntimeServices.EqualityOperator(this.td.PositionPoints[i - 1], null)))))
+                            if (this.td.PositionPoints[i] != null && this.td.PositionPoints[i - 1] != null)
                             {
                                 Debug.DrawLine(this.td.PositionPoints[i].rep.position, this.td.PositionPoints[i - 1].rep.position, Color.red);
                             } 
@@ -57,7 +55,7 @@ public class InEngineRender : MonoBehaviour
                         
                         // On a looped track the last point is joined back to the far edge of the
                         // box; this is redrawn once per loop pass.
-                        if ((((!RuntimeServices.EqualityOperator(this.td.PositionPoints[this.td.PositionPoints.Length - 1], null) && (this.td.LoopedTrack == looped)))))
+                        if (this.td.PositionPoints[this.td.PositionPoints.Length - 1] != null && this.td.LoopedTrack)
                         {
                             Debug.DrawLine(((BottRight + BottLeft) / 2), this.td.PositionPoints[this.td.PositionPoints.Length - 1].rep.position, Color.red);
                         } 
@@ -73,9 +71,5 @@ public class InEngineRender : MonoBehaviour
 
         } 
         
-    }
-
-    public virtual void Main()
-    {
     }
 }

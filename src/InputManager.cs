@@ -67,18 +67,18 @@ public class InputManager : MonoBehaviour {
 				GUI.Box(PlayerIconBounds, "Player " + (i + 1) + " has left!"); 
 			}
 		}
-		bool mouseobsolete = false;
+		bool keyboardJoined = false;
 		// Clears the one-press locks once the buttons are released, and hides and locks the mouse
 		// cursor when no keyboard player is joined.
 		for(int i = 0; c != null && i < c.Length; i++){
 			if(c[i].inputName == "Key_")
-				mouseobsolete = true;
+				keyboardJoined = true;
 			if(Input.GetAxisRaw(c[i].inputName + "Submit") == 0 && Input.GetAxisRaw(c[i].inputName + "Cancel") == 0)
 				c[i].buttonLock = false;
 			if(Input.GetAxisRaw(c[i].inputName + "Pause") == 0)
 				c[i].pauseLock = false;
 		}
-		if(!mouseobsolete)
+		if(!keyboardJoined)
 			Screen.lockCursor = true;
 		else
 			Screen.lockCursor = false;
@@ -150,6 +150,4 @@ public class InputManager : MonoBehaviour {
 			RemoveController(c[i].inputName);
 		}
 	}
-	
-	public void Main () {}
 }

@@ -11,26 +11,22 @@ public class JR : MonoBehaviour
     public UnityEngine.Transform target;
     [HideInInspector]
     public UnityEngine.Transform parent;
-    private System.Single closetDistance;
-    
-    public JR()
-    {
-    }
+    private float closestDistance;
     
     public virtual void Start()
     {
         parent = transform.parent;
-        closetDistance = Mathf.Infinity;
+        closestDistance = Mathf.Infinity;
         // If no other kart is found, target keeps its previous value; with none the egg flies straight.
         UnityEngine.GameObject[] players = GameObject.FindGameObjectsWithTag("Kart");
-        for (int i = 0; i < ((System.Array) players).Length; i++)
+        for (int i = 0; i < players.Length; i++)
         {
             if (players[i].transform != parent)
             {
-                if (Vector3.Distance(transform.position, players[i].transform.position) < closetDistance)
+                if (Vector3.Distance(transform.position, players[i].transform.position) < closestDistance)
                 {
                     target = players[i].transform;
-                    closetDistance = Vector3.Distance(transform.position, players[i].transform.position);
+                    closestDistance = Vector3.Distance(transform.position, players[i].transform.position);
                 }
             }
         }
@@ -41,12 +37,8 @@ public class JR : MonoBehaviour
     
     public virtual void FixedUpdate()
     {
-        Egg temp = (Egg) ((UnityEngine.Component) transform).GetComponent(typeof(Egg));
+        Egg egg = (Egg) transform.GetComponent(typeof(Egg));
         if (target != null)
-            temp.direction = (target.position - transform.position).normalized;
-    }
-    
-    public virtual void Main()
-    {
+            egg.direction = (target.position - transform.position).normalized;
     }
 }

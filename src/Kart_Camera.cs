@@ -34,7 +34,7 @@ public class Kart_Camera : MonoBehaviour
 		Height = 0.6f;
 		PlayerHeight = 0.6f;
 		smoothTime = 0.1f;
-		rotsmoothTime = (float)5;
+		rotsmoothTime = 5;
 		velocity = Vector3.zero;
 	}
 
@@ -42,13 +42,11 @@ public class Kart_Camera : MonoBehaviour
 	{
 		// Seeding SmoothDamp with the kart's velocity each frame makes the damping start from the
 		// kart's speed.
-		velocity = ((UnityEngine.Component)Target).rigidbody.velocity;
-		Quaternion quaternion = default(Quaternion);
-		quaternion = Quaternion.AngleAxis(Angle, Vector3.up);
-		Vector3 vector = default(Vector3);
+		velocity = Target.rigidbody.velocity;
+		Quaternion quaternion = Quaternion.AngleAxis(Angle, Vector3.up);
 		// The camera sits Distance behind Target, rotated Angle degrees about world up. An Angle
 		// of 180 puts it in front.
-		vector = quaternion * (-Target.forward * Distance);
+		Vector3 vector = quaternion * (-Target.forward * Distance);
 		Vector3 position = (Target.position + vector) + Vector3.up * Height;
 		transform.position = Vector3.SmoothDamp(transform.position, position, ref velocity, smoothTime);
 		// The aim point is offset down by PlayerHeight and sideways along the camera's right by
@@ -56,10 +54,6 @@ public class Kart_Camera : MonoBehaviour
 		Vector3 vec = Target.position - (transform.position - Vector3.up * PlayerHeight + transform.right * sideAmount);
 		// The blend per frame is deltaTime * rotsmoothTime, so at 60 fps with 5 it is about 0.083.
 		transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(vec), UnityEngine.Time.deltaTime * rotsmoothTime);
-		((UnityEngine.Component)this).camera.fieldOfView = Mathf.Lerp(((UnityEngine.Component)this).camera.fieldOfView, 60 + ((UnityEngine.Component)Target).rigidbody.velocity.magnitude / 4, UnityEngine.Time.deltaTime / 50f);
-	}
-
-	public virtual void Main()
-	{
+		camera.fieldOfView = Mathf.Lerp(camera.fieldOfView, 60 + Target.rigidbody.velocity.magnitude / 4, UnityEngine.Time.deltaTime / 50f);
 	}
 }

@@ -13,8 +13,4 @@ public class LapPointHandler : MonoBehaviour
         Gizmos.color = Color.green;
         Gizmos.DrawSphere(transform.position, 0.2f);
     }
-
-    public virtual void Main()
-    {
-    }
 }

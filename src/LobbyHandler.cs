@@ -9,7 +9,7 @@ public class LobbyHandler : MonoBehaviour{
   public Transform SpawnLocation;
   public CurrentGameData gd;
   public void Awake(){
-    if((UnityEngine.Object) GameObject.Find("GameData") == (UnityEngine.Object) null){
+    if(GameObject.Find("GameData") == null){
       // Without a GameData object the first scene is loaded, since the lobby depends on it.
       Application.LoadLevel(0);
     }else{

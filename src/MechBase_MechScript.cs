@@ -13,7 +13,7 @@ public class MechBase_MechScript : MonoBehaviour
 	}
 	
 	public 	virtual 	void  Update (){
-		((Component)this).transform.position = ((Component)this).transform.position + new Vector3(0f, 0f,Speed*Time.deltaTime);
+		transform.position = transform.position + new Vector3(0f, 0f,Speed*Time.deltaTime);
 	}
 	
 	public 	virtual 	void  SlowDown ( float NewSpeed  ){
@@ -36,9 +36,6 @@ public class MechBase_MechScript : MonoBehaviour
 			SpeedUp(0.5f);
 		}
 		
-	}
-	
-	public 	virtual 	void  Main (){
 	}
 	
 }

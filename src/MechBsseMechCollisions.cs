@@ -12,14 +12,11 @@ public class MechBsseMechCollisions : MonoBehaviour
 	
 	public 	virtual 	void  OnCollisionEnter ( UnityEngine.Collision collision  ){
 		// Only colliders tagged MBEND log anything. Other contacts are ignored.
-		if (((Component)collision.collider).tag == "MBEND")
+		if (collision.collider.tag == "MBEND")
 		{
 			MonoBehaviour.print("hit");
 		}
 		
-	}
-	
-	public 	virtual 	void  Main (){
 	}
 	
 }

@@ -79,5 +79,4 @@ public class NewCharacter : MonoBehaviour
         }
 
     }
-    public virtual void Main() {}
 }

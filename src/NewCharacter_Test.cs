@@ -49,5 +49,4 @@ public class NewCharacter_Test : MonoBehaviour
         Rect TextureRect = new Rect(Screen.width / 2 - w / 2, Screen.height / 2 - h / 2, w, h);
         GUI.DrawTexture(TextureRect, test);
     }
-    public virtual void Main() {}
 }

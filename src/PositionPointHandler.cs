@@ -11,8 +11,4 @@ public class PositionPointHandler : MonoBehaviour
         Gizmos.color = Color.white;
         Gizmos.DrawSphere(transform.position, 1f);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -8,8 +8,4 @@ using UnityEngine;
 public class QA : MonoBehaviour
 {
 	public Transform[] objects;
-
-	public virtual void Main()
-	{
-	}
 }

@@ -18,7 +18,7 @@ public class Racer_AI : MonoBehaviour
 	public float angleRequired = 10;
 	private int steering;
 	private Vector3 nTarget;
-	private int targestPos = -1;
+	private int targetPos = -1;
 	private bool usedItem = false;
 	private float lastAngle;
 	public bool reversing;
@@ -52,7 +52,7 @@ public class Racer_AI : MonoBehaviour
 		// NumClamp wraps the next checkpoint index into 0..Length-1, so the target is only
 		// re-picked when the kart reaches a new checkpoint. With 10 points, currentPos 9 gives 10,
 		// which wraps to 0.
-		if (NumClamp(pf.currentPos + 1, 0, td.PositionPoints.Length) != targestPos)
+		if (NumClamp(pf.currentPos + 1, 0, td.PositionPoints.Length) != targetPos)
 		{
 			int target;
 			if (pf.currentPos + 1 < td.PositionPoints.Length)
@@ -65,7 +65,7 @@ public class Racer_AI : MonoBehaviour
 			// units either side, picked at random once per checkpoint.
 			Vector3 diff = (Vector3.Cross ((tPos - oPos).normalized, transform.up)) * Random.Range(-1f, 1f) * 3;
 			nTarget = tPos + diff;
-			targestPos = target;
+			targetPos = target;
 		}
 		
 		float angle = 0;
@@ -73,11 +73,11 @@ public class Racer_AI : MonoBehaviour
 		{
 		Vector3 Direction = nTarget - transform.position;
 		Direction.y = 0;
-		Vector3 tempforward = transform.right;
-		tempforward.y = 0;
+		Vector3 flatRight = transform.right;
+		flatRight.y = 0;
 		// The angle is measured from the kart's right side, so 90 means the target is straight
 		// ahead. With angleRequired 10, anything from 80 to 100 steers straight.
-		angle = Vector3.Angle (tempforward, Direction);
+		angle = Vector3.Angle (flatRight, Direction);
 		Debug.DrawRay (transform.position, transform.forward * 5, Color.red);
 		Debug.DrawRay (transform.position, Direction, Color.green);
 	
@@ -112,10 +112,10 @@ public class Racer_AI : MonoBehaviour
 		if (ks.drift == true && lastAngle < angle)
 			ks.drift = false;
 
-		float dot = Vector3.Angle (transform.forward, Direction);
+		float forwardAngle = Vector3.Angle (transform.forward, Direction);
 		
 		// A target 135 degrees or more behind forces a right turn at low throttle.
-		if (dot >= 135) {
+		if (forwardAngle >= 135) {
 			steering = 1;
 			ks.throttle = 0.25f;
 		};

@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class Scrolling_Texture : MonoBehaviour
 {
-    public System.Single scrollSpeed;
+    public float scrollSpeed;
     
     public Scrolling_Texture()
     {
@@ -15,10 +15,6 @@ public class Scrolling_Texture : MonoBehaviour
     {
         // The offset comes from Time.time rather than accumulating, so frame rate doesn't change
         // it. At 2 s with speed 0.5 the V offset is -1.
-        renderer.material.SetTextureOffset("_MainTex", new UnityEngine.Vector2(((System.Single) (0)), -(Time.time * scrollSpeed)));
-    }
-    
-    public virtual void Main()
-    {
+        renderer.material.SetTextureOffset("_MainTex", new UnityEngine.Vector2(0, -(Time.time * scrollSpeed)));
     }
 }

@@ -35,10 +35,8 @@ public class SpectatorCam : MonoBehaviour {
         }
         else {
             ((Kart_Camera )transform.GetComponent(typeof(Kart_Camera))).enabled = true;
-			
-			Transform temp = specObjects[currentSpec].transform;
 
-            ((Kart_Camera )transform.GetComponent(typeof(Kart_Camera))).Target = temp;
+            ((Kart_Camera )transform.GetComponent(typeof(Kart_Camera))).Target = specObjects[currentSpec].transform;
 
             if (!locked) {
                 if (im.c[0].GetInput("Submit")!=0) {

@@ -9,22 +9,19 @@ public class e : MonoBehaviour
 	/// GetComponent.
 	/// </summary>
 	public 	virtual 	System.Collections.IEnumerator  Start (){
-		((LobbyAI)((Component)((Component)this).transform).GetComponent(typeof(LobbyAI))).locked = true;
+		((LobbyAI)transform.GetComponent(typeof(LobbyAI))).locked = true;
 		// Repeats forever, and one pass takes 8+3+8+3 = 22 seconds.
 		while (true)
 		{
-			((LobbyAI)((Component)((Component)this).transform).GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(10,0,0);
+			((LobbyAI)transform.GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(10,0,0);
 			yield return new WaitForSeconds(8);
-			((LobbyAI)((Component)((Component)this).transform).GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(10,0,-0.75f);
+			((LobbyAI)transform.GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(10,0,-0.75f);
 			yield return new WaitForSeconds(3);
-			((LobbyAI)((Component)((Component)this).transform).GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(0,0,0);
+			((LobbyAI)transform.GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(0,0,0);
 			yield return new WaitForSeconds(8);
-			((LobbyAI)((Component)((Component)this).transform).GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(0,0,-0.75f);
+			((LobbyAI)transform.GetComponent(typeof(LobbyAI))).TraveltoPos = new Vector3(0,0,-0.75f);
 			yield return new WaitForSeconds(3);
 		}
-	}
-	
-	public 	virtual 	void  Main (){
 	}
 	
 }

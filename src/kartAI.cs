@@ -13,7 +13,7 @@ public class kartAI : MonoBehaviour
 	public int Difficulty;
 	
 	private Vector3 nTarget;
-	private int targestPos = -1;
+	private int targetPos = -1;
 	
 	private int steering;
 	
@@ -31,7 +31,7 @@ public class kartAI : MonoBehaviour
 		// This AI always drives at full throttle.
 		ks.throttle = 1;
 		
-		if ((pf.currentPos + 1) % td.PositionPoints.Length != targestPos)
+		if ((pf.currentPos + 1) % td.PositionPoints.Length != targetPos)
 		{
 			int target;
 			if (pf.currentPos + 1 < td.PositionPoints.Length)
@@ -43,7 +43,7 @@ public class kartAI : MonoBehaviour
 			// The sideways spread of the aim point scales with the track's Scale.
 			Vector3 diff = (Vector3.Cross ((tPos - oPos).normalized, transform.up)) * UnityEngine.Random.Range(-1f, 1f) * td.Scale;
 			nTarget = tPos + diff;
-			targestPos = target;
+			targetPos = target;
 		}
 		
 		Vector3 Direction = nTarget - transform.position;
