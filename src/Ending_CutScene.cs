@@ -14,8 +14,6 @@ public class Ending_CutScene : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		bool isHuman = true;
-		
 		GUI.skin = (GUISkin)Resources.Load("GUISkins/Main Menu", typeof(GUISkin));
 		// Alpha starts at 0, so the standings stay invisible until skipScene is set and the lerp
 		// toward 255 fades them in.
@@ -24,13 +22,13 @@ public class Ending_CutScene : MonoBehaviour
 		for (var i = 0; i < rm.SPRacers.Length; i++) {
 						// Setting i to 13 stops the search at the first match; if no racer
 						// matches, HumanPos stays 0.
-						if (rm.SPRacers [i].Human == isHuman && rm.SPRacers [i].HumanID == 0) {
+						if (rm.SPRacers [i].Human && rm.SPRacers [i].HumanID == 0) {
 								HumanPos = i;
 								i = 13;
 						}	
 				}
 		// skip end scene
-				if (skipScene == isHuman && im.c [0].GetInput ("Submit") != 0)
+				if (skipScene && im.c [0].GetInput ("Submit") != 0)
 						StartCoroutine (gd.Exit ());
 		
 				if (!skipScene && im.c [0].GetInput ("Submit") != 0)
@@ -215,35 +213,33 @@ public class Ending_CutScene : MonoBehaviour
 	
 	public virtual string CalculateRank()
 	{
-		bool isHuman = true;
-		string tempRank = null;
 		int HumanPos = 0;
 		for (var i = 0; i < rm.SPRacers.Length; i++) {
-						if (rm.SPRacers [i].Human == isHuman && rm.SPRacers [i].HumanID == 0) {
+						if (rm.SPRacers [i].Human && rm.SPRacers [i].HumanID == 0) {
 								HumanPos = i;
 								i = 13;
 						}	
 				}
-		tempRank = "No Rank";
+		string rank = "No Rank";
 		if(HumanPos == 0)
 		{
 
 			// First place with 60 points ranks as Perfect.
 			if(rm.SPRacers[HumanPos].points == 60)
-				tempRank = "Perfect";
+				rank = "Perfect";
 			else
-				tempRank = "Gold";
+				rank = "Gold";
 		}
 		if(HumanPos == 1)
 		{
-			tempRank = "Silver";
+			rank = "Silver";
 
 		}
 		if(HumanPos == 2)
 		{
-			tempRank = "Bronze";
+			rank = "Bronze";
 		}
-		return tempRank;
+		return rank;
 	}
 
 	public virtual void OutLineLabel(Rect pos, string text, float Distance, Color Colour)
@@ -263,13 +259,9 @@ public class Ending_CutScene : MonoBehaviour
 		// The front text keeps the skin's colour but takes Colour's alpha, so it fades along with
 		// the outline.
 		float alpha = Colour.a;
-		Color temp = frontStyle.normal.textColor;
-		temp.a = alpha;
-		frontStyle.normal.textColor = temp;
+		Color textColour = frontStyle.normal.textColor;
+		textColour.a = alpha;
+		frontStyle.normal.textColor = textColour;
 		GUI.Label(pos, text, frontStyle);
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using UnityScript.Lang;
-using Boo.Lang.Runtime;
-
-
 [System.Serializable]
 public class Race_Master : MonoBehaviour
 {
@@ -462,11 +458,7 @@ public class Race_Master : MonoBehaviour
 			Vector3 SpawnPosition = new Vector3();
 			
 			Quaternion rot = td.PositionPoints[0].rep.rotation;
-			Vector3 centre = new Vector3();
-			centre = td.PositionPoints[0].rep.transform.position;
-			
-			Vector3 pos1 = new Vector3();
-			pos1 = centre + ((rot * (Vector3.forward * (td.Scale * 1.5f))*1.5f));
+			Vector3 centre = td.PositionPoints[0].rep.transform.position;
 			
 			if(type == RaceStyle.TimeTrial){
 				Vector3 rT4 = (rot*(Vector3.right * td.Scale));
@@ -493,11 +485,11 @@ public class Race_Master : MonoBehaviour
 			
 			//Isn't Human? Add AI Component
 			if(!SPRacers[i].Human){
-				((GameObject)SPRacers[i].rep.gameObject).AddComponent(typeof(Racer_AI));
+				SPRacers[i].rep.gameObject.AddComponent(typeof(Racer_AI));
 				((Racer_AI)SPRacers[i].rep.GetComponent(typeof(Racer_AI))).Stupidity = SPRacers[i].aiStupidity;
 			}else{//is human? Maybe, either way, add input
-				((GameObject)SPRacers[i].rep.gameObject).AddComponent(typeof(kartInput));
-				((GameObject)SPRacers[i].rep.gameObject).AddComponent(typeof(kartInfo));
+				SPRacers[i].rep.gameObject.AddComponent(typeof(kartInput));
+				SPRacers[i].rep.gameObject.AddComponent(typeof(kartInfo));
 				//Allocate controller to kart input
 				((kartInput)SPRacers[i].rep.GetComponent(typeof(kartInput))).InputName = im.c[SPRacers[i].HumanID].inputName;
 				
@@ -673,7 +665,6 @@ public class Race_Master : MonoBehaviour
 	}
 	
 	public virtual void BeginRace () {
-		bool foo = true;
 		State = Testing.RaceGUI;
 		UnlockKarts();
 		// Offline or on the server, gives every racer a timer so isEmpty never meets a null.
@@ -684,7 +675,7 @@ public class Race_Master : MonoBehaviour
 			}
 		StartCoroutine("BeginTick");
 		// Only the server or offline game checks for finishers; clients wait for RPCs.
-		if(Network.isServer == foo || (!Network.isServer && !Network.isClient))
+		if(Network.isServer || (!Network.isServer && !Network.isClient))
 			InvokeRepeating("CheckPlayer", 0.1f, 0.2f);
 	}
 	
@@ -695,7 +686,6 @@ public class Race_Master : MonoBehaviour
 			SPRacers[i].NextDistance = ((Position_Finding)SPRacers[i].rep.GetComponent(typeof(Position_Finding))).currentDistance;
 		}
 		
-		UnityScript.Lang.Array newArray = new UnityScript.Lang.Array();
 		// This is the same array object, not a copy, so sorting reorders SPRacers in place and
 		// indices used elsewhere shift with it.
 		PlayerRacer[] copy = SPRacers;
@@ -889,7 +879,7 @@ public class Race_Master : MonoBehaviour
 			PlayerPrefs.SetInt("overallLapisCount",cLapis + nLapis);
 			
 			//Remove Input Script, add AI script
-			((GameObject)SPRacers[i].rep.gameObject).AddComponent(typeof(Racer_AI));
+			SPRacers[i].rep.gameObject.AddComponent(typeof(Racer_AI));
 			Destroy((kartInput)SPRacers[i].rep.GetComponent(typeof(kartInput)));
 			//Hide UI
 			((kartInfo)SPRacers[i].rep.GetComponent(typeof(kartInfo))).hidden = true;
@@ -970,7 +960,6 @@ public class Race_Master : MonoBehaviour
 	
 	[RPC]
 	public virtual void FinishRace () {
-		bool foo = true;
 		StopCoroutine("FinishPlayer");
 		if(type!= RaceStyle.TimeTrial){
 			SortArray();
@@ -1031,27 +1020,27 @@ public class Race_Master : MonoBehaviour
 	public virtual IEnumerator BeginTick () {
 		//Keep time
 		//Set up private date holders to save performance
-		int foo1 = OverallTimer.Minute;
-		int foo2 = OverallTimer.Second;
-		float foo3 = OverallTimer.milliSecond;
+		int minute = OverallTimer.Minute;
+		int second = OverallTimer.Second;
+		float milliSecond = OverallTimer.milliSecond;
 		// Runs until stopped by name via StopCoroutine("BeginTick"), which is why it must be
 		// started with the string overload in BeginRace.
 		while(1 < 2){
 			// Adds this frame's elapsed time in milliseconds, keeping the fraction between frames.
-			foo3 = foo3+Time.deltaTime*1000;
+			milliSecond = milliSecond+Time.deltaTime*1000;
 			// Only one carry per frame is handled, which holds as long as a frame is under one
 			// second; a longer frame leaves milliSecond above 1000 until later frames.
-			if(foo3 >= 1000){
-				foo3 = foo3 - 1000;
-				foo2 ++;
+			if(milliSecond >= 1000){
+				milliSecond = milliSecond - 1000;
+				second ++;
 			}
-			if(foo2>=60){
-				foo2 = foo2 - 60;
-				foo1 ++;
+			if(second>=60){
+				second = second - 60;
+				minute ++;
 			}
-			OverallTimer.Minute = foo1;
-			OverallTimer.Second = foo2;
-			OverallTimer.milliSecond = (int)foo3;
+			OverallTimer.Minute = minute;
+			OverallTimer.Second = second;
+			OverallTimer.milliSecond = (int)milliSecond;
 			yield return null;
 		}
 	}
@@ -1147,7 +1136,7 @@ public class Race_Master : MonoBehaviour
 				// -1 marks "no track picked yet"; Level_Select is expected to set nextTrack,
 				// ending the wait loop.
 				ts.nextTrack = -1;
-				((GameObject)transform.gameObject).AddComponent(typeof(Level_Select));
+				transform.gameObject.AddComponent(typeof(Level_Select));
 				yield return null;
 				while(ts.nextTrack == -1){
 					((Level_Select)transform.GetComponent(typeof(Level_Select))).hidden = false;
@@ -1256,13 +1245,8 @@ public class Race_Master : MonoBehaviour
 			}
 		}
 		
-		UnityScript.Lang.Array newArray = null;
-		
-		newArray = SPRacers;
+		UnityScript.Lang.Array newArray = SPRacers;
 		newArray.RemoveAt(cP);
 		SPRacers = (PlayerRacer[]) newArray.ToBuiltin(typeof(PlayerRacer));
-	}
-	
-	public virtual void	Main () {
 	}
 }

@@ -99,7 +99,7 @@ public class Race_Test : MonoBehaviour {
 		// Sorting starts only after the cutscene, so grid order from SetUpKarts stays as the
 		// initial position until then. Time trials have one racer and skip sorting.
 		if (type != RaceStyle.TimeTrial)
-			InvokeRepeating("SortArray", (float)0, (float)0.2);
+			InvokeRepeating("SortArray", 0, 0.2f);
 		yield return StartCoroutine(Countdown());
 		BeginRace();
 		if (type == RaceStyle.TimeTrial)
@@ -107,14 +107,13 @@ public class Race_Test : MonoBehaviour {
 			((kartItem)SPRacers[0].rep.GetComponent(typeof(kartItem))).inUse = true;
 			((kartItem)SPRacers[0].rep.GetComponent(typeof(kartItem))).heldPowerUp = 3;
 		}
-		yield return new WaitForSeconds((float)1);
+		yield return new WaitForSeconds(1);
 		// This removes the countdown AudioSource added in Countdown, one second after the race
 		// starts.
 		Destroy((AudioSource)transform.GetComponent(typeof(AudioSource)));
 	}
 	public virtual void OnGUI()
 	{
-		bool yes = true;
 		GUI.skin = (GUISkin)Resources.Load("GUISkins/Main Menu", typeof(GUISkin));
 		SinglePlayer_Script sps = (SinglePlayer_Script)transform.GetComponent(typeof(SinglePlayer_Script));
 		if (activeraceAlpha)
@@ -125,7 +124,7 @@ public class Race_Test : MonoBehaviour {
 		{
 			// The alpha lerps toward 256 but is cast to byte; values reach about 255, so the cast
 			// is not expected to wrap in practice.
-			GUI.color = new Color32((byte)255, (byte)255, (byte)255, (byte)raceGUIAlpha);
+			GUI.color = new Color32(255, 255, 255, (byte)raceGUIAlpha);
 			if (gd.currentTrack != -1)
 			{
 				Texture2D t = gd.Tournaments[gd.currentCup].Tracks[gd.currentTrack].Preview;
@@ -137,7 +136,7 @@ public class Race_Test : MonoBehaviour {
 		}
 		if (State == Testing.RaceInfo)
 		{
-			GUI.color = new Color32((byte)255, (byte)255, (byte)255, (byte)raceGUIAlpha);
+			GUI.color = new Color32(255, 255, 255, (byte)raceGUIAlpha);
 			Texture2D InfoTex;
 			if (type != RaceStyle.TimeTrial)
 				InfoTex = (Texture2D)Resources.Load(("UI Textures/Level Selection/" + 1), typeof(Texture2D));
@@ -150,7 +149,7 @@ public class Race_Test : MonoBehaviour {
 		}
 		if (State == Testing.Countdown)
 		{
-			GUI.color = new Color32((byte)255, (byte)255, (byte)255, (byte)CountdownAlpha);
+			GUI.color = new Color32(255, 255, 255, (byte)CountdownAlpha);
 			Texture2D CountText = null;
 			if (CountdownText == 0)
 				CountText = (Texture2D)Resources.Load("UI Textures/CountDown/GO", typeof(Texture2D));
@@ -180,7 +179,7 @@ public class Race_Test : MonoBehaviour {
 			float ItemWidth = Screen.width / 10f;
 			float ItemHeight = Screen.height / 16f;
 			if (type == RaceStyle.TimeTrial)
-				OutLineLabel(new Rect(20 + ItemWidth / 2, Screen.height - 20 - (ItemHeight * 1.5f), (ItemWidth * 1.75f) + 10, ItemHeight), OverallTimer.ToString(), (float)2);
+				OutLineLabel(new Rect(20 + ItemWidth / 2, Screen.height - 20 - (ItemHeight * 1.5f), (ItemWidth * 1.75f) + 10, ItemHeight), OverallTimer.ToString(), 2);
 			// Pause toggles on a raw input value, so it can flip on each frame the button reads
 			// non-zero. The time scale is only frozen offline.
 			if (im.c[0].GetRawInput("Pause") != 0)
@@ -189,7 +188,7 @@ public class Race_Test : MonoBehaviour {
 				if (!Network.isClient && !Network.isServer)
 				{
 					if (Paused)
-						Time.timeScale = (float)0;
+						Time.timeScale = 0;
 					else
 						Time.timeScale = 1;
 				}
@@ -202,37 +201,37 @@ public class Race_Test : MonoBehaviour {
 			GUI.DrawTexture(FinalPos, BackingTex);
 			Color Colour = Color.black;
 			GUI.BeginGroup(FinalPos);
-			int bob;
-			for (bob = 0; bob < SPRacers.Length; bob++)
+			int place;
+			for (place = 0; place < SPRacers.Length; place++)
 			{
-				Texture2D Pos = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + (bob + 1)), typeof(Texture2D));
-				Texture2D PosHigh = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + (bob + 1) + "_Sel"), typeof(Texture2D));
-				Texture2D CharBox = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + gd.Characters[SPRacers[bob].Character].Name), typeof(Texture2D));
-				Texture2D CharBoxHigh = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + gd.Characters[SPRacers[bob].Character].Name + "_Sel"), typeof(Texture2D));
+				Texture2D Pos = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + (place + 1)), typeof(Texture2D));
+				Texture2D PosHigh = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + (place + 1) + "_Sel"), typeof(Texture2D));
+				Texture2D CharBox = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + gd.Characters[SPRacers[place].Character].Name), typeof(Texture2D));
+				Texture2D CharBoxHigh = (Texture2D)Resources.Load(("UI Textures/GrandPrix Positions/" + gd.Characters[SPRacers[place].Character].Name + "_Sel"), typeof(Texture2D));
 				float height0 = (Screen.height / 16f) / Pos.height;
 				float height1 = (Screen.height / 16f) / CharBox.height;
-				if (SPRacers[bob].Human == yes)
+				if (SPRacers[place].Human)
 				{
-					GUI.DrawTexture(new Rect((float)20, (bob + 1) * Screen.height / 16f, Pos.width * height0, Screen.height / 16f), PosHigh);
-					GUI.DrawTexture(new Rect((float)20 + Pos.width * height0, (bob + 1) * Screen.height / 16f, CharBox.width * height1, Screen.height / 16f), CharBoxHigh);
+					GUI.DrawTexture(new Rect(20, (place + 1) * Screen.height / 16f, Pos.width * height0, Screen.height / 16f), PosHigh);
+					GUI.DrawTexture(new Rect(20 + Pos.width * height0, (place + 1) * Screen.height / 16f, CharBox.width * height1, Screen.height / 16f), CharBoxHigh);
 					Colour = Color.grey;
 				}
 				else
 				{
-					GUI.DrawTexture(new Rect((float)20, (bob + 1) * Screen.height / 16f, Pos.width * height0, Screen.height / 16f), Pos);
-					GUI.DrawTexture(new Rect((float)20 + Pos.width * height0, (bob + 1) * Screen.height / 16f, CharBox.width * height1, Screen.height / 16f), CharBox);
+					GUI.DrawTexture(new Rect(20, (place + 1) * Screen.height / 16f, Pos.width * height0, Screen.height / 16f), Pos);
+					GUI.DrawTexture(new Rect(20 + Pos.width * height0, (place + 1) * Screen.height / 16f, CharBox.width * height1, Screen.height / 16f), CharBox);
 					Colour = Color.black;
 				}
-				Texture2D Char = gd.Characters[SPRacers[bob].Character].Icon;
-				GUI.DrawTexture(new Rect((float)10 + Pos.width * height0 + CharBox.width * height1, (bob + 1) * Screen.height / 16f, Screen.height / 16f, Screen.height / 16f), Char);
-				if (isEmpty(SPRacers[bob].timer))
-					OutLineLabel2(new Rect((float)20 + Pos.width * height0 + CharBox.width * height1 * 1.5f, 3 + ((bob + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), "-N/A-", (float)2, Colour);
+				Texture2D Char = gd.Characters[SPRacers[place].Character].Icon;
+				GUI.DrawTexture(new Rect(10 + Pos.width * height0 + CharBox.width * height1, (place + 1) * Screen.height / 16f, Screen.height / 16f, Screen.height / 16f), Char);
+				if (isEmpty(SPRacers[place].timer))
+					OutLineLabel2(new Rect(20 + Pos.width * height0 + CharBox.width * height1 * 1.5f, 3 + ((place + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), "-N/A-", 2, Colour);
 				else
-					OutLineLabel2(new Rect((float)20 + Pos.width * height0 + CharBox.width * height1 * 1.5f, 3 + ((bob + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), SPRacers[bob].timer.ToString(), (float)2, Colour);
-				OutLineLabel2(new Rect((float)20 + Pos.width * height0 + CharBox.width * height1 * 2.5f, 3 + ((bob + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), SPRacers[bob].points.ToString(), (float)2, Colour);
+					OutLineLabel2(new Rect(20 + Pos.width * height0 + CharBox.width * height1 * 1.5f, 3 + ((place + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), SPRacers[place].timer.ToString(), 2, Colour);
+				OutLineLabel2(new Rect(20 + Pos.width * height0 + CharBox.width * height1 * 2.5f, 3 + ((place + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), SPRacers[place].points.ToString(), 2, Colour);
 				// This uses the same 15 - place formula that StartNextRace adds. The scoreboard
 				// only shows it here; the points are added when the next race starts.
-				OutLineLabel2(new Rect((float)20 + Pos.width * height0 + CharBox.width * height1 * (float)2.9f, 3 + ((bob + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), "+ " + (15 - bob), (float)2, Colour);
+				OutLineLabel2(new Rect(20 + Pos.width * height0 + CharBox.width * height1 * 2.9f, 3 + ((place + 1) * Screen.height / 16f), CharBox.width * height1, Screen.height / 16f), "+ " + (15 - place), 2, Colour);
 			}
 			GUI.EndGroup();
 			if (im.c[0].GetInput("Submit") != 0)
@@ -325,14 +324,14 @@ public class Race_Test : MonoBehaviour {
 				if (currentSelection == 0)
 				{
 					Paused = !Paused;
-					Time.timeScale = (float)1;
+					Time.timeScale = 1;
 				}
 				if (type == RaceStyle.TimeTrial)
 				{
 					if (currentSelection == 1)
 					{
 						Paused = false;
-						Time.timeScale = (float)1;
+						Time.timeScale = 1;
 						State = Testing.Loading;
 						CancelInvoke("CheckPlayer");
 						if (type != RaceStyle.TimeTrial)
@@ -345,14 +344,14 @@ public class Race_Test : MonoBehaviour {
 					if (currentSelection == 3)
 					{
 						State = Testing.Race;
-						Time.timeScale = (float)1;
+						Time.timeScale = 1;
 						StartCoroutine(gd.Exit());
 					}
 				}
 				if (type != RaceStyle.TimeTrial && currentSelection == 2)
 				{
 					State = Testing.Race;
-					Time.timeScale = (float)1;
+					Time.timeScale = 1;
 					StartCoroutine(gd.Exit());
 				}
 			}
@@ -381,11 +380,9 @@ public class Race_Test : MonoBehaviour {
 			SPRacers[i].rep = km.SpawnKart(KartType.Local, SPRacers[i].Kart, SPRacers[i].Wheel, SPRacers[i].Character, SPRacers[i].Hat);
 			Vector3 forces = new Vector3();
 			Quaternion CurrentPointRot = td.PositionPoints[0].rep.rotation;
-			Vector3 CurrentPointPos = new Vector3();
-			CurrentPointPos = td.PositionPoints[0].rep.transform.position;
-			Vector3 TargetPoint = new Vector3();
+			Vector3 CurrentPointPos = td.PositionPoints[0].rep.transform.position;
 			// TargetPoint is never read below.
-			TargetPoint = CurrentPointPos + CurrentPointRot * Vector3.forward * (td.Scale * 1.5f) * (float)1.5;
+			Vector3 TargetPoint = CurrentPointPos + CurrentPointRot * Vector3.forward * (td.Scale * 1.5f) * 1.5f;
 			if (type == RaceStyle.TimeTrial)
 			{
 				Vector3 Side = CurrentPointRot * (Vector3.right * td.Scale);
@@ -397,7 +394,7 @@ public class Race_Test : MonoBehaviour {
 				// Grid layout: i % 3 gives three rows deep, each td.Scale*1.5 apart, starting
 				// 0.75*Scale forward. Each racer also steps one Scale to the side. For example,
 				// i=4 sits in row 1, column 5.
-				Vector3 nextRow = CurrentPointRot * (Vector3.forward * (i % 3) * (td.Scale * 1.5f) + Vector3.forward * (float).75 * td.Scale);
+				Vector3 nextRow = CurrentPointRot * (Vector3.forward * (i % 3) * (td.Scale * 1.5f) + Vector3.forward * 0.75f * td.Scale);
 				Vector3 NextCol = CurrentPointRot * (Vector3.right * (i + 1) * td.Scale);
 				forces = newPos + nextRow + NextCol;
 			}
@@ -465,10 +462,10 @@ public class Race_Test : MonoBehaviour {
 						Spec.camera.rect = new Rect(0.5f, 0, 0.5f, 0.5f);
 					}
 				}
-				Array hey = new Array();
-				hey.Push(cams.GetChild(0).camera);
-				hey.Push(cams.GetChild(1).camera);
-				((kartInfo)SPRacers[i].rep.GetComponent(typeof(kartInfo))).cameras = (Camera[])hey.ToBuiltin(typeof(Camera));
+				Array cameraList = new Array();
+				cameraList.Push(cams.GetChild(0).camera);
+				cameraList.Push(cams.GetChild(1).camera);
+				((kartInfo)SPRacers[i].rep.GetComponent(typeof(kartInfo))).cameras = (Camera[])cameraList.ToBuiltin(typeof(Camera));
 				Players = Players + 1;
 			}
 		}
@@ -485,7 +482,7 @@ public class Race_Test : MonoBehaviour {
 		CutsceneCam.transform.position = td.IntroPans[0].StartPoint;
 		CutsceneCam.transform.rotation = Quaternion.Euler(td.IntroPans[0].StartRotation);
 		gd.BlackOut = false;
-		yield return new WaitForSeconds((float)0.5);
+		yield return new WaitForSeconds(0.5f);
 		activeraceAlpha = true;
 		for (int p = 0; p < td.IntroPans.Length; p++)
 		{
@@ -493,17 +490,17 @@ public class Race_Test : MonoBehaviour {
 		}
 		gd.BlackOut = true;
 		activeraceAlpha = false;
-		yield return new WaitForSeconds((float)0.5);
+		yield return new WaitForSeconds(0.5f);
 		// The cutscene camera drops below the in-game cameras before it is destroyed, so the race
 		// view shows through the blackout.
-		CutsceneCam.camera.depth = (float)- 5;
-		yield return new WaitForSeconds((float)0.5);
+		CutsceneCam.camera.depth = -5;
+		yield return new WaitForSeconds(0.5f);
 		activeraceAlpha = true;
 		gd.BlackOut = false;
 		State = Testing.RaceInfo;
-		yield return new WaitForSeconds((float)2.5);
+		yield return new WaitForSeconds(2.5f);
 		activeraceAlpha = true;
-		yield return new WaitForSeconds((float)0.5);
+		yield return new WaitForSeconds(0.5f);
 		// The intro music fades out at about one volume unit per second before the cutscene ends.
 		while (((AudioSource)CutsceneCam.GetComponent(typeof(AudioSource))).audio.volume > 0)
 		{
@@ -511,7 +508,7 @@ public class Race_Test : MonoBehaviour {
 			yield return null;
 		}
 		activeraceAlpha = false;
-		yield return new WaitForSeconds((float)0.5);
+		yield return new WaitForSeconds(0.5f);
 		Destroy(CutsceneCam);
 		State = Testing.Countdown;
 	}
@@ -537,7 +534,7 @@ public class Race_Test : MonoBehaviour {
 		MusicHolder.AddComponent(typeof(AudioSource));
 		((AudioSource)MusicHolder.GetComponent(typeof(AudioSource))).audio.clip = td.backgroundMusic;
 		((AudioSource)MusicHolder.GetComponent(typeof(AudioSource))).audio.Play();
-		((AudioSource)MusicHolder.GetComponent(typeof(AudioSource))).volume = (float)0;
+		((AudioSource)MusicHolder.GetComponent(typeof(AudioSource))).volume = 0;
 		((AudioSource)MusicHolder.GetComponent(typeof(AudioSource))).audio.loop = true;
 		gameObject.AddComponent(typeof(AudioSource));
 		((AudioSource)transform.GetComponent(typeof(AudioSource))).audio.clip = (AudioClip)Resources.Load("Music & Sounds/CountDown", typeof(AudioClip));
@@ -550,9 +547,9 @@ public class Race_Test : MonoBehaviour {
 			setStartBoost(i);
 			CountdownRect = new Rect((Screen.width / 2) - (Screen.height / 1.5f / 2), (Screen.height / 2) - (Screen.height / 1.5f / 2), Screen.height / 1.5f, Screen.height / 1.5f);
 			CountdownShow = true;
-			yield return new WaitForSeconds((float)0.8f);
+			yield return new WaitForSeconds(0.8f);
 			CountdownShow = false;
-			yield return new WaitForSeconds((float)0.3f);
+			yield return new WaitForSeconds(0.3f);
 		}
 		CountdownText = -1;
 		setStartBoost(4);
@@ -560,12 +557,11 @@ public class Race_Test : MonoBehaviour {
 	[RPC]
 	public virtual void BeginRace()
 	{
-		bool yes = true;
 		State = Testing.RaceGUI;
 		UnlockKarts();
 		StartCoroutine("BeginTick");
-		if (Network.isServer == yes || (!Network.isServer && !Network.isClient))
-			InvokeRepeating("CheckPlayer", (float)0.1, (float)0.2);
+		if (Network.isServer || (!Network.isServer && !Network.isClient))
+			InvokeRepeating("CheckPlayer", 0.1f, 0.2f);
 	}
 	public virtual PlayerRacer[] SortArray()
 	{
@@ -575,18 +571,17 @@ public class Race_Test : MonoBehaviour {
 			SPRacers[i].TotalDistance = ((Position_Finding)SPRacers[i].rep.GetComponent(typeof(Position_Finding))).currentTotal;
 			SPRacers[i].NextDistance = ((Position_Finding)SPRacers[i].rep.GetComponent(typeof(Position_Finding))).currentDistance;
 		}
-		Array indexes = new Array();
-		// orignalArray is the same array object as SPRacers, so sorting it reorders SPRacers in
+		// originalArray is the same array object as SPRacers, so sorting it reorders SPRacers in
 		// place; after this, index i in SPRacers is the racer in place i.
-		PlayerRacer[] orignalArray = SPRacers;
-		System.Array.Sort(orignalArray, ComparePosition);
+		PlayerRacer[] originalArray = SPRacers;
+		System.Array.Sort(originalArray, ComparePosition);
 		// Each kart's Position_Finding.position is rewritten from its new index so the kart's own
 		// place display follows the sort.
 		for (int shortCar = 0; shortCar < SPRacers.Length; shortCar++)
 		{
 			((Position_Finding)SPRacers[shortCar].rep.GetComponent(typeof(Position_Finding))).position = shortCar;
 		}
-		return orignalArray;
+		return originalArray;
 	}
 	public virtual int ComparePosition(PlayerRacer itemA, PlayerRacer itemB)
 	{
@@ -663,8 +658,6 @@ public class Race_Test : MonoBehaviour {
 	}
 	public virtual void CheckPlayer()
 	{
-		bool yes = true;
-		float TimeCount = Time.realtimeSinceStartup;
 		Array newFinished = new Array();
 		// Earlier finishers are carried over so finishedSPRacers keeps its finish order across the
 		// 0.2 s checks.
@@ -683,10 +676,10 @@ public class Race_Test : MonoBehaviour {
 			// A racer counts as finished the first check after its lap count equals td.Laps while
 			// its timer is still zero. Recording the timer stops the same racer from being counted
 			// again.
-			if (isEmpty(SPRacers[carNumb].timer) == yes && ((Position_Finding)SPRacers[carNumb].rep.GetComponent(typeof(Position_Finding))).Lap == td.Laps)
+			if (isEmpty(SPRacers[carNumb].timer) && ((Position_Finding)SPRacers[carNumb].rep.GetComponent(typeof(Position_Finding))).Lap == td.Laps)
 			{
 				newFinished.Push(carNumb);
-				if (SPRacers[carNumb].Human == yes)
+				if (SPRacers[carNumb].Human)
 				{
 					finishedPlayers = finishedPlayers + 1;
 					// Offline, the local finish animation runs. On the server, the time is copied
@@ -733,7 +726,7 @@ public class Race_Test : MonoBehaviour {
 			SPRacers[i].rep.gameObject.AddComponent(typeof(Racer_AI));
 			Destroy((kartInput)SPRacers[i].rep.GetComponent(typeof(kartInput)));
 			((kartInfo)SPRacers[i].rep.GetComponent(typeof(kartInfo))).hidden = true;
-			yield return new WaitForSeconds((float)2);
+			yield return new WaitForSeconds(2);
 			SPRacers[i].cameras.GetChild(0).camera.enabled = false;
 			SPRacers[i].cameras.GetChild(1).camera.enabled = true;
 			// The rear camera swings to a fixed distance of -6.5. At 10 units per second of
@@ -741,8 +734,8 @@ public class Race_Test : MonoBehaviour {
 			while (((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance > -6.5f)
 			{
 				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance = ((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance - Time.fixedDeltaTime * 10;
-				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height, (float)1, Time.fixedDeltaTime);
-				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight, (float)1, Time.fixedDeltaTime);
+				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height, 1, Time.fixedDeltaTime);
+				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight, 1, Time.fixedDeltaTime);
 				((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount = Mathf.Lerp(((Kart_Camera)SPRacers[i].cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount, -1.9f, Time.fixedDeltaTime);
 				yield return null;
 			}
@@ -758,22 +751,21 @@ public class Race_Test : MonoBehaviour {
 		((Race_Client)transform.GetComponent(typeof(Race_Client))).me.rep.gameObject.AddComponent(typeof(Racer_AI));
 		Destroy((kartInput)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.rep.GetComponent(typeof(kartInput)));
 		((kartInfo)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.rep.GetComponent(typeof(kartInfo))).hidden = true;
-		yield return new WaitForSeconds((float)2);
+		yield return new WaitForSeconds(2);
 		((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(0).camera.enabled = false;
 		((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).camera.enabled = true;
 		while (((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance > -6.5f)
 		{
 			((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance = ((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Distance - Time.fixedDeltaTime * 10;
-			((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height = Mathf.Lerp(((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height, (float)1, Time.fixedDeltaTime);
-			((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight = Mathf.Lerp(((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight, (float)1, Time.fixedDeltaTime);
+			((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height = Mathf.Lerp(((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).Height, 1, Time.fixedDeltaTime);
+			((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight = Mathf.Lerp(((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).PlayerHeight, 1, Time.fixedDeltaTime);
 			((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount = Mathf.Lerp(((Kart_Camera)((Race_Client)transform.GetComponent(typeof(Race_Client))).me.cameras.GetChild(1).GetComponent(typeof(Kart_Camera))).sideAmount, -1.9f, Time.fixedDeltaTime);
 			yield return null;
 		}
 	}
 	public virtual void FinishAI(int i)
 	{
-		bool yes = true;
-		if (SPRacers[i].Human == yes)
+		if (SPRacers[i].Human)
 			Debug.Log("This racer is HUMAN! Something's gone wrong!");
 		else
 		{
@@ -815,28 +807,28 @@ public class Race_Test : MonoBehaviour {
 	public virtual System.Collections.IEnumerator BeginTick()
 	{
 		// This resumes from the current OverallTimer value rather than zero.
-		int foo1 = OverallTimer.Minute;
-		int foo2 = OverallTimer.Second;
-		int foo3 = OverallTimer.milliSecond;
+		int minutes = OverallTimer.Minute;
+		int seconds = OverallTimer.Second;
+		int milliseconds = OverallTimer.milliSecond;
 		while (true)
 		{
 			// The time is built up from Time.deltaTime, so it stops while timeScale is 0 during a
 			// pause. The cast drops fractions of a millisecond each frame. With a frame over one
-			// second, foo3 could stay at 1000 or more after a single subtraction.
-			foo3 = (int)(foo3 + Time.deltaTime * 1000);
-			if (foo3 >= 1000)
+			// second, milliseconds could stay at 1000 or more after a single subtraction.
+			milliseconds = (int)(milliseconds + Time.deltaTime * 1000);
+			if (milliseconds >= 1000)
 			{
-				foo3 = foo3 - 1000;
-				foo2 = foo2 + 1;
+				milliseconds = milliseconds - 1000;
+				seconds = seconds + 1;
 			}
-			if (foo2 >= 60)
+			if (seconds >= 60)
 			{
-				foo2 = foo2 - 60;
-				foo1 = foo1 + 1;
+				seconds = seconds - 60;
+				minutes = minutes + 1;
 			}
-			OverallTimer.Minute = foo1;
-			OverallTimer.Second = foo2;
-			OverallTimer.milliSecond = foo3;
+			OverallTimer.Minute = minutes;
+			OverallTimer.Second = seconds;
+			OverallTimer.milliSecond = milliseconds;
 			yield return null;
 		}
 	}
@@ -929,10 +921,10 @@ public class Race_Test : MonoBehaviour {
 				}
 			}
 			gd.BlackOut = true;
-			yield return new WaitForSeconds((float)0.5);
+			yield return new WaitForSeconds(0.5f);
 			Debug.Log("You win!");
 			Application.LoadLevel("WinScreen");
-			yield return new WaitForSeconds((float)0.5);
+			yield return new WaitForSeconds(0.5f);
 			gd.BlackOut = false;
 		}
 		else
@@ -954,7 +946,7 @@ public class Race_Test : MonoBehaviour {
 				Destroy((Level_Select)transform.GetComponent(typeof(Level_Select)));
 			}
 			gd.BlackOut = true;
-			yield return new WaitForSeconds((float)0.5);
+			yield return new WaitForSeconds(0.5f);
 			Debug.Log(("SPRacers length:" + SPRacers.Length));
 			// Clearing RaceStarted on SinglePlayer_Script hands control back to it to load the
 			// next race.
@@ -1016,7 +1008,7 @@ public class Race_Test : MonoBehaviour {
 	}
 	public virtual System.Collections.IEnumerator keyWait()
 	{
-		yield return new WaitForSeconds((float)0.2);
+		yield return new WaitForSeconds(0.2f);
 		keyLock = false;
 	}
 	public virtual void setStartBoost(int val)

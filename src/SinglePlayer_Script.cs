@@ -53,7 +53,7 @@ public class SinglePlayer_Script : MonoBehaviour {
             Race_Master rm = (Race_Master)transform.GetComponent(typeof(Race_Master));
             rm.DebugMode = false;
             rm.type = type;
-            UnityScript.Lang.Array copy = new UnityScript.Lang.Array();
+            UnityScript.Lang.Array racers = new UnityScript.Lang.Array();
 
             if (type != RaceStyle.TimeTrial)
             {
@@ -80,7 +80,7 @@ public class SinglePlayer_Script : MonoBehaviour {
                     AIRacer.Hat = Random.Range(0, gd.Hats.Length);
                     AIRacer.Wheel = Random.Range(0, gd.Wheels.Length);
                     AIRacer.timer = new Timer();
-                    copy.Push(AIRacer);
+                    racers.Push(AIRacer);
                     z++;
                 }
             }
@@ -99,10 +99,10 @@ public class SinglePlayer_Script : MonoBehaviour {
                     nRacer.Kart = gd.currentChoices[i].kart;
                     nRacer.Wheel = gd.currentChoices[i].wheel;
                     nRacer.timer = new Timer();
-                    copy.Push(nRacer);
+                    racers.Push(nRacer);
                 }
 
-            rm.SPRacers = (PlayerRacer[])copy.ToBuiltin(typeof(PlayerRacer));
+            rm.SPRacers = (PlayerRacer[])racers.ToBuiltin(typeof(PlayerRacer));
         }
         Race_Master rMaster = (Race_Master)transform.GetComponent(typeof(Race_Master));
         // Reset on every run, even when Race_Master is reused.
