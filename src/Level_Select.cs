@@ -124,18 +124,18 @@ public class Level_Select : MonoBehaviour{
     }
     // Tabs share the width evenly with 10 px gaps, e.g. width 850 and 4 cups gives (850-20-40)/4 =
     // 197, then capped at the size twelve tabs would have.
-    int Box = (int) ((ScreenWidth - 20 - gd.Tournaments.Length * 10) / gd.Tournaments.Length);
-    Box = (int) Mathf.Clamp(Box,0,(ScreenWidth - 20 - 120) / 12);
+    int tabSize = (int) ((ScreenWidth - 20 - gd.Tournaments.Length * 10) / gd.Tournaments.Length);
+    tabSize = (int) Mathf.Clamp(tabSize,0,(ScreenWidth - 20 - 120) / 12);
     int cupIndex;
     for(cupIndex = 0; cupIndex < gd.Tournaments.Length; cupIndex++){
-      Rect Menu = new Rect(85 + cupIndex * 10 + cupIndex * Box,Screen.height / 2f - Box,Box,Box);
+      Rect cupTab = new Rect(85 + cupIndex * 10 + cupIndex * tabSize,Screen.height / 2f - tabSize,tabSize,tabSize);
       if(currentCup == cupIndex && !TypeSelecion){
-        GUI.DrawTexture(Menu,SelectedTab);
+        GUI.DrawTexture(cupTab,SelectedTab);
       }else{
-        GUI.DrawTexture(Menu,Tab);
+        GUI.DrawTexture(cupTab,Tab);
       }
-      GUI.DrawTexture(Menu,gd.Tournaments[cupIndex].Icon);
-      if(!hidden && im.WithinBounds(Menu,true)){
+      GUI.DrawTexture(cupTab,gd.Tournaments[cupIndex].Icon);
+      if(!hidden && im.WithinBounds(cupTab,true)){
         currentCup = cupIndex;
         TypeSelecion = false;
       }
@@ -154,10 +154,9 @@ public class Level_Select : MonoBehaviour{
 
   }
   public void Finished(){
-    bool Online = true;
     // Any network session, as server or client, routes the choice through SendRPC instead of the
     // local single-player data.
-    if(Network.isServer == Online || Network.isClient == Online){
+    if(Network.isServer || Network.isClient){
       SendRPC();
     }else{
       ((SinglePlayer_Script) GameObject.Find("GameData").GetComponent(typeof(SinglePlayer_Script))).nextCup = currentCup;
@@ -173,14 +172,8 @@ public class Level_Select : MonoBehaviour{
     Destroy(this);
   }
   public bool WithinBounds(Rect Area){
-    int result;
     // Mouse y is flipped because Input measures from the bottom and GUI rects from the top.
-    if(!(Input.mousePosition.x < Area.x) && !(Input.mousePosition.x > Area.x + Area.width) && !(Screen.height - Input.mousePosition.y < Area.y) && !(Screen.height - Input.mousePosition.y > Area.y + Area.height)){
-      result = 1;
-    }else{
-      result = 0;
-    }
-    return result != 0;
+    return !(Input.mousePosition.x < Area.x) && !(Input.mousePosition.x > Area.x + Area.width) && !(Screen.height - Input.mousePosition.y < Area.y) && !(Screen.height - Input.mousePosition.y > Area.y + Area.height);
   }
   public IEnumerator ButtonWaitH(){
 

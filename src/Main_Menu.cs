@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class Main_Menu : MonoBehaviour
@@ -28,7 +27,7 @@ public class Main_Menu : MonoBehaviour
 
 	public Color LockedColourAlpha;
 
-	private WWW www1;
+	private WWW versionCheck;
 
 	private bool Error;
 
@@ -102,7 +101,7 @@ public class Main_Menu : MonoBehaviour
 
 	public virtual void Update()
 	{
-		var background = (GUITexture) ((Component) ((Component) this).transform.GetChild(0)).guiTexture;
+		var background = transform.GetChild(0).guiTexture;
 		// The width scales with the screen height by a fixed factor; at height 1080 it is about
 		// 1922 px.
 		background.pixelInset = new Rect(0, 0, (Screen.height * 1.7795138f), Screen.height);
@@ -117,26 +116,26 @@ public class Main_Menu : MonoBehaviour
 
 	public virtual IEnumerator Start()
 	{
-		gd = (CurrentGameData) ((CurrentGameData) ((Component) GameObject.Find("GameData")).GetComponent(typeof(CurrentGameData)));
-		im = (InputManager) ((InputManager) ((Component) GameObject.Find("GameData")).GetComponent(typeof(InputManager)));
-		sps = (SinglePlayer_Script) ((SinglePlayer_Script) ((Component) gd).GetComponent(typeof(SinglePlayer_Script)));
+		gd = (CurrentGameData) GameObject.Find("GameData").GetComponent(typeof(CurrentGameData));
+		im = (InputManager) GameObject.Find("GameData").GetComponent(typeof(InputManager));
+		sps = (SinglePlayer_Script) gd.GetComponent(typeof(SinglePlayer_Script));
 		im.allowedToChange = false;
 		gd.BlackOut = true;
 		LockedColourAlpha.a = 0;
 		GetOptionSettings();
-		ConfirmSound = (AudioClip) ((AudioClip) Resources.Load("Music & Sounds/SFX/confirm", typeof(AudioClip)));
-		BackSound = (AudioClip) ((AudioClip) Resources.Load("Music & Sounds/SFX/back", typeof(AudioClip)));
+		ConfirmSound = (AudioClip) Resources.Load("Music & Sounds/SFX/confirm", typeof(AudioClip));
+		BackSound = (AudioClip) Resources.Load("Music & Sounds/SFX/back", typeof(AudioClip));
 		// The screen stays blacked out and controller changes stay blocked for one second after
 		// loading.
 		yield return new WaitForSeconds(1);
 		gd.BlackOut = false;
 		im.allowedToChange = true;
 		string url = "https://updates.example/version.txt";
-		www1 = new WWW(url);
-		yield return www1;
+		versionCheck = new WWW(url);
+		yield return versionCheck;
 		// Error is set only after the request completes. Until then the start screen shows
 		// "[Checking]".
-		if (!String.IsNullOrEmpty(www1.error))
+		if (!String.IsNullOrEmpty(versionCheck.error))
 		{
 			Error = true;
 		}
@@ -144,21 +143,20 @@ public class Main_Menu : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		var isTrue = true;
 		var servers = MasterServer.PollHostList();
-		GUI.skin = (GUISkin) ((GUISkin) Resources.Load("GUISkins/Main Menu", typeof(GUISkin)));
+		GUI.skin = (GUISkin) Resources.Load("GUISkins/Main Menu", typeof(GUISkin));
 		// The font size scales with the average screen side: 1920x1080 gives (1500)/30 = 50.
 		var fontSize = ((Screen.height + Screen.width) / 2f) / 30f;
 		GUI.skin.label.fontSize = (int) fontSize;
 		GUI.skin.customStyles[4].fontSize = (int) fontSize;
-		var texture = (Texture2D) ((Texture2D) Resources.Load("UI Textures/New Main Menu/Side Images/" + UnityEngine.Random.Range(0, 1), typeof(Texture2D)));
+		var texture = (Texture2D) Resources.Load("UI Textures/New Main Menu/Side Images/" + UnityEngine.Random.Range(0, 1), typeof(Texture2D));
 		GUI.DrawTexture(new Rect(((Screen.width / 2f) - titlesideScroll), 10, (Screen.width / 2f), (Screen.height - 20)), texture, ScaleMode.ScaleToFit);
-		var logHeight = Screen.width / 2f;
-		var ratioLog = logHeight / ((Texture) Logo).width;
+		var logoWidth = Screen.width / 2f;
+		var logoRatio = logoWidth / Logo.width;
 		// The logo height keeps the texture's aspect ratio at half the screen width, and it moves
 		// down as the titles slide away.
-		var logoPos = new Rect(Screen.width / 20f, ((Screen.width / 20f) + titlesideScroll), logHeight, (((Texture) Logo).height) * ratioLog);
-		GUI.DrawTexture(logoPos, (Texture) Logo);
+		var logoPos = new Rect(Screen.width / 20f, ((Screen.width / 20f) + titlesideScroll), logoWidth, Logo.height * logoRatio);
+		GUI.DrawTexture(logoPos, Logo);
 		// The animated flag makes sure HideTitles starts only once per entry into or out of these
 		// states, rather than on every OnGUI call.
 		if (((((State == Menu.Credits) || (State == Menu.CharacterSelect)) || (State == Menu.TournamentMenu))))
@@ -171,7 +169,7 @@ public class Main_Menu : MonoBehaviour
 		}
 		else
 		{
-			if((animated == isTrue))
+			if(animated)
 			{
 				StartCoroutine_Auto(HideTitles(false));
 				animated = false;
@@ -207,39 +205,39 @@ public class Main_Menu : MonoBehaviour
 		float width1 = 0;
 		float height = 0;
 		int index = 0;
-		float height1 = 0;
+		float rowHeight = 0;
 		if((im.c != null) && ((im.c).Length > 0))
 		{
 			// Input is ignored while locked (character or level select in progress) or while a
 			// transition is scrolling.
 			if((locked == false) && (scrolling == false))
 			{
-				var input = im.c[0].GetInput("Submit");
-				submit = (!(input == 0));
-				var input0 = im.c[0].GetInput("Cancel");
-				cancel = (!(input0 == 0));
+				var submitInput = im.c[0].GetInput("Submit");
+				submit = (!(submitInput == 0));
+				var cancelInput = im.c[0].GetInput("Cancel");
+				cancel = (!(cancelInput == 0));
 			}
 			if(submit)
 			{
-				((Component) ((Component) this).transform.FindChild("Background")).audio.PlayOneShot((AudioClip) Resources.Load("Music & Sounds/SFX/confirm", typeof(AudioClip)));
+				transform.FindChild("Background").audio.PlayOneShot((AudioClip) Resources.Load("Music & Sounds/SFX/confirm", typeof(AudioClip)));
 			}
 			if(cancel)
 			{
-				((Component) ((Component) this).transform.FindChild("Background")).audio.PlayOneShot((AudioClip) Resources.Load("Music & Sounds/SFX/back", typeof(AudioClip)));
+				transform.FindChild("Background").audio.PlayOneShot((AudioClip) Resources.Load("Music & Sounds/SFX/back", typeof(AudioClip)));
 			}
 			var currentState = State;
 			if((currentState == Menu.StartScreen))
 			{
 				options = new String[0];
-				var temp = (Texture2D) Resources.Load("UI Textures/New Main Menu/Press Start", typeof(Texture2D));
+				var pressStart = (Texture2D) Resources.Load("UI Textures/New Main Menu/Press Start", typeof(Texture2D));
 				var width = Screen.width / 3f;
-				var ratio = width / ((Texture) temp).width;
-				var position = new Rect((sideScroll + ((Screen.width / 20f) * 2.5f)), (Screen.height * 0.6666667f), width, (((Texture) temp).height) * ratio);
-				GUI.DrawTexture(position, (Texture) temp);
-				var position1 = new Rect((sideScroll + ((Screen.width / 20f) * 2.5f)), (Screen.height * 0.8333333f), width, (((Texture) temp).height) * ratio);
-				if(www1 != null)
+				var ratio = width / pressStart.width;
+				var position = new Rect((sideScroll + ((Screen.width / 20f) * 2.5f)), (Screen.height * 0.6666667f), width, pressStart.height * ratio);
+				GUI.DrawTexture(position, pressStart);
+				var position1 = new Rect((sideScroll + ((Screen.width / 20f) * 2.5f)), (Screen.height * 0.8333333f), width, pressStart.height * ratio);
+				if(versionCheck != null)
 				{
-					if((www1.isDone == false))
+					if((versionCheck.isDone == false))
 					{
 						OutLineLabel(position1, (version + " [Checking]"), 2);
 					}
@@ -253,9 +251,9 @@ public class Main_Menu : MonoBehaviour
 						{
 							// The comparison is an exact string match, so any extra characters in
 							// the response also show "[UPDATE AVAILABLE]".
-							if((version == www1.text))
+							if((version == versionCheck.text))
 							{
-								OutLineLabel(position1, www1.text, 2);
+								OutLineLabel(position1, versionCheck.text, 2);
 							}
 							else
 							{
@@ -322,20 +320,20 @@ public class Main_Menu : MonoBehaviour
 					var localChoice = currentSelection;
 					if((localChoice == 0))
 					{
-						((Level_Select) ((Level_Select) ((Component) ((Component) this).transform).GetComponent(typeof(Level_Select)))).GrandPrixOnly = true;
-						((SinglePlayer_Script) ((SinglePlayer_Script) ((Component) ((Component) gd).transform).GetComponent(typeof(SinglePlayer_Script)))).type = RaceStyle.GrandPrix;
+						((Level_Select) transform.GetComponent(typeof(Level_Select))).GrandPrixOnly = true;
+						((SinglePlayer_Script) gd.transform.GetComponent(typeof(SinglePlayer_Script))).type = RaceStyle.GrandPrix;
 						StartCoroutine_Auto(ChangeState(Menu.DifficultyMenu));
 					}
 					else if((localChoice == 1))
 					{
-						((Level_Select) ((Level_Select) ((Component) ((Component) this).transform).GetComponent(typeof(Level_Select)))).GrandPrixOnly = false;
-						((SinglePlayer_Script) ((SinglePlayer_Script) ((Component) ((Component) gd).transform).GetComponent(typeof(SinglePlayer_Script)))).type = RaceStyle.CustomRace;
+						((Level_Select) transform.GetComponent(typeof(Level_Select))).GrandPrixOnly = false;
+						((SinglePlayer_Script) gd.transform.GetComponent(typeof(SinglePlayer_Script))).type = RaceStyle.CustomRace;
 						StartCoroutine_Auto(ChangeState(Menu.DifficultyMenu));
 					}
 					else if((localChoice == 2))
 					{
-						((Level_Select) ((Level_Select) ((Component) ((Component) this).transform).GetComponent(typeof(Level_Select)))).GrandPrixOnly = false;
-						((SinglePlayer_Script) ((SinglePlayer_Script) ((Component) ((Component) gd).transform).GetComponent(typeof(SinglePlayer_Script)))).type = RaceStyle.TimeTrial;
+						((Level_Select) transform.GetComponent(typeof(Level_Select))).GrandPrixOnly = false;
+						((SinglePlayer_Script) gd.transform.GetComponent(typeof(SinglePlayer_Script))).type = RaceStyle.TimeTrial;
 						// Time Trial skips the difficulty menu, drops every controller but one and
 						// stops further controllers joining.
 						im.RemoveOtherControllers();
@@ -385,10 +383,10 @@ public class Main_Menu : MonoBehaviour
 				currT = "Tournament_Lobby";
 				var serverList = (Texture2D) Resources.Load(("UI Textures/New Main Menu/" + currT) + "/Server_List", typeof(Texture2D));
 				width1 = Screen.width / 4f;
-				var ratio1 = width1 / ((Texture) serverList).width;
-				height = (((Texture) serverList).height) * ratio1;
+				var ratio1 = width1 / serverList.width;
+				height = serverList.height * ratio1;
 				var position2 = new Rect((sideScroll + (width1 / 2f)), (Screen.height / 2f) - (height / 2f), width1, height);
-				GUI.DrawTexture(position2, (Texture) serverList);
+				GUI.DrawTexture(position2, serverList);
 				if(cancel)
 				{
 					StartCoroutine_Auto(ChangeState(Menu.Multiplayer));
@@ -396,9 +394,9 @@ public class Main_Menu : MonoBehaviour
 				position2 = new Rect((sideScroll + (width1 / 2f)) + 10, ((Screen.height / 2f) - (height / 2f)) + 60, width1 - 20, height - 70);
 				GUILayout.BeginArea(position2);
 				serverScroll = GUILayout.BeginScrollView(serverScroll, false, true);
-				for (var s = 0; (s < ((HostData[]) servers).Length); s++)
+				for (var s = 0; (s < servers.Length); s++)
 				{
-					var element = ((HostData[]) servers)[s];
+					var element = servers[s];
 					var server = ((element.gameName + " ") + element.connectedPlayers) + " / " + element.playerLimit;
 					GUILayout.Label(server);
 				}
@@ -431,7 +429,7 @@ public class Main_Menu : MonoBehaviour
 					// listed.
 					if((((gd.unlockedInsane && currentSelection != 4) || (gd.unlockedInsane == false && currentSelection != 3))))
 					{
-						((SinglePlayer_Script) ((SinglePlayer_Script) ((Component) ((Component) gd).transform).GetComponent(typeof(SinglePlayer_Script)))).Difficulty = currentSelection;
+						((SinglePlayer_Script) gd.transform.GetComponent(typeof(SinglePlayer_Script))).Difficulty = currentSelection;
 						StartCoroutine("StartSinglePlayer");
 						locked = true;
 						StartCoroutine_Auto(ChangeState(Menu.CharacterSelect));
@@ -460,16 +458,16 @@ public class Main_Menu : MonoBehaviour
 					StartCoroutine_Auto(ChangeState(Menu.MainMenu));
 				}
 				var credits = new String[]{"Sam - Project Manager / Developer", "Gear_Bolt - Lead Programmer / Networking", "Lyra - Level Design / UI", "Whiskerbot - Character Design / Graphics Designer", "Max - Animation", "Juno - Music", "Kiwi (@ExampleHandle) - Community Manager", "AnvilCrabs - Community Manager", "Yogscart is a non-profit fan game and is in no way affiliated with the Yogscast or the Youth Olympic Games", "We hope you enjoyed the alpha"};
-				var width2 = Screen.width / 2f;
-				var ratio2 = width2 / ((Texture) Logo).width;
-				var logoPos1 = new Rect((Screen.width / 2f) - (width2 / 2f), creditsHeight, width2, (((Texture) Logo).height) * ratio2);
-				GUI.DrawTexture(logoPos1, (Texture) Logo);
+				var creditsWidth = Screen.width / 2f;
+				var creditsRatio = creditsWidth / Logo.width;
+				var creditsLogoPos = new Rect((Screen.width / 2f) - (creditsWidth / 2f), creditsHeight, creditsWidth, Logo.height * creditsRatio);
+				GUI.DrawTexture(creditsLogoPos, Logo);
 				{
-					for (var i = 0; (i < ((String[]) credits).Length); i++)
+					for (var i = 0; (i < credits.Length); i++)
 					{
 						// Each line sits one logo height below the previous one, starting one logo
 						// height below the logo.
-						OutLineLabel(new Rect((Screen.width / 2f) - (width2 / 2f), creditsHeight + ((((Texture) Logo).height * ratio2) * (i + 1)), width2, (((Texture) Logo).height) * ratio2), credits[i], 2);
+						OutLineLabel(new Rect((Screen.width / 2f) - (creditsWidth / 2f), creditsHeight + ((Logo.height * creditsRatio) * (i + 1)), creditsWidth, Logo.height * creditsRatio), credits[i], 2);
 					}
 				}
 				creditsHeight -= ((Time.deltaTime * 40));
@@ -538,9 +536,9 @@ public class Main_Menu : MonoBehaviour
 				currentSelection = (int) (currentSelection + toChange);
 				if((currentSelection < 0))
 				{
-					currentSelection = ((String[]) options).Length - 1;
+					currentSelection = options.Length - 1;
 				}
-				if((currentSelection >= ((String[]) options).Length))
+				if((currentSelection >= options.Length))
 				{
 					currentSelection = 0;
 				}
@@ -549,34 +547,34 @@ public class Main_Menu : MonoBehaviour
 			{
 				VerticalLock = false;
 			}
-			for (index = 0; (index < ((String[]) options).Length); index++)
+			for (index = 0; (index < options.Length); index++)
 			{
 				var unsel = (Texture2D) Resources.Load(((("UI Textures/New Main Menu/" + currT) + "/") + options[index]), typeof(Texture2D));
 				var sel = (Texture2D) Resources.Load(((("UI Textures/New Main Menu/" + currT) + "/") + options[index]) + "_Sel", typeof(Texture2D));
-				height1 = Screen.height / 15f;
-				var ratio3 = height1 / ((Texture) unsel).height;
-				Rect position6 = default(Rect);
+				rowHeight = Screen.height / 15f;
+				var rowRatio = rowHeight / unsel.height;
+				Rect optionPos;
 				// In the tournament lobby the single Back option is placed just below the server
 				// list instead of in the column.
 				if((State != Menu.TournamentMenu))
 				{
-					position6 = new Rect(sideScroll + (Screen.width / 20f), height1 * (index + 5), ((Texture) unsel).width * ratio3, height1);
+					optionPos = new Rect(sideScroll + (Screen.width / 20f), rowHeight * (index + 5), unsel.width * rowRatio, rowHeight);
 				}
 				else
 				{
-					position6 = new Rect(sideScroll + (width1 / 2f), (Screen.height / 2f) + (height / 2f), ((Texture) unsel).width * ratio3, height1);
+					optionPos = new Rect(sideScroll + (width1 / 2f), (Screen.height / 2f) + (height / 2f), unsel.width * rowRatio, rowHeight);
 				}
 				if(currentSelection == index)
 				{
-					GUI.DrawTexture(position6, (Texture) sel, ScaleMode.ScaleToFit);
+					GUI.DrawTexture(optionPos, sel, ScaleMode.ScaleToFit);
 				}
 				else
 				{
-					GUI.DrawTexture(position6, (Texture) unsel, ScaleMode.ScaleToFit);
+					GUI.DrawTexture(optionPos, unsel, ScaleMode.ScaleToFit);
 				}
 				// Hovering over an option with the pointer selects it, which overrides keyboard or
 				// stick navigation during that frame.
-				if(im.WithinBounds(position6, true))
+				if(im.WithinBounds(optionPos, true))
 				{
 					currentSelection = index;
 				}
@@ -586,11 +584,11 @@ public class Main_Menu : MonoBehaviour
 					// and red otherwise.
 					if(((servers).Length > 0))
 					{
-						OutLineLabel(new Rect(((sideScroll + (Screen.width / 20f)) + ((((Texture) unsel).width) * ratio3)), (height1 * (index + 5)), ((GUI.skin.font.fontSize) * 15), height1), "Servers Online", 2, Color.green);
+						OutLineLabel(new Rect(((sideScroll + (Screen.width / 20f)) + (unsel.width * rowRatio)), (rowHeight * (index + 5)), ((GUI.skin.font.fontSize) * 15), rowHeight), "Servers Online", 2, Color.green);
 					}
 					else
 					{
-						OutLineLabel(new Rect(((sideScroll + (Screen.width / 20f)) + ((((Texture) unsel).width) * ratio3)), (height1 * (index + 5)), ((GUI.skin.font.fontSize) * 15), height1), "Servers Offline", 2, Color.red);
+						OutLineLabel(new Rect(((sideScroll + (Screen.width / 20f)) + (unsel.width * rowRatio)), (rowHeight * (index + 5)), ((GUI.skin.font.fontSize) * 15), rowHeight), "Servers Offline", 2, Color.red);
 					}
 				}
 				if(State == Menu.Options)
@@ -606,9 +604,9 @@ public class Main_Menu : MonoBehaviour
 							ScreenR = (int) (ScreenR + toChange2);
 							if((ScreenR < 0))
 							{
-								ScreenR = ((Resolution[]) Screen.resolutions).Length - 1;
+								ScreenR = Screen.resolutions.Length - 1;
 							}
-							if((ScreenR >= ((Resolution[]) Screen.resolutions).Length))
+							if((ScreenR >= Screen.resolutions.Length))
 							{
 								ScreenR = 0;
 							}
@@ -618,9 +616,9 @@ public class Main_Menu : MonoBehaviour
 							Quality = (int) (Quality + toChange2);
 							if((Quality < 0))
 							{
-								Quality = ((String[]) QualitySettings.names).Length - 1;
+								Quality = QualitySettings.names.Length - 1;
 							}
-							if((Quality >= ((String[]) QualitySettings.names).Length))
+							if((Quality >= QualitySettings.names.Length))
 							{
 								Quality = 0;
 							}
@@ -632,14 +630,14 @@ public class Main_Menu : MonoBehaviour
 					}
 					if((index == 0))
 					{
-						var resPos = new Rect((sideScroll + (Screen.width / 10f)) + ((((Texture) unsel).width) * ratio3), (height1 * (index + 5)), ((((Texture) unsel).width) * ratio3), height1);
+						var resPos = new Rect((sideScroll + (Screen.width / 10f)) + (unsel.width * rowRatio), (rowHeight * (index + 5)), (unsel.width * rowRatio), rowHeight);
 						if(im.WithinBounds(resPos, true))
 						{
 							currentSelection = 0;
 						}
 						OutLineLabel2(resPos, ((Screen.resolutions[ScreenR].width) + " x ") + Screen.resolutions[ScreenR].height, 2, Color.black);
-						var leftArrow = new Rect(((sideScroll + (Screen.width / 10f)) + (((((Texture) unsel).width) * ratio3) - height1)), (height1 * (index + 5)), height1, height1);
-						var rightArrow = new Rect((((sideScroll + (Screen.width / 10f)) + (((((Texture) unsel).width) * ratio3) * 2.5f)) - height1), (height1 * (index + 5)), height1, height1);
+						var leftArrow = new Rect(((sideScroll + (Screen.width / 10f)) + ((unsel.width * rowRatio) - rowHeight)), (rowHeight * (index + 5)), rowHeight, rowHeight);
+						var rightArrow = new Rect((((sideScroll + (Screen.width / 10f)) + ((unsel.width * rowRatio) * 2.5f)) - rowHeight), (rowHeight * (index + 5)), rowHeight, rowHeight);
 						// Clicking an arrow steps the value, wrapping between the first and last
 						// resolution.
 						if(im.WithinBounds(leftArrow, true))
@@ -649,7 +647,7 @@ public class Main_Menu : MonoBehaviour
 								ScreenR--;
 								if((ScreenR < 0))
 								{
-									ScreenR = ((Resolution[]) Screen.resolutions).Length - 1;
+									ScreenR = Screen.resolutions.Length - 1;
 								}
 							}
 						}
@@ -658,43 +656,43 @@ public class Main_Menu : MonoBehaviour
 							if(submit)
 							{
 								ScreenR++;
-								if((ScreenR >= ((Resolution[]) Screen.resolutions).Length))
+								if((ScreenR >= Screen.resolutions.Length))
 								{
 									ScreenR = 0;
 								}
 							}
 						}
-						GUI.DrawTexture(leftArrow, (Texture) (Texture2D) Resources.Load("UI Textures/New Main Menu/Left_Arrow", typeof(Texture2D)));
-						GUI.DrawTexture(rightArrow, (Texture) (Texture2D) Resources.Load("UI Textures/New Main Menu/Right_Arrow", typeof(Texture2D)));
+						GUI.DrawTexture(leftArrow, (Texture2D) Resources.Load("UI Textures/New Main Menu/Left_Arrow", typeof(Texture2D)));
+						GUI.DrawTexture(rightArrow, (Texture2D) Resources.Load("UI Textures/New Main Menu/Right_Arrow", typeof(Texture2D)));
 					}
 					if((index == 1))
 					{
 						var yes = (Texture2D) Resources.Load("UI Textures/New Main Menu/State 5/Yes", typeof(Texture2D));
 						var no = (Texture2D) Resources.Load("UI Textures/New Main Menu/State 5/No", typeof(Texture2D));
-						var resPos1 = new Rect((sideScroll + (Screen.width / 10f)) + ((((Texture) unsel).width) * ratio3), (height1 * (index + 5)), ((((Texture) unsel).width) * ratio3), height1);
+						var resPos1 = new Rect((sideScroll + (Screen.width / 10f)) + (unsel.width * rowRatio), (rowHeight * (index + 5)), (unsel.width * rowRatio), rowHeight);
 						if(im.WithinBounds(resPos1, true))
 						{
 							currentSelection = 1;
 						}
-						if((FullScreen == isTrue))
+						if(FullScreen)
 						{
-							GUI.DrawTexture(resPos1, (Texture) yes, ScaleMode.ScaleToFit);
+							GUI.DrawTexture(resPos1, yes, ScaleMode.ScaleToFit);
 						}
 						else
 						{
-							GUI.DrawTexture(resPos1, (Texture) no, ScaleMode.ScaleToFit);
+							GUI.DrawTexture(resPos1, no, ScaleMode.ScaleToFit);
 						}
 					}
 					if((index == 2))
 					{
-						var resPos2 = new Rect((sideScroll + (Screen.width / 10f)) + ((((Texture) unsel).width) * ratio3), (height1 * (index + 5)), ((((Texture) unsel).width) * ratio3), height1);
+						var resPos2 = new Rect((sideScroll + (Screen.width / 10f)) + (unsel.width * rowRatio), (rowHeight * (index + 5)), (unsel.width * rowRatio), rowHeight);
 						if(im.WithinBounds(resPos2, true))
 						{
 							currentSelection = 2;
 						}
 						OutLineLabel2(resPos2, QualitySettings.names[Quality], 2, Color.black);
-						var leftArrow1 = new Rect(((sideScroll + (Screen.width / 10f)) + (((((Texture) unsel).width) * ratio3) - height1)), (height1 * (index + 5)), height1, height1);
-						var rightArrow1 = new Rect((((sideScroll + (Screen.width / 10f)) + (((((Texture) unsel).width) * ratio3) * 2.5f)) - height1), (height1 * (index + 5)), height1, height1);
+						var leftArrow1 = new Rect(((sideScroll + (Screen.width / 10f)) + ((unsel.width * rowRatio) - rowHeight)), (rowHeight * (index + 5)), rowHeight, rowHeight);
+						var rightArrow1 = new Rect((((sideScroll + (Screen.width / 10f)) + ((unsel.width * rowRatio) * 2.5f)) - rowHeight), (rowHeight * (index + 5)), rowHeight, rowHeight);
 						if(im.WithinBounds(leftArrow1, true))
 						{
 							if(submit)
@@ -702,7 +700,7 @@ public class Main_Menu : MonoBehaviour
 								Quality--;
 								if((Quality < 0))
 								{
-									Quality = ((String[]) QualitySettings.names).Length - 1;
+									Quality = QualitySettings.names.Length - 1;
 								}
 							}
 						}
@@ -711,18 +709,18 @@ public class Main_Menu : MonoBehaviour
 							if(submit)
 							{
 								Quality++;
-								if((Quality >= ((String[]) QualitySettings.names).Length))
+								if((Quality >= QualitySettings.names.Length))
 								{
 									Quality = 0;
 								}
 							}
 						}
-						GUI.DrawTexture(leftArrow1, (Texture) (Texture2D) Resources.Load("UI Textures/New Main Menu/Left_Arrow", typeof(Texture2D)));
-						GUI.DrawTexture(rightArrow1, (Texture) (Texture2D) Resources.Load("UI Textures/New Main Menu/Right_Arrow", typeof(Texture2D)));
+						GUI.DrawTexture(leftArrow1, (Texture2D) Resources.Load("UI Textures/New Main Menu/Left_Arrow", typeof(Texture2D)));
+						GUI.DrawTexture(rightArrow1, (Texture2D) Resources.Load("UI Textures/New Main Menu/Right_Arrow", typeof(Texture2D)));
 					}
 					if((index == 3))
 					{
-						var resPos3 = new Rect((sideScroll + (Screen.width / 10f)) + ((((Texture) unsel).width) * ratio3), (height1 * (index + 5)), ((((Texture) unsel).width) * ratio3), height1);
+						var resPos3 = new Rect((sideScroll + (Screen.width / 10f)) + (unsel.width * rowRatio), (rowHeight * (index + 5)), (unsel.width * rowRatio), rowHeight);
 						if(im.WithinBounds(resPos3, true))
 						{
 							currentSelection = 3;
@@ -743,7 +741,7 @@ public class Main_Menu : MonoBehaviour
 		}
 		// Drawn every frame; it is only visible while FlashRed raises the alpha of
 		// LockedColourAlpha above 0.
-		OutLineLabel(new Rect(height1, (height1 * (index + 5)), 100, height1), "[Locked]", 2, LockedColourAlpha);
+		OutLineLabel(new Rect(rowHeight, (rowHeight * (index + 5)), 100, rowHeight), "[Locked]", 2, LockedColourAlpha);
 	}
 
 	/// <summary>
@@ -778,8 +776,8 @@ public class Main_Menu : MonoBehaviour
 		locked = false;
 		StopCoroutine("StartSinglePlayer");
 		im.allowedToChange = true;
-		((newCharacterSelect) ((newCharacterSelect) ((Component) ((Component) this).transform).GetComponent(typeof(newCharacterSelect)))).hidden = true;
-		((Level_Select) ((Level_Select) ((Component) ((Component) this).transform).GetComponent(typeof(Level_Select)))).hidden = true;
+		((newCharacterSelect) transform.GetComponent(typeof(newCharacterSelect))).hidden = true;
+		((Level_Select) transform.GetComponent(typeof(Level_Select))).hidden = true;
 		StartCoroutine_Auto(ChangeState(Menu.LocalMenu));
 	}
 
@@ -796,16 +794,16 @@ public class Main_Menu : MonoBehaviour
 		// has been made.
 		while(((gd.currentChoices).Length == 0))
 		{
-			((newCharacterSelect) ((newCharacterSelect) ((Component) ((Component) this).transform).GetComponent(typeof(newCharacterSelect)))).hidden = false;
-			((Level_Select) ((Level_Select) ((Component) ((Component) this).transform).GetComponent(typeof(Level_Select)))).hidden = true;
+			((newCharacterSelect) transform.GetComponent(typeof(newCharacterSelect))).hidden = false;
+			((Level_Select) transform.GetComponent(typeof(Level_Select))).hidden = true;
 			yield return null;
 		}
 		while((sps.nextTrack == -1))
 		{
-			((Level_Select) ((Level_Select) ((Component) ((Component) this).transform).GetComponent(typeof(Level_Select)))).hidden = false;
+			((Level_Select) transform.GetComponent(typeof(Level_Select))).hidden = false;
 			yield return null;
 		}
-		((Behaviour) sps).enabled = true;
+		sps.enabled = true;
 		gd.BlackOut = true;
 	}
 
@@ -834,11 +832,8 @@ public class Main_Menu : MonoBehaviour
 		GUI.Label(textPos, text, outlineStyle);
 		var textStyle = new GUIStyle(GUI.skin.GetStyle("Label"));
 		var textColour = textStyle.normal.textColor;
-		var alpha = Colour.a;
-		textColour.a = alpha;
-		var styleState = textStyle.normal;
-		var newColour = textColour;
-		styleState.textColor = newColour;
+		textColour.a = Colour.a;
+		textStyle.normal.textColor = textColour;
 		GUI.Label(pos, text, textStyle);
 	}
 
@@ -865,11 +860,8 @@ public class Main_Menu : MonoBehaviour
 		GUI.Label(textPos, text, outlineStyle);
 		var textStyle = new GUIStyle(GUI.skin.GetStyle("Special Label"));
 		var textColour = textStyle.normal.textColor;
-		var alpha = Colour.a;
-		textColour.a = alpha;
-		var styleState = textStyle.normal;
-		var newColour = textColour;
-		styleState.textColor = newColour;
+		textColour.a = Colour.a;
+		textStyle.normal.textColor = textColour;
 		GUI.Label(pos, text, textStyle);
 	}
 
@@ -879,7 +871,7 @@ public class Main_Menu : MonoBehaviour
 	/// </summary>
 	public virtual void GetOptionSettings()
 	{
-		for (var i = 0; (i < ((Resolution[]) Screen.resolutions).Length); i++)
+		for (var i = 0; (i < Screen.resolutions.Length); i++)
 		{
 			if(Screen.resolutions[i].Equals(Screen.currentResolution))
 			{

@@ -99,14 +99,14 @@ public float scrollTime = 0.5f;
 					loadedModels[i] = (Transform)(Instantiate(gd.Characters[choice[i].character].CharacterModel_Standing, Platforms[i].FindChild("Spawn").position, rot));
 					loadedModels[i].rigidbody.isKinematic = true;
 					if (gd.Hats[choice[i].hat].Unlocked == true && gd.Hats[choice[i].hat].Model != null){
-						Transform person = (Transform)(Instantiate(gd.Hats[choice[i].hat].Model, loadedModels[i].position, Quaternion.identity));
+						Transform newHat = (Transform)(Instantiate(gd.Hats[choice[i].hat].Model, loadedModels[i].position, Quaternion.identity));
   						// QA.objects[0] is used as the hat attach point; the hat is parented to it
   						// so it follows the model's rotation, and it stays at the model's root
   						// position when the slot is empty.
   						if (((QA)loadedModels[i].GetComponent(typeof(QA))).objects[0] !=null){
-  							person.position = ((QA)loadedModels[i].GetComponent(typeof(QA))).objects[0].position;
-  							person.rotation = ((QA)loadedModels[i].GetComponent(typeof(QA))).objects[0].rotation;
-  							person.parent = ((QA)loadedModels[i].GetComponent(typeof(QA))).objects[0];
+  							newHat.position = ((QA)loadedModels[i].GetComponent(typeof(QA))).objects[0].position;
+  							newHat.rotation = ((QA)loadedModels[i].GetComponent(typeof(QA))).objects[0].rotation;
+  							newHat.parent = ((QA)loadedModels[i].GetComponent(typeof(QA))).objects[0];
   						}
 					}
 					loadedHat[i] = choice[i].hat;
@@ -532,9 +532,9 @@ public float scrollTime = 0.5f;
 		// The state moves forward only once every joined player is ready, and the ready flags are
 		// cleared for the next step. With no players, the flags are cleared on every call.
 		if (im.c.Length > 0) {
-			bool defaultCase = true;
-                        for (int i = 0; i < im.c.Length; i++) if (!ready[i]) defaultCase = false;
-                        if (defaultCase) {
+			bool allReady = true;
+                        for (int i = 0; i < im.c.Length; i++) if (!ready[i]) allReady = false;
+                        if (allReady) {
                                 Resetready();
                                 state ++;
                         }
@@ -584,10 +584,10 @@ public float scrollTime = 0.5f;
 	bool kDown = im.WithinBounds(new Rect(r.x + r2.x, r.y + r2.y, r2.width, r2.height), false);
 	bool wUp = im.WithinBounds(new Rect(r.x + r3.x, r.y + r3.y, r3.width, r3.height), false);
 	bool wDown = im.WithinBounds(new Rect(r.x + r4.x, r.y + r4.y, r4.width, r4.height), false);
-	if (kUp && im.c[c].GetInput("Submit") != 0) choice[c].kart = (int)NumClamp(choice[c].kart + 1, 0, gd.Karts.Length);
-	if (kDown && im.c[c].GetInput("Submit") != 0) choice[c].kart = (int)NumClamp(choice[c].kart - 1, 0, gd.Karts.Length);
-	if (wUp && im.c[c].GetInput("Submit") != 0) choice[c].wheel = (int)NumClamp(choice[c].wheel + 1, 0, gd.Wheels.Length);
-	if (wDown && im.c[c].GetInput("Submit") != 0) choice[c].wheel = (int)NumClamp(choice[c].wheel - 1, 0, gd.Wheels.Length);
+	if (kUp && im.c[c].GetInput("Submit") != 0) choice[c].kart = NumClamp(choice[c].kart + 1, 0, gd.Karts.Length);
+	if (kDown && im.c[c].GetInput("Submit") != 0) choice[c].kart = NumClamp(choice[c].kart - 1, 0, gd.Karts.Length);
+	if (wUp && im.c[c].GetInput("Submit") != 0) choice[c].wheel = NumClamp(choice[c].wheel + 1, 0, gd.Wheels.Length);
+	if (wDown && im.c[c].GetInput("Submit") != 0) choice[c].wheel = NumClamp(choice[c].wheel - 1, 0, gd.Wheels.Length);
 	
 	Texture2D cursor = (Texture2D)Resources.Load("UI Textures/Cursors/Cursor_" + c, typeof(Texture2D));
 	if (!kartSelected[c]) GUI.DrawTexture(kRect, cursor);
@@ -606,10 +606,10 @@ public float scrollTime = 0.5f;
                 float dir = -Mathf.Sign(im.c[c].GetInput("Vertical"));
                 if (!kartSelected[c]) {
                 	choice[c].kart -= (int)dir;
-                	choice[c].kart = (int)NumClamp(choice[c].kart, 0, gd.Karts.Length);
+                	choice[c].kart = NumClamp(choice[c].kart, 0, gd.Karts.Length);
                 } else {
 			choice[c].wheel -= (int)dir;
-			choice[c].wheel = (int)NumClamp(choice[c].wheel, 0, gd.Wheels.Length);
+			choice[c].wheel = NumClamp(choice[c].wheel, 0, gd.Wheels.Length);
 
 		}
 	}
