@@ -8,7 +8,7 @@ public class Client : UnityEngine.MonoBehaviour {
   [UnityEngine.HideInInspector]
   public PlayerRacer me = new PlayerRacer();
   public virtual void Awake() {
-    gd = ((CurrentGameData)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(CurrentGameData))));
+    gd = (CurrentGameData)transform.GetComponent(typeof(CurrentGameData));
   }
   
   [UnityEngine.RPC]
@@ -20,21 +20,21 @@ public class Client : UnityEngine.MonoBehaviour {
     gd.BlackOut = true;
     // Race, countdown and vote components belong to one race, so they are removed before a new
     // level loads. Without this, a later AddComponent would add a second copy.
-    if (((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))) != null) {
-      UnityEngine.Debug.Log(((object)"PURGE IT\'S SOUL!"));
-      UnityEngine.Object.Destroy(((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))));
+    if (((Race_Master)transform.GetComponent(typeof(Race_Master))) != null) {
+      UnityEngine.Debug.Log("PURGE IT\'S SOUL!");
+      UnityEngine.Object.Destroy((Race_Master)transform.GetComponent(typeof(Race_Master)));
     }
-    if (((Countdown)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Countdown)))) != null) {
-      UnityEngine.Debug.Log(((object)"BURN IT!"));
-      UnityEngine.Object.Destroy(((Countdown)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Countdown)))));
+    if (((Countdown)transform.GetComponent(typeof(Countdown))) != null) {
+      UnityEngine.Debug.Log("BURN IT!");
+      UnityEngine.Object.Destroy((Countdown)transform.GetComponent(typeof(Countdown)));
     }
-    if (((VotingScreen)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(VotingScreen)))) != null) {
-      UnityEngine.Debug.Log(((object)"BURN IT!"));
-      UnityEngine.Object.Destroy(((VotingScreen)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(VotingScreen)))));
+    if (((VotingScreen)transform.GetComponent(typeof(VotingScreen))) != null) {
+      UnityEngine.Debug.Log("BURN IT!");
+      UnityEngine.Object.Destroy((VotingScreen)transform.GetComponent(typeof(VotingScreen)));
     }
-    if (((Level_Select)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Level_Select)))) != null) {
-      UnityEngine.Debug.Log(((object)"BURN IT!"));
-      UnityEngine.Object.Destroy(((Level_Select)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Level_Select)))));
+    if (((Level_Select)transform.GetComponent(typeof(Level_Select))) != null) {
+      UnityEngine.Debug.Log("BURN IT!");
+      UnityEngine.Object.Destroy((Level_Select)transform.GetComponent(typeof(Level_Select)));
     }
     // Waits 0.6 s with the screen blacked out, so the destroyed race components are gone before
     // the scene is swapped.
@@ -56,7 +56,7 @@ public class Client : UnityEngine.MonoBehaviour {
     UnityEngine.GameObject[] objects = ((UnityEngine.GameObject[])(UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.GameObject))));
     {
       int index = 0;
-      int count = ((System.Array)(objects)).Length;
+      int count = objects.Length;
       for (; index < count; ++index) {
         // This is sent to every GameObject after the load, and DontRequireReceiver lets objects
         // with no handler ignore it.
@@ -76,7 +76,7 @@ public class Client : UnityEngine.MonoBehaviour {
   [UnityEngine.RPC]
   public virtual void ComePlay() {
     Racing = true;
-    ((UnityEngine.Component)((UnityEngine.Component)this).transform).networkView.RPC("AddtoPlay", UnityEngine.RPCMode.Server, new object[] {gd.currentChoices[0].character, gd.currentChoices[0].hat, gd.currentChoices[0].kart, gd.currentChoices[0].wheel});
+    transform.networkView.RPC("AddtoPlay", UnityEngine.RPCMode.Server, new object[] {gd.currentChoices[0].character, gd.currentChoices[0].hat, gd.currentChoices[0].kart, gd.currentChoices[0].wheel});
     me.Character = gd.currentChoices[0].character;
     me.Hat = gd.currentChoices[0].hat;
     me.Kart = gd.currentChoices[0].kart;
@@ -104,25 +104,25 @@ public class Client : UnityEngine.MonoBehaviour {
   }
   
   public virtual void SetupSpectatorCam() {
-    UnityEngine.GameObject hold = (((UnityEngine.GameObject)(new UnityEngine.GameObject())));
+    UnityEngine.GameObject hold = new UnityEngine.GameObject();
     hold.AddComponent(typeof(UnityEngine.Camera));
     hold.AddComponent(typeof(UnityEngine.AudioListener));
     hold.AddComponent(typeof(SpectatorCam));
     hold.AddComponent(typeof(Kart_Camera));
-    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).Distance = (((float)(7)));
-    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).Height = (((float)(1)));
-    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).PlayerHeight = (((float)(1)));
+    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).Distance = 7;
+    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).Height = 1;
+    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).PlayerHeight = 1;
     ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).smoothTime = 0;
-    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).rotsmoothTime = (((float)(100)));
+    ((Kart_Camera)(hold.GetComponent(typeof(Kart_Camera)))).rotsmoothTime = 100;
     // A depth of -5 draws this camera before any camera with a higher depth, so those render over
     // it.
-    hold.camera.depth = (((float)((-5))));
+    hold.camera.depth = -5;
     hold.transform.name = "SpectatorCam";
   }
   
   [UnityEngine.RPC]
   public virtual void PosUpdate(int i) {
-    ((Position_Finding)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(Position_Finding)))).position = i;
+    ((Position_Finding)(this.me.rep.GetComponent(typeof(Position_Finding)))).position = i;
   }
   
   [UnityEngine.RPC]
@@ -131,47 +131,46 @@ public class Client : UnityEngine.MonoBehaviour {
       yield return null;
     }
     gameObject.AddComponent(typeof(Race_Master));
-    ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).type = RaceStyle.Online;
+    ((Race_Master)transform.GetComponent(typeof(Race_Master))).type = RaceStyle.Online;
     this.me.rep = SpawnKart(me.Character, me.Hat, me.Kart, me.Wheel, i);
     me.timer = null;
     // This view ID is sent in KartSpawn so that every peer binds the copy of this kart to the same
     // NetworkView.
     UnityEngine.NetworkViewID viewID = UnityEngine.Network.AllocateViewID();
-    ((UnityEngine.NetworkView)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(UnityEngine.NetworkView)))).viewID = viewID;
-    ((UnityEngine.Component)((UnityEngine.Component)this.me.rep).transform).gameObject.AddComponent(typeof(kartInput));
-    ((UnityEngine.Component)((UnityEngine.Component)this.me.rep).transform).gameObject.AddComponent(typeof(kartInfo));
-    ((Position_Finding)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(Position_Finding)))).position = i;
+    ((UnityEngine.NetworkView)(this.me.rep.GetComponent(typeof(UnityEngine.NetworkView)))).viewID = viewID;
+    this.me.rep.transform.gameObject.AddComponent(typeof(kartInput));
+    this.me.rep.transform.gameObject.AddComponent(typeof(kartInfo));
+    ((Position_Finding)(this.me.rep.GetComponent(typeof(Position_Finding)))).position = i;
     if (UnityEngine.Network.isServer) {
-      ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers = ((Host)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Host)))).RacingPlayers;
+      ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers = ((Host)transform.GetComponent(typeof(Host))).RacingPlayers;
       // The position index comes over the network, so it is range-checked before indexing
       // SPRacers.
-      if (((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers != null && i >= 0 && i < ((System.Array)(((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers)).Length) {
-        ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers[i].rep = this.me.rep;
+      if (((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers != null && i >= 0 && i < ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers.Length) {
+        ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers[i].rep = this.me.rep;
       }
     } else {
       // Only the server holds the racer table; a client's place comes by PosUpdate.
-      ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers = new PlayerRacer[0];
+      ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers = new PlayerRacer[0];
     }
     // Cameras spawn at the first position point. Child 0 is used as the back camera and child 1 as
     // the front camera.
     UnityEngine.Transform IngameCam = (((UnityEngine.Transform)(UnityEngine.Object.Instantiate(((UnityEngine.Transform)(UnityEngine.Resources.Load("Prefabs/Cameras", typeof(UnityEngine.Transform)))), td.PositionPoints[0].rep.position, UnityEngine.Quaternion.identity))));
     IngameCam.name = "InGame Cams";
-    ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).InputName = gd.im.c[0].inputName;
-    ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).camLocked = true;
-    ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).frontCamera = (((UnityEngine.Camera)(((UnityEngine.Component)IngameCam.GetChild(1)).transform.camera)));
-    ((kartInput)(((UnityEngine.Component)this.me.rep).GetComponent(typeof(kartInput)))).backCamera = (((UnityEngine.Camera)(((UnityEngine.Component)IngameCam.GetChild(0)).transform.camera)));
-    ((Kart_Camera)(((UnityEngine.Component)IngameCam.GetChild(0)).GetComponent(typeof(Kart_Camera)))).Target = this.me.rep;
-    ((Kart_Camera)(((UnityEngine.Component)IngameCam.GetChild(1)).GetComponent(typeof(Kart_Camera)))).Target = this.me.rep;
+    ((kartInput)(this.me.rep.GetComponent(typeof(kartInput)))).InputName = gd.im.c[0].inputName;
+    ((kartInput)(this.me.rep.GetComponent(typeof(kartInput)))).camLocked = true;
+    ((kartInput)(this.me.rep.GetComponent(typeof(kartInput)))).frontCamera = IngameCam.GetChild(1).transform.camera;
+    ((kartInput)(this.me.rep.GetComponent(typeof(kartInput)))).backCamera = IngameCam.GetChild(0).transform.camera;
+    ((Kart_Camera)(IngameCam.GetChild(0).GetComponent(typeof(Kart_Camera)))).Target = this.me.rep;
+    ((Kart_Camera)(IngameCam.GetChild(1).GetComponent(typeof(Kart_Camera)))).Target = this.me.rep;
     this.me.cameras = IngameCam;
-    me.cameras = IngameCam;
-    ((UnityEngine.Component)((UnityEngine.Component)this).transform).networkView.RPC("KartSpawn", UnityEngine.RPCMode.OthersBuffered, new object[] {viewID, me.Character, me.Hat, me.Kart, me.Wheel, i});
+    transform.networkView.RPC("KartSpawn", UnityEngine.RPCMode.OthersBuffered, new object[] {viewID, me.Character, me.Hat, me.Kart, me.Wheel, i});
     // Readiness is reported only after the cutscene ends. A client reports by RPC, while the
     // server calls Host directly because it is the server.
-    yield return StartCoroutine_Auto(((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).PlayCutscene());
+    yield return StartCoroutine_Auto(((Race_Master)transform.GetComponent(typeof(Race_Master))).PlayCutscene());
     if (UnityEngine.Network.isClient) {
-      ((UnityEngine.Component)((UnityEngine.Component)this).transform).networkView.RPC("ReadyToRace", UnityEngine.RPCMode.Server, new object[] {});
+      transform.networkView.RPC("ReadyToRace", UnityEngine.RPCMode.Server, new object[] {});
     } else {
-      ((Host)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Host)))).ReadyToRace();
+      ((Host)transform.GetComponent(typeof(Host))).ReadyToRace();
     }
   }
 
@@ -182,23 +181,23 @@ public class Client : UnityEngine.MonoBehaviour {
     }
     UnityEngine.Transform toWatch = SpawnKart(character, hat, kart, wheel, pos);
     toWatch.tag = "Spectated";
-    ((UnityEngine.NetworkView)(((UnityEngine.Component)((UnityEngine.Component)toWatch).transform).GetComponent(typeof(UnityEngine.NetworkView)))).viewID = viewID;
+    ((UnityEngine.NetworkView)(toWatch.transform.GetComponent(typeof(UnityEngine.NetworkView)))).viewID = viewID;
     if (UnityEngine.Network.isServer) {
       // On the server, the SPRacers table is filled in SetupYourKart, so this waits for it before
       // storing other players' karts.
-      while (((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))) == (((Race_Master)(null))) || ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers == null) {
+      while (((Race_Master)transform.GetComponent(typeof(Race_Master))) == null || ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers == null) {
         yield return null;
       }
-      UnityEngine.Debug.Log(("LENGTH: " + ((System.Array)(((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers)).Length));
-      if (pos >= 0 && pos < ((System.Array)(((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers)).Length) {
-        ((Race_Master)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Race_Master)))).SPRacers[pos].rep = toWatch;
+      UnityEngine.Debug.Log(("LENGTH: " + ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers.Length));
+      if (pos >= 0 && pos < ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers.Length) {
+        ((Race_Master)transform.GetComponent(typeof(Race_Master))).SPRacers[pos].rep = toWatch;
       }
     }
   }
   
   // A kart at grid slot i, placed as Race_Master.SetUpKarts places it.
   private UnityEngine.Transform SpawnKart(int character, int hat, int kart, int wheel, int i) {
-    UnityEngine.Transform newKart = ((KartMaker)(((UnityEngine.Component)gd).GetComponent(typeof(KartMaker)))).SpawnKart(KartType.Online, kart, wheel, character, hat);
+    UnityEngine.Transform newKart = ((KartMaker)(gd.GetComponent(typeof(KartMaker)))).SpawnKart(KartType.Online, kart, wheel, character, hat);
     UnityEngine.Quaternion rot = td.PositionPoints[0].rep.rotation;
     newKart.position = td.PositionPoints[0].rep.position + rot * (UnityEngine.Vector3.forward * (td.Scale * 1.5f) * -1.5f) + rot * (UnityEngine.Vector3.forward * ((i % 3) * (td.Scale * 1.5f)) + UnityEngine.Vector3.forward * 0.75f * td.Scale) + rot * (UnityEngine.Vector3.right * ((1 + i) * td.Scale));
     newKart.rotation = rot * UnityEngine.Quaternion.Euler(0, -90, 0);
@@ -207,36 +206,33 @@ public class Client : UnityEngine.MonoBehaviour {
   
   [UnityEngine.RPC]
   public virtual System.Collections.IEnumerator Countdowner(int time) {
-    if (((Countdown)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Countdown)))) != null) {
-      UnityEngine.Debug.Log(((object)"BURN IT!"));
-      UnityEngine.Object.Destroy(((Countdown)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Countdown)))));
+    if (((Countdown)transform.GetComponent(typeof(Countdown))) != null) {
+      UnityEngine.Debug.Log("BURN IT!");
+      UnityEngine.Object.Destroy((Countdown)transform.GetComponent(typeof(Countdown)));
     }
     // Destroy takes effect at the end of the frame, so this waits one frame before adding a fresh
     // Countdown and avoids reading back the old one.
     yield return null;
     gameObject.AddComponent(typeof(Countdown));
-    ((Countdown)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Countdown)))).cdTime = time;
-    StartCoroutine_Auto(((Countdown)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Countdown)))).StartCountDown());
+    ((Countdown)transform.GetComponent(typeof(Countdown))).cdTime = time;
+    StartCoroutine_Auto(((Countdown)transform.GetComponent(typeof(Countdown))).StartCountDown());
   }
   
   [UnityEngine.RPC]
   public virtual void SelectaLevel() {
     gameObject.AddComponent(typeof(Level_Select));
-    ((Level_Select)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(Level_Select)))).hidden = false;
-    ((VotingScreen)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(VotingScreen)))).hidden = true;
+    ((Level_Select)transform.GetComponent(typeof(Level_Select))).hidden = false;
+    ((VotingScreen)transform.GetComponent(typeof(VotingScreen))).hidden = true;
   }
   
   [UnityEngine.RPC]
   public virtual void ViewtheVotes() {
     gameObject.AddComponent(typeof(VotingScreen));
-    ((VotingScreen)(((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(VotingScreen)))).hidden = false;
+    ((VotingScreen)transform.GetComponent(typeof(VotingScreen))).hidden = false;
   }
   
   public virtual void OnDisconnectedFromServer(UnityEngine.NetworkDisconnection info) {
     // Losing the server connection always runs the game data's exit routine.
     StartCoroutine_Auto(gd.Exit());
-  }
-  
-  public virtual void Main() {
   }
 }

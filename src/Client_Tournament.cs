@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Client side of the tournament. It answers the server's version and racer-choice queries, and
@@ -13,15 +11,11 @@ public class Client_Tournament : MonoBehaviour
     public string Version;
     private CurrentGameData gd;
     
-    public Client_Tournament()
-    {
-    }
-    
     public virtual void Start()
     {
         // Needs an object named "GameData" with CurrentGameData in the scene. Otherwise
         // GetComponent is called on null and Start throws.
-        gd = (CurrentGameData) ((UnityEngine.GameObject) GameObject.Find("GameData")).GetComponent(typeof(CurrentGameData));
+        gd = (CurrentGameData) GameObject.Find("GameData").GetComponent(typeof(CurrentGameData));
         // Tournament_Server registers under the same game type string, so these two strings must
         // stay identical.
         MasterServer.RequestHostList("YogscartTournament");
@@ -44,35 +38,35 @@ public class Client_Tournament : MonoBehaviour
     }
     
     [RPC]
-    public virtual System.Collections.IEnumerator LoadNetworkLevel(System.String level, System.Int32 levelPrefix)
+    public virtual System.Collections.IEnumerator LoadNetworkLevel(string level, int levelPrefix)
     {
         // The screen stays blacked out from here until the final wait, covering teardown, load and
         // the settle time.
         gd.BlackOut = true;
         // Race and menu components on this object are removed before the next level loads. Destroy
         // takes effect at the end of the frame, which the wait below allows for.
-        if (((UnityEngine.Component) transform).GetComponent(typeof(Race_Master)) != null)
+        if (transform.GetComponent(typeof(Race_Master)) != null)
         {
             Debug.Log("PURGE IT\'S SOUL!");
-            UnityEngine.Object.Destroy(((UnityEngine.Component) transform).GetComponent(typeof(Race_Master)));
+            UnityEngine.Object.Destroy(transform.GetComponent(typeof(Race_Master)));
         }
         
-        if (((UnityEngine.Component) transform).GetComponent(typeof(Countdown)) != null)
+        if (transform.GetComponent(typeof(Countdown)) != null)
         {
             Debug.Log("BURN IT!");
-            UnityEngine.Object.Destroy(((UnityEngine.Component) transform).GetComponent(typeof(Countdown)));
+            UnityEngine.Object.Destroy(transform.GetComponent(typeof(Countdown)));
         }
         
-        if (((UnityEngine.Component) transform).GetComponent(typeof(VotingScreen)) != null)
+        if (transform.GetComponent(typeof(VotingScreen)) != null)
         {
             Debug.Log("BURN IT!");
-            UnityEngine.Object.Destroy(((UnityEngine.Component) transform).GetComponent(typeof(VotingScreen)));
+            UnityEngine.Object.Destroy(transform.GetComponent(typeof(VotingScreen)));
         }
         
-        if (((UnityEngine.Component) transform).GetComponent(typeof(Level_Select)) != null)
+        if (transform.GetComponent(typeof(Level_Select)) != null)
         {
             Debug.Log("BURN IT!");
-            UnityEngine.Object.Destroy(((UnityEngine.Component) transform).GetComponent(typeof(Level_Select)));
+            UnityEngine.Object.Destroy(transform.GetComponent(typeof(Level_Select)));
         }
         
         yield return new WaitForSeconds(0.6f);
@@ -91,10 +85,10 @@ public class Client_Tournament : MonoBehaviour
             // Every GameObject is told the level is loaded. DontRequireReceiver skips objects with
             // no handler instead of logging an error.
             UnityEngine.GameObject[] objs = (UnityEngine.GameObject[]) UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
-            int count = ((System.Array) objs).Length;
+            int count = objs.Length;
             for (; i < count; i++)
             {
-                UnityEngine.GameObject obj = (UnityEngine.GameObject) objs[i];
+                UnityEngine.GameObject obj = objs[i];
                 obj.SendMessage("OnNetworkLoadedLevel", SendMessageOptions.DontRequireReceiver);
             }
         }
@@ -106,10 +100,6 @@ public class Client_Tournament : MonoBehaviour
         yield return new WaitForSeconds(0.6f);
         gd.BlackOut = false;
     }
-    
-    public virtual void Main()
-    {
-    }
 }
 
 /// <summary>
@@ -119,16 +109,16 @@ public class Client_Tournament : MonoBehaviour
 [Serializable]
 public class NetworkRacer
 {
-    public System.Int32 Character;
-    public System.Int32 Hat;
-    public System.Int32 Kart;
-    public System.Int32 Wheel;
+    public int Character;
+    public int Hat;
+    public int Kart;
+    public int Wheel;
     public UnityEngine.Transform rep;
     public UnityEngine.Transform cameras;
-    public System.Int32 TotalDistance;
-    public System.Single NextDistance;
+    public int TotalDistance;
+    public float NextDistance;
     public Timer timer;
-    public System.Int32 points;
+    public int points;
     public UnityEngine.NetworkPlayer networkRep;
     
     public NetworkRacer(int c, int h, int k, int w, UnityEngine.NetworkPlayer nr)
@@ -157,7 +147,7 @@ public class Tournament_Server : MonoBehaviour
     /// Raised around list edits. Update adds racers only while this is zero, unless there are no
     /// racers yet.
     /// </summary>
-    private System.Int32 workingProcesses;
+    private int workingProcesses;
     
     public Tournament_Server()
     {
@@ -168,7 +158,7 @@ public class Tournament_Server : MonoBehaviour
     {
         // Allows 5000 connections on port 25002 and uses NAT when the machine has no public
         // address.
-        Network.InitializeServer(((System.Int32) (5000)), ((System.Int32) (25002)), !Network.HavePublicAddress());
+        Network.InitializeServer(5000, 25002, !Network.HavePublicAddress());
         MasterServer.RegisterHost("YogscartTournament", "Main Server");
         // Buffered, so clients that connect later also receive this level load. The current level
         // index serves as the prefix.
@@ -178,9 +168,9 @@ public class Tournament_Server : MonoBehaviour
     public virtual void OnPlayerConnected(UnityEngine.NetworkPlayer player)
     {
         UnityScript.Lang.Array playerList = new UnityScript.Lang.Array();
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(WaitingPlayers, null))
+        if (WaitingPlayers != null)
         {
-            playerList = (UnityScript.Lang.Array) ((System.Array) WaitingPlayers);
+            playerList = (UnityScript.Lang.Array) WaitingPlayers;
         }
         
         playerList.Push(player);
@@ -193,7 +183,7 @@ public class Tournament_Server : MonoBehaviour
     [RPC]
     public virtual void VersionUpdate(string verText, UnityEngine.NetworkMessageInfo info)
     {
-        if (verText != (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Version, null) ? null : Version))
+        if (verText != Version)
         {
             // true sends the client a disconnect notification.
             Network.CloseConnection(info.sender, true);
@@ -203,30 +193,30 @@ public class Tournament_Server : MonoBehaviour
     public virtual void OnPlayerDisconnected(UnityEngine.NetworkPlayer player)
     {
         workingProcesses++;
-        Debug.Log(Boo.Lang.Runtime.RuntimeServices.Coerce(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("+", "Clean up after player ", player), typeof(string)));
+        Debug.Log("Clean up after player " + player);
         // Removes the player's buffered RPCs and network-instantiated objects so later joiners
         // don't receive them.
         Network.RemoveRPCs(player);
         Network.DestroyPlayerObjects(player);
         UnityScript.Lang.Array playerList = new UnityScript.Lang.Array();
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(PotentialPlayers, null))
+        if (PotentialPlayers != null)
         {
-            playerList = (UnityScript.Lang.Array) ((System.Array) PotentialPlayers);
+            playerList = (UnityScript.Lang.Array) PotentialPlayers;
             playerList.Remove(player);
             PotentialPlayers = (UnityEngine.NetworkPlayer[]) playerList.ToBuiltin(typeof(UnityEngine.NetworkPlayer));
         }
         
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(WaitingPlayers, null))
+        if (WaitingPlayers != null)
         {
-            playerList = (UnityScript.Lang.Array) ((System.Array) WaitingPlayers);
+            playerList = (UnityScript.Lang.Array) WaitingPlayers;
             playerList.Remove(player);
             WaitingPlayers = (UnityEngine.NetworkPlayer[]) playerList.ToBuiltin(typeof(UnityEngine.NetworkPlayer));
         }
         
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(RacingPlayers, null))
+        if (RacingPlayers != null)
         {
-            playerList = (UnityScript.Lang.Array) ((System.Array) RacingPlayers);
-            for (int i = 0; i < ((System.Array) RacingPlayers).Length; i++)
+            playerList = (UnityScript.Lang.Array) RacingPlayers;
+            for (int i = 0; i < RacingPlayers.Length; i++)
             {
                 if (RacingPlayers[i].networkRep == player)
                 {
@@ -246,7 +236,7 @@ public class Tournament_Server : MonoBehaviour
         {
             // Runs only in Lobby. It adds racers when RacingPlayers is null, or when no edit is in
             // progress and either racing plus potential is under 12 or racing alone is under 12.
-            if ((Boo.Lang.Runtime.RuntimeServices.op_Equality(RacingPlayers, null)) || (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(PotentialPlayers, null) && (((System.Array) RacingPlayers).Length + ((System.Array) PotentialPlayers).Length) < 12 && workingProcesses == 0 || ((System.Array) RacingPlayers).Length < 12 && workingProcesses == 0))
+            if ((RacingPlayers == null) || (PotentialPlayers != null && (RacingPlayers.Length + PotentialPlayers.Length) < 12 && workingProcesses == 0 || RacingPlayers.Length < 12 && workingProcesses == 0))
             {
                 AddNewRacers();
             }
@@ -259,26 +249,26 @@ public class Tournament_Server : MonoBehaviour
         // Free slots are 12 minus racing minus potential. For example, 7 racing and 2 potential
         // leave 3.
         int max = 12;
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(RacingPlayers, null))
+        if (RacingPlayers != null)
         {
-            max -= ((System.Array) RacingPlayers).Length;
+            max -= RacingPlayers.Length;
         }
         
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(PotentialPlayers, null))
+        if (PotentialPlayers != null)
         {
-            max -= ((System.Array) PotentialPlayers).Length;
+            max -= PotentialPlayers.Length;
         }
         
         UnityScript.Lang.Array potential = new UnityScript.Lang.Array();
         UnityScript.Lang.Array newWaiting = new UnityScript.Lang.Array();
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(PotentialPlayers, null))
+        if (PotentialPlayers != null)
         {
-            potential = (UnityScript.Lang.Array) ((System.Array) PotentialPlayers);
+            potential = (UnityScript.Lang.Array) PotentialPlayers;
         }
         
-        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(WaitingPlayers, null))
+        if (WaitingPlayers != null)
         {
-            newWaiting = (UnityScript.Lang.Array) ((System.Array) WaitingPlayers);
+            newWaiting = (UnityScript.Lang.Array) WaitingPlayers;
         }
         
         {
@@ -300,7 +290,7 @@ public class Tournament_Server : MonoBehaviour
         WaitingPlayers = (UnityEngine.NetworkPlayer[]) newWaiting.ToBuiltin(typeof(UnityEngine.NetworkPlayer));
         {
             int p = 0;
-            for (; p < ((System.Array) PotentialPlayers).Length; p++)
+            for (; p < PotentialPlayers.Length; p++)
             {
                 // Every potential player is asked, including ones asked on an earlier pass who
                 // haven't answered yet.
@@ -319,25 +309,25 @@ public class Tournament_Server : MonoBehaviour
         {
             {
                 int i = 0;
-                for (; i < ((System.Array) PotentialPlayers).Length; i++)
+                for (; i < PotentialPlayers.Length; i++)
                 {
                     // Only a sender found in PotentialPlayers is promoted, and the loop breaks
                     // after one match. A sender not found changes nothing.
                     if (PotentialPlayers[i] == info.sender)
                     {
                         UnityScript.Lang.Array racers = new UnityScript.Lang.Array();
-                        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(RacingPlayers, null))
+                        if (RacingPlayers != null)
                         {
-                            racers = (UnityScript.Lang.Array) ((System.Array) RacingPlayers);
+                            racers = (UnityScript.Lang.Array) RacingPlayers;
                         }
                         
                         NetworkRacer newbie = new NetworkRacer(character, hat, kart, wheel, info.sender);
                         racers.Push(newbie);
                         RacingPlayers = (NetworkRacer[]) racers.ToBuiltin(typeof(NetworkRacer));
                         racers = new UnityScript.Lang.Array();
-                        if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(PotentialPlayers, null))
+                        if (PotentialPlayers != null)
                         {
-                            racers = (UnityScript.Lang.Array) ((System.Array) PotentialPlayers);
+                            racers = (UnityScript.Lang.Array) PotentialPlayers;
                         }
                         
                         racers.RemoveAt(i);
@@ -349,9 +339,5 @@ public class Tournament_Server : MonoBehaviour
         }
         
         workingProcesses--;
-    }
-    
-    public virtual void Main()
-    {
     }
 }

@@ -52,7 +52,6 @@ public class Host : MonoBehaviour {
     }
 
     virtual public void FalseUpdate() {
-        bool Debug = true;
         if (State == Phase.Lobby || State == Phase.LobbyRunning) {
             if (RacingPlayers != null && RacingPlayers.Length < 12) {
                 int toFill = 12 - RacingPlayers.Length;
@@ -61,7 +60,7 @@ public class Host : MonoBehaviour {
                         networkView.RPC("ComePlay", WaitingPlayers[i]);
                 }
             }
-            if (Automatic == Debug)
+            if (Automatic)
                 if (RacingPlayers != null)
                     if (RacingPlayers.Length >= MinPlayers && State == Phase.Lobby)
                         StartCoroutine("StartLevelSelect");
@@ -257,8 +256,7 @@ public class Host : MonoBehaviour {
 
     }
     virtual public void RemovePlay(int i) {
-        List<PlayerRacer> copy=null;
-        copy = new List<PlayerRacer>(RacingPlayers);
+        List<PlayerRacer> copy = new List<PlayerRacer>(RacingPlayers);
         copy.RemoveAt(i);
 
         RacingPlayers = copy.ToArray();
@@ -280,8 +278,7 @@ public class Host : MonoBehaviour {
         }
 
         if (toDelete >= 0) {
-            List<NetworkPlayer> copy = null;
-            copy = new List<NetworkPlayer>(WaitingPlayers);
+            List<NetworkPlayer> copy = new List<NetworkPlayer>(WaitingPlayers);
             copy.RemoveAt(toDelete);
 
             WaitingPlayers = copy.ToArray();
@@ -291,7 +288,6 @@ public class Host : MonoBehaviour {
     }
     virtual public void OnGUI() {
         if (DebugMode) {
-            bool Debug = true;
             GUI.Label(new Rect(420, 10, 250, 25),"FPS: " + FPS.ToString());
 
             if (RacingPlayers != null) {
@@ -301,7 +297,7 @@ public class Host : MonoBehaviour {
                     GUI.Label(new Rect(10, 10, 400, 25),"Total Players : " + (Network.connections.Length + 1) + " Racing Players : " + RacingPlayers.Length + " Waiting Players: 0");
                 if ((Race_Master )gameObject.transform.GetComponent(typeof(Race_Master)) == null) {
                     for (int i = 0; i < RacingPlayers.Length; i++) {
-                        if (RacingPlayers[i].Human == Debug) {
+                        if (RacingPlayers[i].Human) {
                             if (RacingPlayers[i].networkRep == networkView.owner)
                                 GUI.Label(new Rect(10, 35 + 25 * i, 250, 25),"[HOST]");
                             else
@@ -313,7 +309,7 @@ public class Host : MonoBehaviour {
                 } else {
                     PlayerRacer[] SP = ((Race_Master )gameObject.transform.GetComponent(typeof(Race_Master))).SPRacers;
                     for (int i = 0; i < SP.Length; i++) {
-                        if (SP[i].Human == Debug) {
+                        if (SP[i].Human) {
                             if (SP[i].networkRep == networkView.owner)
                                 GUI.Label(new Rect(10, 35 + 25 * i, 250, 25),"IN-RACE [HOST]");
                             else

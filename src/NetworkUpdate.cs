@@ -33,14 +33,14 @@ public class NetworkUpdate : MonoBehaviour
 		// runs.
 		if (!UnityEngine.Network.isClient && !UnityEngine.Network.isServer)
 		{
-			((UnityEngine.Behaviour)this).enabled = false;
+			enabled = false;
 		}
 		// kartScript is fetched lazily, and the step that fetches it sends nothing.
-		if (ks == (UnityEngine.Object)null)
+		if (ks == null)
 		{
-			ks = (kartScript)((UnityEngine.Component)((UnityEngine.Component)this).transform).GetComponent(typeof(kartScript));
+			ks = (kartScript)transform.GetComponent(typeof(kartScript));
 		}
-		else if (((UnityEngine.Component)this).networkView.isMine)
+		else if (networkView.isMine)
 		{
 			this.SendUpdate();
 		}
@@ -49,7 +49,7 @@ public class NetworkUpdate : MonoBehaviour
 	public virtual void Start()
 	{
 		// Only the owner broadcasts its pose, first after 0.5 s and then every 0.3 s.
-		if ((UnityEngine.Network.isClient || UnityEngine.Network.isServer) && ((UnityEngine.Component)this).networkView.isMine)
+		if ((UnityEngine.Network.isClient || UnityEngine.Network.isServer) && networkView.isMine)
 		{
 			InvokeRepeating("PosUpdate", 0.5f, 0.3f);
 		}
@@ -58,72 +58,68 @@ public class NetworkUpdate : MonoBehaviour
 	public virtual void SendUpdate()
 	{
 		// No inputs are sent while the kart is locked.
-		if (((UnityEngine.Component)this).networkView.isMine && !ks.locked)
+		if (networkView.isMine && !ks.locked)
 		{
-			((UnityEngine.Component)this).networkView.RPC("KartUpdate", RPCMode.Others, new object[] { ks.throttle, ks.steer, ks.drift });
+			networkView.RPC("KartUpdate", RPCMode.Others, new object[] { ks.throttle, ks.steer, ks.drift });
 		}
 	}
 
 	public virtual void PosUpdate()
 	{
-		((UnityEngine.Component)this).networkView.RPC("KartPosUpdate", RPCMode.Others, new object[] { ((UnityEngine.Component)this).transform.position, ((UnityEngine.Component)this).transform.rotation });
+		networkView.RPC("KartPosUpdate", RPCMode.Others, new object[] { transform.position, transform.rotation });
 	}
 
 	[UnityEngine.RPC]
-	public virtual void KartUpdate(float t, float s, bool d)
+	public virtual void KartUpdate(float throttle, float steer, bool drift)
 	{
 		// Only copies not owned locally accept inputs, so the owner's own kart values are never
 		// overwritten.
-		if (!((UnityEngine.Component)this).networkView.isMine)
+		if (!networkView.isMine)
 		{
-			ks.throttle = t;
-			ks.steer = s;
-			ks.drift = d;
+			ks.throttle = throttle;
+			ks.steer = steer;
+			ks.drift = drift;
 		}
 	}
 
 	[UnityEngine.RPC]
 	public virtual IEnumerator KartPosUpdate(Vector3 pos, Quaternion rot)
 	{
-		if (!((UnityEngine.Component)this).networkView.isMine)
+		if (!networkView.isMine)
 		{
 			tpos = pos;
 			trot = rot;
 			// The pose correction in Update runs only during this 0.1 s window. Outside it the
 			// kart moves on its synced inputs alone.
 			unlocked = false;
-			yield return (object)new WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(0.1f);
 			unlocked = true;
 		}
 	}
 
 	public virtual void Update()
 	{
-		if (!((UnityEngine.Component)this).networkView.isMine && !unlocked)
+		if (!networkView.isMine && !unlocked)
 		{
 			// Within 10 units the kart eases toward the target, for example 0.02 s * 5 gives a 0.1
 			// step. Beyond that it snaps.
-			if (Vector3.Distance(tpos, transform.position) <= (float)10)
+			if (Vector3.Distance(tpos, transform.position) <= 10)
 			{
-				((UnityEngine.Component)this).transform.position = Vector3.Lerp(transform.position, tpos, UnityEngine.Time.deltaTime * smoothTime);
+				transform.position = Vector3.Lerp(transform.position, tpos, UnityEngine.Time.deltaTime * smoothTime);
 			}
 			else
 			{
-				((UnityEngine.Component)this).transform.position = tpos;
+				transform.position = tpos;
 			}
 			// Rotations within 30 degrees ease toward the target, and larger gaps snap.
-			if (Quaternion.Angle(transform.rotation, trot) <= (float)30)
+			if (Quaternion.Angle(transform.rotation, trot) <= 30)
 			{
-				((UnityEngine.Component)this).transform.rotation = Quaternion.Lerp(transform.rotation, trot, UnityEngine.Time.deltaTime * smoothTime);
+				transform.rotation = Quaternion.Lerp(transform.rotation, trot, UnityEngine.Time.deltaTime * smoothTime);
 			}
 			else
 			{
-				((UnityEngine.Component)this).transform.rotation = trot;
+				transform.rotation = trot;
 			}
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }

@@ -110,7 +110,6 @@ public class Race_Host : MonoBehaviour
 	public virtual void OnGUI () // Debug data only
 	{
 		
-		bool yeah = true;
 		if (Input.GetAxis(im.c[0].inputName + "Submit") == 0 && Input.GetAxis(im.c[0].inputName + "Cancel") == 0) controlLock = false;
 		
 		if (DebugMode) {
@@ -124,7 +123,7 @@ public class Race_Host : MonoBehaviour
 					GUI.Label(new Rect(10,10,400,25), "Total Players : " + (Network.connections.Length + 1) + " Racing Players : " + RacingPlayers.Length + " Waiting Players: 0");
 				
 				for (int i = 0; i < RacingPlayers.Length; i++) {
-					if (RacingPlayers[i].Human == yeah) GUI.Label(new Rect(10,35 + (25 * i),250,25), "[CLIENT]"); else GUI.Label(new Rect(10,35 + (25 * i),250,25), "[BOT]");	
+					if (RacingPlayers[i].Human) GUI.Label(new Rect(10,35 + (25 * i),250,25), "[CLIENT]"); else GUI.Label(new Rect(10,35 + (25 * i),250,25), "[BOT]");	
 				}
 			}
 			
@@ -147,10 +146,9 @@ public class Race_Host : MonoBehaviour
 	
 	public virtual IEnumerator LevelSelectTimer()
 	{
-		bool yeah = true;
 		yield return new WaitForSeconds(5.1f);
 		Debug.Log("Select a level!");
-		if (conscious == yeah) networkView.RPC("SelectaLevel", RPCMode.All);
+		if (conscious) networkView.RPC("SelectaLevel", RPCMode.All);
 		else {
 			networkView.RPC("SelectaLevel", RPCMode.Others);
 			gameObject.AddComponent(typeof(VotingScreen));
@@ -168,7 +166,6 @@ public class Race_Host : MonoBehaviour
 	
 	public virtual IEnumerator DetermineLevel()
 	{
-		bool yeah = true;
 		if (State == Phase.Lobby) {
 			networkView.RPC("ToTheVote", RPCMode.All); // tell clients to 'stop'. existing for a reason, ha!
 			
@@ -196,7 +193,7 @@ public class Race_Host : MonoBehaviour
 			int x;
 			for (x = 0; x < RacingPlayers.Length; x++) {
 				
-				if (RacingPlayers[x].Human == yeah) {
+				if (RacingPlayers[x].Human) {
 					if (RacingPlayers[x].networkRep != networkView.owner) {
 						networkView.RPC("RaceSetup", RacingPlayers[x].networkRep, gd.Tournaments[cup].Tracks[track].SceneID, cup, track, x );
 					} else StartCoroutine(((Race_Client)transform.GetComponent(typeof(Race_Client))).RaceSetup(gd.Tournaments[cup].Tracks[track].SceneID, cup, track, x));
@@ -226,8 +223,7 @@ public class Race_Host : MonoBehaviour
 		
 		s += track;
 		
-		var a = new Array();
-		a = Votes;
+		Array a = Votes;
 		a.Push(new Vector2(cup, track));
 		Votes = (Vector2[])a.ToBuiltin(typeof(Vector2));
 		
@@ -382,8 +378,7 @@ public class Race_Host : MonoBehaviour
 
 	public virtual Array RemoveRacer(int i, PlayerRacer[] arr) // returns new racers array
 	{
-		var Temp = new Array();
-		Temp = arr;
+		Array Temp = arr;
 		Temp.RemoveAt(i);
 		return Temp;
 	}
@@ -421,9 +416,4 @@ public class Race_Host : MonoBehaviour
 		Network.RemoveRPCs(player);
 		Network.DestroyPlayerObjects(player);
 	}	
-	
-	
-	//Main function
-	
-	public virtual void Main () { }
 }

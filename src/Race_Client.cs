@@ -126,9 +126,8 @@ public class Race_Client : MonoBehaviour
 		Network.isMessageQueueRunning = true;
 		// Now the level has been loaded and we can start sending out data to clients
 		Network.SetSendingEnabled(0, true);
-		int i = 0;
 		GameObject[] go = (GameObject[])GameObject.FindObjectsOfType(typeof(GameObject));
-		for (int len = go.Length; i < len; i++)
+		for (int i = 0; i < go.Length; i++)
 		{
 			go[i].SendMessage("OnNetworkLoadedLevel", SendMessageOptions.DontRequireReceiver);
 		}
@@ -210,8 +209,6 @@ public class Race_Client : MonoBehaviour
 	[RPC]
 	public virtual System.Collections.IEnumerator SpawnMe_Lobby(int character, int hat, NetworkMessageInfo info)
 	{
-		bool loadedCharacter;
-	
 		// Indexes arrive from the network, so out-of-range values are dropped before they are used
 		// to index Characters or Hats.
 		if (character < 0 || character >= gd.Characters.Length || hat < 0 || hat >= gd.Hats.Length)
@@ -222,7 +219,7 @@ public class Race_Client : MonoBehaviour
 	
 		// The duplicate check runs before waiting for the lobby, so a roster reset by a level load
 		// during the wait is not seen here.
-		loadedCharacter = false;
+		bool loadedCharacter = false;
 		if (LoadedCharacters != null)
 		{
 			for (int i = 0; i < LoadedCharacters.Length; i++)
@@ -243,8 +240,7 @@ public class Race_Client : MonoBehaviour
 		if (!loadedCharacter)
 		{
 			Debug.Log(character);
-			Transform Char;
-			Char = (Transform)Instantiate(gd.Characters[character].CharacterModel_Standing, new Vector3(0,1,0), Quaternion.identity);
+			Transform Char = (Transform)Instantiate(gd.Characters[character].CharacterModel_Standing, new Vector3(0,1,0), Quaternion.identity);
 			Char.gameObject.AddComponent(typeof(LobbyAI));
 	
 			Char.gameObject.layer = 0;
@@ -264,8 +260,7 @@ public class Race_Client : MonoBehaviour
 	
 			if(gd.Hats[hat].Model != null)
 			{
-				Transform CharHat;
-				CharHat = (Transform)Instantiate(gd.Hats[hat].Model, Char.position, Quaternion.identity);
+				Transform CharHat = (Transform)Instantiate(gd.Hats[hat].Model, Char.position, Quaternion.identity);
 				Debug.Log("Hat:" + gd.Hats[hat].Model.name);
 				// The hat is placed on and parented to the first QA anchor, so it follows the
 				// character; the character prefab must carry QA with at least one object.
@@ -304,9 +299,7 @@ public class Race_Client : MonoBehaviour
 			Debug.Log("LoadedCharacters:" + LoadedCharacters.Length);
 
 			var temp = new global::UnityScript.Lang.Array();
-			int i;
-
-			i = -1;
+			int i = -1;
 			if(LoadedCharacters != null)
 			{
 				for(int j = 0; j < LoadedCharacters.Length; j++)
@@ -326,10 +319,6 @@ public class Race_Client : MonoBehaviour
 				GameObject.Find("LoadedCharacter" + k).name = "LoadedCharacter" + (k - 1);
 			Debug.Log("Deleted Lobby Player");
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 
 	public Race_Client()
