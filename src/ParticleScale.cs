@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 /// <summary>
 /// Rescales legacy particle emitter and animator settings in proportion to the target transform's
@@ -99,12 +97,12 @@ public class ParticleScale : MonoBehaviour
 
 	public ParticleScale()
 	{
-		sizeAmp = (float)1;
-		emissionAmp = (float)1;
+		sizeAmp = 1f;
+		emissionAmp = 1f;
 		worldVelocityAmp = Vector3.one;
 		localVelocityAmp = Vector3.one;
-		dampingAmp = (float)1;
-		sizeGrowAmp = (float)1;
+		dampingAmp = 1f;
+		sizeGrowAmp = 1f;
 		forceAmp = Vector3.one;
 		rndForceAmp = Vector3.one;
 	}
@@ -150,7 +148,7 @@ public class ParticleScale : MonoBehaviour
 	private Transform getTargetTransform()
 	{
 		// With no target assigned, this object's own transform is watched.
-		myTransform = ((!(scaleCheckTarget == null)) ? scaleCheckTarget : base.transform);
+		myTransform = (scaleCheckTarget != null) ? scaleCheckTarget : transform;
 		return myTransform;
 	}
 
@@ -180,18 +178,18 @@ public class ParticleScale : MonoBehaviour
 		return isActivePropertyMode && (isSizeControll != isSizeControll_current || isEmissionControll != isEmissionControll_current || isWorldVelocityControll != isWorldVelocityControll_current || isLocalVelocityControll != isLocalVelocityControll_current || isDampingControll != isDampingControll_current || isSizeGrowControll != isSizeGrowControll_current || isForceControll != isForceControll_current || isRndForceControll != isRndForceControll_current);
 	}
 
-	private float paramLimiter(object param_, object limit_)
+	private float paramLimiter(float param, float limit)
 	{
 		// A limit of zero or less means no cap. Otherwise the result is the smaller of the two, so
 		// 120 with a limit of 100 gives 100.
-		return (!RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", limit_, 0))) ? RuntimeServices.UnboxSingle(param_) : RuntimeServices.UnboxSingle(UnityRuntimeServices.Invoke(typeof(Mathf), "Min", new object[] { param_, limit_ }, typeof(MonoBehaviour)));
+		return (limit > 0) ? Mathf.Min(param, limit) : param;
 	}
 
 	public virtual void doScaling()
 	{
 		this.saveScale();
 		float num = savedScale.magnitude / ampBase;
-		if (particleEmitter != (UnityEngine.Object)null)
+		if (particleEmitter != null)
 		{
 			if (isSizeControll)
 			{
@@ -237,7 +235,7 @@ public class ParticleScale : MonoBehaviour
 				}
 			}
 		}
-		if (particleAnimator != (UnityEngine.Object)null)
+		if (particleAnimator != null)
 		{
 			if (isDampingControll)
 			{
@@ -288,9 +286,5 @@ public class ParticleScale : MonoBehaviour
 			isForceControll_current = isForceControll;
 			isRndForceControll_current = isRndForceControll;
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }
