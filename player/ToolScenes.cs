@@ -1,4 +1,4 @@
-// The host's part for the scene scripts and test tools (J24-J27) that the game's own scenes do not
+// The host's part for the scene scripts and test tools that the game's own scenes do not
 // hold: one small scene each, registered after the game's scenes (Scenes.Register() runs first).
 using UnityEngine;
 

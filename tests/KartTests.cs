@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Driving, race progress, items, AI racers, hazards (J13 to J17) in races started from the menus, and the lobby (J19).
+// Driving, race progress, items, AI racers, hazards in races started from the menus, and the lobby.
 public class KartTests
 {
 	static T[] All<T>() { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
@@ -44,7 +44,7 @@ public class KartTests
 	}
 
 	[Fact]
-	public void J13_ThrottleSteerDriftReverseBoostLookBehindAndChaseCameras()
+	public void ThrottleSteerDriftReverseBoostLookBehindAndChaseCameras()
 	{
 		Race_Master rm = Race(2);
 		Transform kart = rm.SPRacers[0].rep;
@@ -88,7 +88,7 @@ public class KartTests
 	}
 
 	[Fact]
-	public void J14_PointsPassedCountLapsRankRacersAndFinishAtTheLapCount()
+	public void PointsPassedCountLapsRankRacersAndFinishAtTheLapCount()
 	{
 		Race_Master rm = Race(0);
 		int n = Play.Find<TrackData>("Track Manager").PositionPoints.Length;
@@ -149,7 +149,7 @@ public class KartTests
 	}
 
 	[Fact]
-	public void J15_AnItemBoxGivesAnItemTheHudShowsAndUsingItSpawnsIt()
+	public void AnItemBoxGivesAnItemTheHudShowsAndUsingItSpawnsIt()
 	{
 		Race_Master rm = Race(0);
 		Transform me = Human(rm);
@@ -270,7 +270,7 @@ public class KartTests
 	}
 
 	[Fact]
-	public void J16_AiRacersStartBoostDriveThePointsUseItemsAndReverseWhenStuck()
+	public void AiRacersStartBoostDriveThePointsUseItemsAndReverseWhenStuck()
 	{
 		Racer_AI[] ais = null;
 		Transform simple = null;
@@ -324,7 +324,7 @@ public class KartTests
 	}
 
 	[Fact]
-	public void J17_PitPutsTheKartBackCannonCarriesItWallPushesIt()
+	public void PitPutsTheKartBackCannonCarriesItWallPushesIt()
 	{
 		Race_Master rm = Race(2);
 		Transform kart = rm.SPRacers[0].rep;
@@ -353,7 +353,7 @@ public class KartTests
 	}
 
 	[Fact]
-	public void J19_LobbyCameraEasesBetweenRoomsCharactersWanderAndTheWalkerKeepsItsRound()
+	public void LobbyCameraEasesBetweenRoomsCharactersWanderAndTheWalkerKeepsItsRound()
 	{
 		Play.Start();
 		Menus.Join();

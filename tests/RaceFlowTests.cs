@@ -50,7 +50,7 @@ public class RaceFlowTests
 	}
 
 	[Fact]
-	public void J6_PlayersPickUnlockedPartsAndCancelStepsBack()
+	public void PlayersPickUnlockedPartsAndCancelStepsBack()
 	{
 		Play.Start(1);
 		Menus.Local(0);
@@ -94,7 +94,7 @@ public class RaceFlowTests
 	}
 
 	[Fact]
-	public void J7_GrandPrixCupShowsItsRankAndCancelReturnsToCharacterSelect()
+	public void GrandPrixCupShowsItsRankAndCancelReturnsToCharacterSelect()
 	{
 		Play.Start(1, ("Acorn Cup[50cc]", "Gold"));
 		Menus.Local(0);
@@ -114,7 +114,7 @@ public class RaceFlowTests
 	}
 
 	[Fact]
-	public void J8_GrandPrixRacesTheCupAndSavesTheRankThatUnlocksInsane()
+	public void GrandPrixRacesTheCupAndSavesTheRankThatUnlocksInsane()
 	{
 		Play.Start(1, ("Acorn Cup[150cc]", "Silver"));
 		Assert.False(Play.Find<CurrentGameData>("GameData").unlockedInsane);
@@ -144,7 +144,7 @@ public class RaceFlowTests
 	}
 
 	[Fact]
-	public void J9_CustomRacePicksTheTrackAgainBeforeEachRace()
+	public void CustomRacePicksTheTrackAgainBeforeEachRace()
 	{
 		Play.Start(1);
 		Menus.Local(1);
@@ -167,7 +167,7 @@ public class RaceFlowTests
 	}
 
 	[Fact]
-	public void J11_RaceFlowsFromCutsceneToNextRaceMenuOnASplitScreen()
+	public void RaceFlowsFromCutsceneToNextRaceMenuOnASplitScreen()
 	{
 		ThreePlayers();
 		Assert.True(Play.RunUntil(() => Play.Shows("Previews/Meadow Loop"), 10));

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J24-J27: the scene scripts and test tools, in the game's scenes and in the tool scenes of player/.
+// The scene scripts and test tools, in the game's scenes and in the tool scenes of player/.
 public class SceneScriptTests
 {
 	static void Open(string scene)
@@ -27,7 +27,7 @@ public class SceneScriptTests
 	static int Count(string draw) { return Driver.ScreenList().Count(d => d.StartsWith(draw)); }
 
 	[Fact]
-	public void J24_EffectsToolSceneBillboardFisheyeParticlesAndClucky()
+	public void EffectsToolSceneBillboardFisheyeParticlesAndClucky()
 	{
 		Open("Effects Test");
 		Driver.SetAxis("Horizontal", 1);
@@ -50,7 +50,7 @@ public class SceneScriptTests
 	}
 
 	[Fact]
-	public void J24_TrackEffectsKartAnimatorAndBlinkInTheGamesScenes()
+	public void TrackEffectsKartAnimatorAndBlinkInTheGamesScenes()
 	{
 		Race("Race Test", "Key_");
 		Driver.SetAxis("Key_Drift", 1);
@@ -76,7 +76,7 @@ public class SceneScriptTests
 	}
 
 	[Fact]
-	public void J25_CamerasPanAndNameThemselvesAndTheSpectatorCycles()
+	public void CamerasPanAndNameThemselvesAndTheSpectatorCycles()
 	{
 		Open("Camera Test");
 		Driver.RunSeconds(1);
@@ -99,7 +99,7 @@ public class SceneScriptTests
 	}
 
 	[Fact]
-	public void J26_TouchAreasAndTiltDriveTheKart()
+	public void TouchAreasAndTiltDriveTheKart()
 	{
 		Open("Touch Test");
 		kartScript kart = Get<kartScript>("Touch Kart");
@@ -119,7 +119,7 @@ public class SceneScriptTests
 	}
 
 	[Fact]
-	public void J27_RaceTestRunsACustomRaceAndATimeTrial()
+	public void RaceTestRunsACustomRaceAndATimeTrial()
 	{
 		Race_Test race = Race("Race Test", "Key_");
 		Assert.Equal(12, GameObject.FindGameObjectsWithTag("Kart").Length);
@@ -147,7 +147,7 @@ public class SceneScriptTests
 	}
 
 	[Fact]
-	public void J27_ToolScenesMechBaseUILayoutsTrackLinesMarkersAndNewCharacter()
+	public void ToolScenesMechBaseUILayoutsTrackLinesMarkersAndNewCharacter()
 	{
 		Open("Mech Base Test");
 		MechBase_MechScript mech = Get<MechBase_MechScript>("Mech");
