@@ -6,7 +6,7 @@ using System;
 /// saved values mean.
 /// </summary>
 [Serializable]
-public enum AAMode : System.Int32
+public enum AAMode
 {
     FXAA2 = 0,
     FXAA3Console = 1,
@@ -18,14 +18,14 @@ public enum AAMode : System.Int32
 }
 
 [Serializable]
-public enum BlurMode : System.Int32
+public enum BlurMode
 {
     GodRays = 0,
     Radialblur = 1,
 }
 
 [Serializable]
-public enum ItemType : System.Int32
+public enum ItemType
 {
     UsableAsShield = 0,
     AffectsPlayer = 1,
@@ -34,7 +34,7 @@ public enum ItemType : System.Int32
 }
 
 [Serializable]
-public enum KartType : System.Int32
+public enum KartType
 {
     Display = 0,
     Local = 1,
@@ -43,7 +43,7 @@ public enum KartType : System.Int32
 }
 
 [Serializable]
-public enum Menu : System.Int32
+public enum Menu
 {
     StartScreen = 0,
     MainMenu = 1,
@@ -59,7 +59,7 @@ public enum Menu : System.Int32
 }
 
 [Serializable]
-public enum Phase : System.Int32
+public enum Phase
 {
     Lobby = 0,
     LobbyRunning = 1,
@@ -69,14 +69,14 @@ public enum Phase : System.Int32
 }
 
 [Serializable]
-public enum Point : System.Int32
+public enum Point
 {
     Position = 0,
     Lap = 1,
 }
 
 [Serializable]
-public enum RaceStyle : System.Int32
+public enum RaceStyle
 {
     GrandPrix = 0,
     TimeTrial = 1,
@@ -85,7 +85,7 @@ public enum RaceStyle : System.Int32
 }
 
 [Serializable]
-public enum RotationType : System.Int32
+public enum RotationType
 {
     Fixed = 0,
     Spinning = 1,
@@ -93,7 +93,7 @@ public enum RotationType : System.Int32
 }
 
 [Serializable]
-public enum ScreenType : System.Int32
+public enum ScreenType
 {
     Full = 0,
     TopLeft = 1,
@@ -108,7 +108,7 @@ public enum ScreenType : System.Int32
 /// Tournament_Server starts in Lobby and adds racers only while in Lobby.
 /// </summary>
 [Serializable]
-public enum ServerState : System.Int32
+public enum ServerState
 {
     Lobby = 0,
     LoadingRace = 1,
@@ -116,7 +116,7 @@ public enum ServerState : System.Int32
 }
 
 [Serializable]
-public enum Testing : System.Int32
+public enum Testing
 {
     Race = 0,
     CharacterSpawning = 1,
@@ -134,7 +134,7 @@ public enum Testing : System.Int32
 /// with using System.
 /// </summary>
 [Serializable]
-public enum Type : System.Int32
+public enum Type
 {
     Fixed = 0,
     PathCamera = 1,
@@ -142,7 +142,7 @@ public enum Type : System.Int32
 }
 
 [Serializable]
-public enum User : System.Int32
+public enum User
 {
     Player = 0,
     Backer = 1,
